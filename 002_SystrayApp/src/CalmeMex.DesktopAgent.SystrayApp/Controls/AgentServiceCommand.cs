@@ -1,0 +1,11 @@
+namespace CalmeMex.DesktopAgent.SystrayApp
+{
+    public enum AgentServiceCommand
+    {
+        None,
+        Start,
+        Pause,
+        Continue,
+        Stop
+    }
+}

@@ -1,0 +1,10 @@
+namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
+{
+	public enum ActiveDirectoryLoginResult
+	{
+		Allowed,
+		Denied,
+		NewPasswordNeeded,
+		Broken
+	}
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using CalmeMex.Model.Common.Models;
+
+namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
+{
+	public interface IEncryptionEndpoint
+	{
+		Task<string> GetPersonKeyKey(string userRsaPublicPem, string encryptedPersonKeyKey, string encryptedOrganisationPrivateKey, int keyStatusId);
+		Task<ADCSharingModel> PreparePendingRoleShares(ADCSharingModel shareModel);
+		Task<string> FinaliseAdminShare(string rsaEncryptedDsiKey, string encryptedOrganisationPrivateKey);
+	}
+}

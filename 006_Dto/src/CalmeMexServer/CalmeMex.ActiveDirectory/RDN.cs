@@ -1,0 +1,9 @@
+namespace CalmeMex.ActiveDirectory
+{
+    public class Rdn
+    {
+        public string AttributeType { get; set; }
+
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalmeMex.ActiveDirectory.Dto
+{
+    public class AdDeletedObjectDto : AdObjectDto
+    {
+    }
+}

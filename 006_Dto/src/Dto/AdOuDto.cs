@@ -1,0 +1,11 @@
+namespace CalmeMex.ActiveDirectory.Dto
+{
+    public class AdOuDto : AdObjectDto
+    {
+        public AdOuDto()
+            : base()
+        {
+            DtoType = AdDtoType.adOU;
+        }
+    }
+}

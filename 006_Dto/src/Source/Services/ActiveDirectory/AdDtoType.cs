@@ -1,0 +1,10 @@
+namespace CalmeMex.ActiveDirectory.Dto
+{
+    public enum AdDtoType
+    {
+        adOU,
+        adGroup,
+        adUser,
+        adOther
+    }
+}

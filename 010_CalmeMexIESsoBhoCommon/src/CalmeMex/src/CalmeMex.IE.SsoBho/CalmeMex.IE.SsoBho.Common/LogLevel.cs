@@ -1,0 +1,11 @@
+namespace CalmeMex.IE.SsoBho.Common
+{
+    public enum LogLevel : int
+	{
+		Debug,
+		Error,
+		Info,
+		Trace,
+		Warn
+	}
+}

@@ -1,0 +1,9 @@
+namespace CalmeMex.Model.Common.AdcApi
+{
+    public class CompleteLoginRequestParameters
+    {
+        public string Nonce { get; set; }
+
+        public string PublicKeyPemBase64 { get; set; }
+    }
+}

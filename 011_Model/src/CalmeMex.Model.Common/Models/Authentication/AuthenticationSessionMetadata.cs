@@ -1,0 +1,10 @@
+using CalmeMex.Model.Common.Models;
+
+namespace CalmeMex.Model.Common.Models.Authentication
+{
+    public class AuthenticationSessionMetadata
+    {
+        public AuthenticationIdentityProviderModel AuthenticationIdentityProvider { get; set; }
+        public int AccountId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using CalmeMex.Crypto.Models;
+
+namespace CalmeMex.Model.Common.Models
+{
+    public class PersonKeyResetModel
+    {
+        public int PartyId { get; set; }
+        public int UserSecureAuthenticationId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalmeMex.Model.Common.V3Api
+{
+    public class UnifiedRequestMessageBaseParametersT<T> : UnifiedRequestMessageBaseParameters
+    {
+        public T Payload { get; set; }
+    }
+}

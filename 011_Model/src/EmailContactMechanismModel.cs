@@ -1,0 +1,7 @@
+namespace CalmeMex.Model.Common.Models
+{
+    public class EmailContactMechanismModel : ContactMechanismModel
+    {
+        public string EMailAddress { get; set; }
+    }
+}

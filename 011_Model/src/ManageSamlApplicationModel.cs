@@ -1,0 +1,6 @@
+namespace CalmeMex.Model.Common.V2Api
+{
+    public class DeleteSamlApplicationRequestModel
+    {
+    }
+}

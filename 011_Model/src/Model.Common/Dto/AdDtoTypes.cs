@@ -1,0 +1,10 @@
+namespace CalmeMex.Model.Common.Dto
+{
+    public enum AdDtoType
+    {
+        adOU,
+        adGroup,
+        adUser,
+        adOther
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalmeMex.Model.Common.Enumerations
+{
+    public enum CRUDAction
+    {
+        Created,
+        Deleted,
+        Updated
+    }
+}

@@ -1,0 +1,10 @@
+namespace CalmeMex.Model.Common.Enumerations
+{
+    public enum MigrationJobStatusEnum
+    {
+        Queued,
+        Processing,
+        Succeeded,
+        Failed
+    }
+}

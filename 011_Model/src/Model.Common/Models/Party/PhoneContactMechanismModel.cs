@@ -1,0 +1,7 @@
+namespace CalmeMex.Model.Common.Models
+{
+    public class PhoneContactMechanismModel : ContactMechanismModel
+    {
+        public string TelephoneNumber { get; set; }
+    }
+}

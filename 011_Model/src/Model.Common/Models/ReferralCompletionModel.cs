@@ -1,0 +1,8 @@
+namespace CalmeMex.Model.Common.Models
+{
+    public class ReferralCompletionModel
+    {
+        public string Token { get; set; }
+        public int ReferredSystemUserId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalmeMex.Model.Common.Ldap
+{
+    public class AdDeletedObjectDto : AdObjectDto
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace CalmeMex.Model.Common
+{
+    public enum ServiceCallStatus
+    {
+        Ok,
+        PermissionError,
+        ValidationError,
+        AuthorisationError,
+        OtherError
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalmeMex.Model.Common.Models
+{
+    public class DomainRuleType
+    {
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public int DomainRuleTypeId { get; set; }
+    }
+}

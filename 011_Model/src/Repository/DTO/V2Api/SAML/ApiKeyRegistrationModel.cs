@@ -1,0 +1,7 @@
+namespace CalmeMex.Model.Common.V2Api.SAML
+{
+    public class ApiKeyRegistrationModel
+    {
+        public int AccountId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using CalmeMex.Model.Common.Models.SAML;
+
+namespace CalmeMex.Model.Common.WorkgroupConnector.Models
+{
+    public class WorkgroupConnectorModel
+    {
+        public int WorkgroupConnectorId { get; set; }
+        public int PartyId { get; set; }
+        public string Name { get; set; }
+        public int SamlAccountServiceProviderId { get; set; }
+        public SamlAccountServiceProviderModel SamlAccountServiceProvider { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalmeMex.Model.Common.V3Api.Authentication
+{
+    public class UserAuthenticationSessionStepModel : BaseAuthenticationSessionStepModel
+    {
+    }
+}

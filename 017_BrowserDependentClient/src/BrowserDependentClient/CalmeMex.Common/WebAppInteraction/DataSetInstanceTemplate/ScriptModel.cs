@@ -1,0 +1,9 @@
+namespace CalmeMex.Common.WebAppInteraction.DataSetInstanceTemplate
+{
+	public class ScriptModel
+	{
+		public string Url { get; set; }
+		public string Content { get; set; }
+		public bool Completed { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace CalmeMex.Data
+{
+    public interface IWebBookmarkModel : IBookmarkModel
+    {
+        bool AutoSubmit { get; set; }
+        string PreviousPassword { get; set; }
+        string Tags { get; set; }
+        string URL { get; set; }
+    }
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CalmeMex.Data.Events;
+using CalmeMex.Model.Common;
+using CalmeMex.Logging;
+using CalmeMex.Model.Common.V2Api;
+
+namespace CalmeMex.Data
+{
+	public class AllBookmarksList<DesktopBookmark, WebBookmark> : BookmarksList<DesktopBookmark, WebBookmark>, IReadOnlyList<IBookmarkModel> 
+        where DesktopBookmark: class, IDesktopBookmarkModel, new()
+        where WebBookmark: class, IWebBookmarkModel, new()
+	{
+		public AllBookmarksList(IApiClient2 apiClient2, IEncryptionMethods encryptionMethods, IUpdateEvents updateEvents, ILogger logger): base(apiClient2, encryptionMethods, updateEvents, logger)
+		{
+
+		}
+
+        protected override List<int> DataSetIds
+        {
+            get { return new List<int>() { 95, 99, 100 }; }
+        }
+
+        public Task<bool> Add(IBookmarkModel item)
+		{
+            return this.GenericAdd(item);
+		}
+
+		public Task<bool> Replace(int index, IBookmarkModel item)
+		{
+            return this.GenericReplace(index, item);
+		}
+
+		public IEnumerator<IBookmarkModel> GetEnumerator()
+		{
+			return Items.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return Items.GetEnumerator();
+		}
+
+		public IEnumerable<DesktopBookmark> DesktopBookmarks()
+		{
+			return Items.Where(o => o.DataSetId == 100).Cast<DesktopBookmark>();
+		}
+
+		public IEnumerable<WebBookmark> WebBookmarks()
+		{
+			return Items.Where(o => o.DataSetId == 95 || o.DataSetId == 99).Cast<WebBookmark>();
+		}
+	}
+}

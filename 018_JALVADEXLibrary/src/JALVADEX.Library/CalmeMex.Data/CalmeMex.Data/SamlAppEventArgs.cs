@@ -1,0 +1,11 @@
+using System;
+
+namespace CalmeMex.Data {
+	public class SamlAppEventArgs : EventArgs {
+		public int ServiceProviderId { get; private set; }
+
+		public SamlAppEventArgs(int serviceProviderId) {
+			ServiceProviderId = serviceProviderId;
+		}
+	}
+}

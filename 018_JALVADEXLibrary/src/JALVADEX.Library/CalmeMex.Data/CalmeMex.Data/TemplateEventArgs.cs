@@ -1,0 +1,11 @@
+using System;
+
+namespace CalmeMex.Data {
+	public class TemplateEventArgs : EventArgs {
+		public int TemplateId { get; private set; }
+
+		public TemplateEventArgs(int templateId) {
+			TemplateId = templateId;
+		}
+	}
+}

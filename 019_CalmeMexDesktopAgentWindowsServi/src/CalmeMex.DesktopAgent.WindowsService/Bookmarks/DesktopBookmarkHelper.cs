@@ -1,0 +1,12 @@
+namespace CalmeMex.DesktopAgent.WindowsService.Bookmarks
+{
+    using System.Windows.Forms;
+
+    using CalmeMex.Data;
+    using CalmeMex.Logging;
+
+    public static class DesktopBookmarkHelper
+    {
+        private static readonly EnhancedDesktopLogger _logger = new EnhancedDesktopLogger();
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalmeMex.DomainSpecificLanguages;
+
+public enum OnErrorOption
+{
+    Terminate,
+    Continue
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace CalmeMex.Model.DB
+{
+    public interface IEffectiveDate
+    {
+        DateTime StartDate { get; }
+        DateTime? EndDate { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalmeMex.Model.DB
+{
+    public class UriElement : DataElement
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace CalmeMex.Desktop.Service.NamedPipes.Payloads
+{
+	[Serializable]
+	public class PingBody
+	{
+		public bool IsRequest { get; set; }
+	}
+}
