@@ -1,4 +1,4 @@
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.DesktopClient;
 using CalmeMex.Model.Common.V2Api;

@@ -130,16 +130,15 @@ namespace CalmeMex.Crypto
         }
         public X509CertificateHandler(string pemString, string password)
         {
-            _certificate = new X509Certificate2();
             var pemLoader = new RsaPemProvider(pemString, password);
             if (string.IsNullOrEmpty(password))
             {
-                _certificate.Import(pemLoader.GetPemRawData());
+                _certificate = new X509Certificate2(pemLoader.GetPemRawData());
             }
             else
             {
                 _password = password.ConvertToSecureString();
-                _certificate.Import(pemLoader.GetPemRawData(),
+                _certificate = new X509Certificate2(pemLoader.GetPemRawData(),
                     _password,
                     X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
             }

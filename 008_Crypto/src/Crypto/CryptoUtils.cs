@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 
 namespace CalmeMex.Crypto
 {
@@ -55,6 +56,17 @@ namespace CalmeMex.Crypto
             {
                 var hashedBytes = sha.ComputeHash(bytesToHash);
                 return Convert.ToBase64String(hashedBytes);
+            }
+        }
+
+        /// <summary>
+        /// The signature a client adds to its user messaging hub connection: HMAC-SHA256 of the system user identifier, keyed by the session identifier that only the client and server know
+        /// </summary>
+        public static string GenerateSignalRAuthenticationSignature(string systemUserIdentifier, string sessionIdentifier)
+        {
+            using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(sessionIdentifier ?? string.Empty)))
+            {
+                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(systemUserIdentifier ?? string.Empty)));
             }
         }
 

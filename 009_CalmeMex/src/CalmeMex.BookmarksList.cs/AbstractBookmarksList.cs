@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.SignalR.Client;
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Bookmarks;

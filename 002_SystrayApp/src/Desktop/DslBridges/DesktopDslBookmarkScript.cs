@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using CalmeMex.DesktopAgent.SystrayApp.Bookmarks;
 using CalmeMex.DesktopAgent.SystrayApp.Controls;
 using CalmeMex.DesktopAgent.SystrayApp.Helpers;

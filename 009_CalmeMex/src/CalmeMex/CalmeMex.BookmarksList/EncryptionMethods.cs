@@ -1,5 +1,5 @@
 using System.Security.Cryptography;
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 
 namespace CalmeMex.BookmarksList
 {

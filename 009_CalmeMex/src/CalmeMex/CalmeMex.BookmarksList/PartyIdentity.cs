@@ -136,7 +136,7 @@ namespace CalmeMex.BookmarksList
 
                 if (SystemUserIdentity.PartySalt == null)
                 {
-                    SystemUserIdentity.PartySalt = Convert.ToBase64String(CalmeMex.Crypto.Standard.RandomHelper.CreateAndFillByteArray(16));
+                    SystemUserIdentity.PartySalt = Convert.ToBase64String(CalmeMex.Crypto.RandomHelper.CreateAndFillByteArray(16));
                     SystemUserIdentity.EncryptionVersion = 3;
                     var updatePartyModelParams = new RequestMessageBaseParametersV3T<UpdatePartyModel>
                     {

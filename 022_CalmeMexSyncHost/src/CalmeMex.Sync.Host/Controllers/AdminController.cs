@@ -1,4 +1,4 @@
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using System;
 using System.Linq;
 using System.Net.Http;

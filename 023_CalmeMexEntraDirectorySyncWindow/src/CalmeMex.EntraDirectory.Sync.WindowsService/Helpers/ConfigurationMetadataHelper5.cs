@@ -9,7 +9,7 @@ using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;
 using CalmeMex.Model.Common.V3Api.Payloads;
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using Newtonsoft.Json;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Properties;
 

@@ -1,4 +1,4 @@
-using CalmeMex.Crypto.Standard;
+using CalmeMex.Crypto;
 using CalmeMex.EntraDirectory.Sync.WindowsService.CloudDirectoryModels;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Exceptions;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;

@@ -22,7 +22,7 @@ using Quartz;
 namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
 {
     using CloudDirectoryModels.PersistentData;
-    using CalmeMex.Crypto.Standard;
+    using CalmeMex.Crypto;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Data.Entity;
     using System.Security.Cryptography;
