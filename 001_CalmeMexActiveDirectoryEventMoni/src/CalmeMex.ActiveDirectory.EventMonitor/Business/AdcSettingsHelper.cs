@@ -9,7 +9,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
     using DirectoryServices.Business;
     using Model;
     using CalmeMex.Crypto;
-    using CalmeMex.Model.Common.Logging;
+    using CalmeMex.Logging;
     using CalmeMex.Model.Common.V2Api;
     using CalmeMex.Model.Common.WebClient;
 

@@ -6,7 +6,7 @@ using CalmeMex.ActiveDirectory.EventMonitor.Interfaces;
 using CalmeMex.ActiveDirectory.EventMonitor.Model;
 using CalmeMex.ActiveDirectory.EventMonitor.Model.EventArgs;
 using CalmeMex.ActiveDirectory.EventMonitor.Model.Enums;
-using CalmeMex.Model.Common.Logging;
+using CalmeMex.Logging;
 
 namespace CalmeMex.ActiveDirectory.EventMonitor.Business
 {

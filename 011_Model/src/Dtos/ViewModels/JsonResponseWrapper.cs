@@ -1,6 +1,5 @@
 namespace CalmeMex.Model.Common
 {
-    using Dtos.Common.Enums;
     using CalmeMex.Model.Common.ModelBaseClasses;
 
 

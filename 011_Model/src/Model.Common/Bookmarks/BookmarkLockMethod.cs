@@ -25,6 +25,22 @@ namespace CalmeMex.Model.Common.Bookmarks
         TemporalAvailability = (1 << 1),
 
         /// <summary>
+        /// Locked until the user unlocks it with a password.
+        /// </summary>
+        BookmarkPassword = (1 << 2),
+
+        /// <summary>
+        /// Locked by the system: neither offered nor used.
+        /// </summary>
+        System = (1 << 3),
+
+        AccountAppAccessPolicy = AccessPolicy,
+        TemporalAvailabilities = TemporalAvailability,
+        Password = BookmarkPassword,
+        LockedByMasterPassword = BookmarkPassword,
+        ByManualUnlock = BookmarkPassword,
+
+        /// <summary>
         /// Locked via all methods - you should convert your integer into this if
         /// you want to check if it has all locking mechanisms.
         /// </summary>

@@ -1,4 +1,3 @@
-using CalmeMex.Model.Common.Enums;
 
 namespace CalmeMex.Model.Common.V3Api
 {

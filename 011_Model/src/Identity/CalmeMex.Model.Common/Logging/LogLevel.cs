@@ -1,4 +1,4 @@
-namespace CalmeMex.Model.Common.Logging
+namespace CalmeMex.Logging
 {
     public enum LogLevel
     {
@@ -8,6 +8,8 @@ namespace CalmeMex.Model.Common.Logging
         Info,
         Warn,
         Error,
-        Off
+        Off,
+        Warning = Warn,
+        Unknown = -1
     }
 }

@@ -1,4 +1,4 @@
-namespace CalmeMex.Model.Common.Logging
+namespace CalmeMex.Logging
 {
     public enum LoggerMessageCode
     {
@@ -28,5 +28,28 @@ namespace CalmeMex.Model.Common.Logging
         FailedToRegisterForChangeNotification = 0x00000320,
         UnableToProcessMessageQueue = 0x00000384,
         FailedToStartApiAgent = 0x0000044c,
+
+        // names the agents, services and connectors log under
+        NoExtraInformation = 0x00000000,
+        WARNING = GenericWarningMessage,
+        ServiceStart = ServiceStarted,
+        ServiceStop = ServiceStopped,
+        UserDisabled = UserAccountDisabled,
+        Starting = 0x00000600,
+        Stopping = 0x00000601,
+        Stopped = 0x00000602,
+        ServiceError = 0x00000603,
+        HostService = 0x00000604,
+        SchedulerError = 0x00000605,
+        JobScheduling = 0x00000606,
+        InvalidFunctionCall = 0x00000607,
+        ApplicationError = 0x00000608,
+        General = 0x00000609,
+        GenericEventLogMessage = 0x0000060A,
+        SessionValidation = 0x0000060B,
+        ReceivedUserDisabledAlert = 0x0000060C,
+        ClientServiceCommunicationError = 0x0000060D,
+        ActiveDirectoryAdcLoginService = 0x0000060E,
+        ADC_RESTART_ERROR = 0x0000060F,
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalmeMex.Model.Common.Interfaces.Security;
 
 namespace CalmeMex.Model.Common.Models
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalmeMex.Model.Common.Models.DomainAccountListingRule;
 
 namespace CalmeMex.Model.Common.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using CalmeMex.Model.Common.V2Api.DataSetInstance;
 using CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate;
 
 namespace CalmeMex.Model.Common.Models

@@ -1,5 +1,5 @@
 using System;
-using CalmeMex.Model.Common.Logging;
+using CalmeMex.Logging;
 
 namespace CalmeMex.Model.Common.Interfaces
 {

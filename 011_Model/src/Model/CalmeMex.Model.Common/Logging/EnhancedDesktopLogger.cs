@@ -9,9 +9,9 @@ using NLog.Targets;
 using SharpRaven;
 using SharpRaven.Data;
 
-namespace CalmeMex.Model.Common.Logging
+namespace CalmeMex.Logging
 {
-    public class EnhancedDesktopLogger : IEnhancedDesktopLogger
+    public class EnhancedDesktopLogger : IEnhancedDesktopLogger, ILogger
     {
         public static string LogFolderName { get; set; }
         public static string PathToFileLog { get; private set; }
@@ -103,6 +103,31 @@ namespace CalmeMex.Model.Common.Logging
             LogFolderName = logFolderName;
             DoInitialisation();
         }
+        /// <summary>
+        /// The kind of program that logs, sent to Sentry as a tag
+        /// </summary>
+        public enum Place
+        {
+            Agent
+        }
+
+        public EnhancedDesktopLogger(Place appType, string productName, Version appVersion, string appServerUrl, string sentryDsn)
+            : this(productName, appVersion, appServerUrl, sentryDsn)
+        {
+            _ravenClient?.Tags.Add("Place", appType.ToString());
+        }
+
+        public EnhancedDesktopLogger(Type type)
+        {
+            DoInitialisation();
+            _nlogLogger = LogManager.GetLogger(type.FullName);
+        }
+
+        /// <summary>
+        /// Whether warnings and errors of this logger go to Sentry (when a Sentry DSN was given)
+        /// </summary>
+        public bool WriteToSentryIo { get; set; } = true;
+
         public EnhancedDesktopLogger(bool writeToEventLog)
         {
             WriteToEventLog = writeToEventLog;
@@ -263,6 +288,21 @@ namespace CalmeMex.Model.Common.Logging
         {
             Log(exception, NLog.LogLevel.Error, LoggerMessageCode.GenericErrorMessage, message);
         }
+        public void Debug(Exception exception, string message)
+        {
+            Log(exception, NLog.LogLevel.Debug, LoggerMessageCode.GenericDebugMessage, message);
+        }
+
+        public void Trace(Exception exception)
+        {
+            Log(exception, NLog.LogLevel.Trace, LoggerMessageCode.GenericTraceMessage);
+        }
+
+        public void Trace(Exception exception, string message)
+        {
+            Log(exception, NLog.LogLevel.Trace, LoggerMessageCode.GenericTraceMessage, message);
+        }
+
         public void Debug(Exception exception, LoggerMessageCode messageCode)
         {
             Log(exception, NLog.LogLevel.Debug, messageCode);
@@ -381,7 +421,7 @@ namespace CalmeMex.Model.Common.Logging
         {
             try
             {
-                if (_ravenClient == null)
+                if (_ravenClient == null || !WriteToSentryIo)
                     return;
                 if (level < NLog.LogLevel.Warn)
                 {

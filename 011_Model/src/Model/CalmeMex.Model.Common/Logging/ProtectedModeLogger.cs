@@ -5,12 +5,12 @@ using System.Text;
 using System.Text.RegularExpressions;
 using CalmeMex.Windows.Native.Win32;
 
-namespace CalmeMex.Model.Common.Logging
+namespace CalmeMex.Logging
 {
-    public class ProtectedModeLogger
+    public class ProtectedModeLogger : ILogger
     {
-        private static readonly String _logPath = Win32Helper.GetLocalLowFolderPath() + "\\CalmeMex";
-        public static String FullLogFilename { get { return _logPath + "\\" + _logFile; } }
+        private static readonly String _logPath = Path.Combine(Win32Helper.GetLocalLowFolderPath(), "CalmeMex");
+        public static String FullLogFilename { get { return Path.Combine(_logPath, _logFile); } }
         public static LogLevel LogLevel { get; set; }
         public static Int32 NumArchivesToRetain { get; set; }
 
@@ -67,6 +67,10 @@ namespace CalmeMex.Model.Common.Logging
         {
             _context = context;
             NumArchivesToRetain = 5;
+        }
+
+        public ProtectedModeLogger(Type context) : this(context.FullName)
+        {
         }
 
         private void CheckForRollover()
@@ -143,6 +147,21 @@ namespace CalmeMex.Model.Common.Logging
             if (LogLevel <= LogLevel.Info)
                 WriteLine(String.Format("INFO\tEXCEPTION\t{0}", message), ex);
         }
+
+        public void Trace(Exception ex, String message) => Trace(message, ex);
+        public void Debug(Exception ex, String message) => Debug(message, ex);
+        public void Info(Exception ex, String message) => Info(message, ex);
+
+        public void Warn(String message)
+        {
+            if (LogLevel <= LogLevel.Warn)
+                WriteLine(String.Format("WARN\t{0}", message));
+        }
+
+        public void Error(Exception ex) => Error(ex.Message, ex);
+        public void Error(Exception ex, String message) => Error(message, ex);
+        public void Error(Exception ex, LoggerMessageCode messageCode) => Error(messageCode.ToString(), ex);
+        public void Error(Exception ex, LoggerMessageCode messageCode, String message) => Error(message, ex);
 
         public void Error(String message)
         {

@@ -18,5 +18,9 @@ namespace CalmeMex.Model.Common
         NoRevalidationRequired = 0x200,
         AllowAutoPasswordChange = 0x400,
         All = 0x7FF,
+        HidePassword = HideUpdatedPasswordFromUser,
+        PasswordRotationHiddenFromUser = HideUpdatedPasswordFromUser,
+        ManageDataSetInstance = Delete,
+        UpdateDataSetInstance = UpdatePlain | UpdateEncrypted,
     }
 }

@@ -59,6 +59,16 @@ namespace CalmeMex.Model.Common.V3Api
         public string AdminPublicKeyPemBase64 { get; set; }
 
         /// <summary>
+        /// The organisation's private RSA key, for users who hold the organisation's keys
+        /// </summary>
+        public string OrganisationPrivateRsaKey { get; set; }
+
+        /// <summary>
+        /// Authentication completes only once the user's person key has been created
+        /// </summary>
+        public bool DelayAuthenticationToPersonKeyCreated { get; set; }
+
+        /// <summary>
         /// User's personal data set instance for use with person keys.
         /// </summary>
         public int PersonKeyDsiId { get; set; }

@@ -13,5 +13,9 @@ namespace CalmeMex.Model.Common.Enumerations
         Executed = 104,
 
         LoginAttempt = 116,
+
+        PASSWORD_COPIED = 117,
+
+        INFO_RETRIEVED = 118,
     }
 }

@@ -6,7 +6,11 @@ namespace CalmeMex.Model.Common.V3Api
     {
         SessionIdentifier,
         ApiKey,
-        PrivateApiSigningKey
+        PrivateApiSigningKey,
+        Client,
+        RowiseAccount,
+        SessionIdentifier2FaNotRequiredOrVerified,
+        RawBinaryDataFromBase64
     }
 
     public enum CalmeMexClientType

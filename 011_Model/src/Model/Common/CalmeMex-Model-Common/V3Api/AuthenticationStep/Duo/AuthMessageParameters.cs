@@ -131,6 +131,9 @@ namespace CalmeMex.Model.Common.V3Api.Authentication.AuthenticationStep.Duo
         Passcode,
         Push,
         Text,
+        Phone = Call,
+        Voice = Call,
+        Sms = Text,
     }
 
     // The authentication request is a post with parameters

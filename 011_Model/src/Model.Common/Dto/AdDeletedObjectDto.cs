@@ -1,0 +1,6 @@
+namespace CalmeMex.Model.Common.Dto
+{
+    public class AdDeletedObjectDto : AdObjectDto
+    {
+    }
+}

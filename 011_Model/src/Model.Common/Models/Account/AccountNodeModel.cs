@@ -1,0 +1,9 @@
+namespace CalmeMex.Model.Common.Models.Account
+{
+    /// <summary>
+    /// A node of an organisation's tree of accounts
+    /// </summary>
+    public class AccountNodeModel
+    {
+    }
+}
