@@ -25,6 +25,11 @@ namespace CalmeMex.Model.Common.WebClient
         public HttpStatusCode ResponseStatusCode { get; private set; }
 
         /// <summary>
+        /// The handler that sends the signed requests, for credentials and cookies; none: the framework's default
+        /// </summary>
+        internal HttpClientHandler InnerHandler { get; set; }
+
+        /// <summary>
         /// Orginating server / client 
         /// </summary>
         /// <param name="privateServerUri"></param>
@@ -174,7 +179,9 @@ namespace CalmeMex.Model.Common.WebClient
             {
                 var handler = new HmacDelegatingHandler(requestMessageBaseParameters);
 
-                var client = System.Net.Http.HttpClientFactory.Create(handler); // Pass the message through the message signing process
+                var client = InnerHandler == null
+                    ? System.Net.Http.HttpClientFactory.Create(handler) // Pass the message through the message signing process
+                    : System.Net.Http.HttpClientFactory.Create(InnerHandler, handler);
 
                 client.BaseAddress = _privateServerUri;
                 client.DefaultRequestHeaders.Accept.Clear();

@@ -7,7 +7,7 @@ using System.Web;
 using System.Web.Http;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.V2Api;
-using CalmeMex.Service.Interfaces;
+using CalmeMex.Model.Common.Models.Interfaces;
 
 namespace CalmeMex.Model.Common.WebClient
 {

@@ -5,6 +5,10 @@ namespace CalmeMex.ActiveDirectory.Comet.EitherEnd {
     public enum SupportedFeatures {
         Basics = 0,
         EncryptedPasswords = 0x01,
-        Unlock = 0x02
+        Unlock = 0x02,
+        AdcFeature = 0x04,
+        EnterpriseFeature = 0x08,
+        FullSync = 0x10,
+        Encryption = 0x20
     }
 }
