@@ -54,7 +54,7 @@ namespace CalmeMex.Logging
 				// This line will allow us to write the tracing message below, even though the application's been arranged not to have this level on for normal running.
 	            _fileLogLoggingRule.EnableLoggingForLevel(NLog.LogLevel.Info);
 				// Reload the log configuration.
-				LogManager.Configuration.Reload();
+				LogManager.ReconfigExistingLoggers();
 				l.Info(string.Format("Log level changing to {0}",_logLevel));
 
 				// disable the log rule for every level.
@@ -63,7 +63,7 @@ namespace CalmeMex.Logging
 				// enable higher levels of logging
 				_fileLogLoggingRule.EnableLoggingForLevels(_logLevel, NLog.LogLevel.Error);
 				// reload config for action to take place
-				LogManager.Configuration.Reload();
+				LogManager.ReconfigExistingLoggers();
 		    }
         }
         private static volatile NLog.LogLevel _logLevel;
@@ -167,7 +167,7 @@ namespace CalmeMex.Logging
                 var fileTarget = new FileTarget
                 {
                     Layout = "${longdate} - ${threadid} [${level}] - ${message} - ${logger} ${exception:format=tostring}",
-                    FileName = string.Format("${{specialfolder:CommonApplicationData}}\\CalmeMex Ltd\\{0}\\Log.log", LogFolderName),
+                    FileName = string.Format("${{specialfolder:CommonApplicationData}}/CalmeMex Ltd/{0}/Log.log", LogFolderName),
                     ArchiveFileName = string.Format("${{specialfolder:CommonApplicationData}}/CalmeMex Ltd/{0}/Log.Archive.{{#}}.log", LogFolderName),
                     ArchiveEvery = FileArchivePeriod.Day,
                     ArchiveNumbering = ArchiveNumberingMode.DateAndSequence,
@@ -186,7 +186,7 @@ namespace CalmeMex.Logging
                 {
                     LogManager.Configuration.AddTarget(fileTarget.Name, fileTarget);
                     LogManager.Configuration.LoggingRules.Add(_fileLogLoggingRule);
-                    LogManager.Configuration.Reload();
+                    LogManager.ReconfigExistingLoggers();
                 }
                 catch { } // don't take no for an answer.
             }
@@ -256,7 +256,7 @@ namespace CalmeMex.Logging
                 _eventLogLoggingRule = new LoggingRule("*", NLog.LogLevel.Info, eventLogTarget);
                 LogManager.Configuration.AddTarget("eventlog", eventLogTarget);
                 LogManager.Configuration.LoggingRules.Add(_eventLogLoggingRule);
-                LogManager.Configuration.Reload();
+                LogManager.ReconfigExistingLoggers();
             }
         }
 	    private void DisableEventLog()
@@ -267,7 +267,7 @@ namespace CalmeMex.Logging
                     return;
 
                 LogManager.Configuration.LoggingRules.Remove(_eventLogLoggingRule);
-                LogManager.Configuration.Reload();
+                LogManager.ReconfigExistingLoggers();
                 _eventLogLoggingRule = null;
             }
         }
