@@ -3,7 +3,6 @@ using System.DirectoryServices;
 using System.DirectoryServices.Protocols;
 using CalmeMex.Logging;
 using CalmeMex.Crypto;
-using CalmeMex.ActiveDirectory.Enums;
 using CalmeMex.Model.Common;
 
 namespace CalmeMex.ActiveDirectory

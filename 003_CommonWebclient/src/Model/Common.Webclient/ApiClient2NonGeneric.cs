@@ -3,12 +3,13 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using CalmeMex.Model.Common.V2Api;
+using CalmeMex.Model.Common.WebClient;
 
-namespace CalmeMex.Model.Common.WebClient
+namespace CalmeMex.Model.Common
 {
     /// <summary>
     /// One client for every kind of API response: each call goes through ApiClient2&lt;TReturn&gt; (HMAC signing, offline requests, error responses),
-    /// with Windows credentials when asked for and the cookies of this client
+    /// with Windows credentials when asked for and the cookies of this client. It stands beside IApiClient2, where its callers look for it.
     /// </summary>
     public class ApiClient2 : IApiClient2
     {

@@ -44,7 +44,7 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
 
             try
             {
-                loginParams = DesktopAdFuncs.PrepareAdLogonParameters();
+                loginParams = Authentication.DetermineParameters();
                 if (loginParams == null)
                 {
                     _logonService.UserContext.LoginResult.ResultStatus = -3;

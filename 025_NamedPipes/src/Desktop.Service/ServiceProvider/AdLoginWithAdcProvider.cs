@@ -31,7 +31,7 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
 
             try
             {
-                loginParams = DesktopAdFuncs.PrepareAdLogonParameters();
+                loginParams = Authentication.DetermineParameters();
 
                 // *** Is on Windows? ***
                 if (loginParams == null)

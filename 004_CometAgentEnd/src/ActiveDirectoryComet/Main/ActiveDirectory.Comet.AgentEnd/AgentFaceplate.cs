@@ -39,7 +39,7 @@ namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
 
 
 
-    public sealed class AgentFaceplate : IDisposable
+    public sealed class AgentFaceplate : IDisposable, System.ComponentModel.INotifyPropertyChanged
     {
         // the period between successive attempts to connect
         public static TimeSpan ConnectionInterval { get { return TimeSpan.FromSeconds(30); } }
@@ -55,6 +55,8 @@ namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
         public AgentFaceplate(
             string account,
             string key,
+            Guid adcIdentifier,
+            string adcVersion,
             Uri webAppUri,
             IActiveDirectoryEndpoint activeDirectoryResponder,
             IEncryptionEndpoint encryptionResponder,
@@ -70,6 +72,8 @@ namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
 
             _hubConnection.Headers.Add("Account", account);
             _hubConnection.Headers.Add("Key", key);
+            _hubConnection.Headers.Add("AdcIdentifier", adcIdentifier.ToString());
+            _hubConnection.Headers.Add("AdcVersion", adcVersion);
             _hubConnection.Headers.Add("SupportedFeatures", supportedFeatureString);
 
             _hubConnection.StateChanged += HubConnection_StateChanged;
@@ -186,8 +190,13 @@ namespace CalmeMex.ActiveDirectory.Comet.AgentEnd
 
         public HubConnection HubConnection { get { return _hubConnection; } }
 
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        public bool Connected => _hubConnection.State == Microsoft.AspNet.SignalR.Client.ConnectionState.Connected;
+
         void HubConnection_StateChanged(StateChange o)
         {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Connected)));
             switch (o.NewState)
             {
                 case Microsoft.AspNet.SignalR.Client.ConnectionState.Reconnecting:

@@ -14,6 +14,8 @@ namespace CalmeMex.ActiveDirectory
         SAM_MACHINE_ACCOUNT = 0x30000001,
         SAM_TRUST_ACCOUNT = 0x30000002,
         SAM_APP_BASIC_GROUP = 0x40000000,
-        SAM_APP_QUERY_GROUP = 0x40000001
+        SAM_APP_QUERY_GROUP = 0x40000001,
+        Group = SAM_GROUP_OBJECT,
+        User = SAM_USER_OBJECT
     }
 }
