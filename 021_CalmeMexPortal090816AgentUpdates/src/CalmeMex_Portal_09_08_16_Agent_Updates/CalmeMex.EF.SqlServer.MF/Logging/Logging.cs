@@ -1,6 +1,4 @@
 using System.Data.Entity;
-using CalmeMex.Service.Unity;
-using CalmeMex.Shared.Threading;
 
 namespace CalmeMex.EF.SqlServer.Logging
 {
