@@ -62,7 +62,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         public string WaitProcessFilename { get; set; }
         public bool AppIsSingleInstance { get; set; }
         public List<WhenWindowEntryPoint> WaitingWhenWindows { get; set; } 
-        public string ScriptText => CurrentBookmarkModel.Script;
+        public new string ScriptText => CurrentBookmarkModel?.Script ?? base.ScriptText;
         public nint SelectedControlHandle { get; set; }
         public Rectangle SelectedControlBounds { get; set; }
 

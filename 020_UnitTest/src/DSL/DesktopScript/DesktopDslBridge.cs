@@ -36,6 +36,7 @@ public class DesktopDslBridge : DslBridgeBase {
 		get => base.ExecutionContext as DesktopDslExecutionContext;
 		set => base.ExecutionContext = value;
 	}
+	public DesktopDslBridge() : this(new NullLogger()) { }
 	public DesktopDslBridge(ILogger logger) {
 		_logger = logger;
 		ExecutionContext = new DesktopDslExecutionContext(this, _logger);

@@ -32,7 +32,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWhenWindow([NotNull] DesktopScriptParser.WhenWindowContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>wait_process</c>
@@ -40,7 +40,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWaitProcess([NotNull] DesktopScriptParser.WaitProcessContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>wait</c>
@@ -48,7 +48,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWait([NotNull] DesktopScriptParser.WaitContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>control_select</c>
@@ -56,7 +56,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitControlSelect([NotNull] DesktopScriptParser.ControlSelectContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>launch_url</c>
@@ -64,7 +64,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLaunchUrl([NotNull] DesktopScriptParser.LaunchUrlContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>log_info</c>
@@ -72,7 +72,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLogInfo([NotNull] DesktopScriptParser.LogInfoContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>log_error</c>
@@ -80,7 +80,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLogError([NotNull] DesktopScriptParser.LogErrorContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>interactive_select_bookmark</c>
@@ -88,7 +88,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitInteractiveSelectBookmark([NotNull] DesktopScriptParser.InteractiveSelectBookmarkContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>left_click</c>
@@ -96,7 +96,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLeftClick([NotNull] DesktopScriptParser.LeftClickContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>start_process</c>
@@ -104,7 +104,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStartProcess([NotNull] DesktopScriptParser.StartProcessContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>integer</c>
@@ -112,7 +112,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitInteger([NotNull] DesktopScriptParser.IntegerContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>when_vault_launch</c>
@@ -120,7 +120,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWhenVaultLaunch([NotNull] DesktopScriptParser.WhenVaultLaunchContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>on_error</c>
@@ -128,7 +128,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitOnError([NotNull] DesktopScriptParser.OnErrorContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>bring_to_foreground</c>
@@ -136,7 +136,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBringToForeground([NotNull] DesktopScriptParser.BringToForegroundContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>send_keys</c>
@@ -144,7 +144,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendKeys([NotNull] DesktopScriptParser.SendKeysContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>unselect</c>
@@ -152,7 +152,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitUnSelect([NotNull] DesktopScriptParser.UnSelectContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>select_control</c>
@@ -160,7 +160,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSelectControl([NotNull] DesktopScriptParser.SelectControlContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>save_changes</c>
@@ -168,7 +168,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSaveChanges([NotNull] DesktopScriptParser.SaveChangesContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>select_bookmark</c>
@@ -176,7 +176,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSelectBookmark([NotNull] DesktopScriptParser.SelectBookmarkContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>alert_info</c>
@@ -184,7 +184,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAlertInfo([NotNull] DesktopScriptParser.AlertInfoContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>alert_error</c>
@@ -192,7 +192,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAlertError([NotNull] DesktopScriptParser.AlertErrorContext context);
         /// <summary>
         /// Visit a parse tree produced by the <c>send_text</c>
@@ -200,658 +200,658 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendText([NotNull] DesktopScriptParser.SendTextContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.script"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitScript([NotNull] DesktopScriptParser.ScriptContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.statementBlock"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStatementBlock([NotNull] DesktopScriptParser.StatementBlockContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.statement"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStatement([NotNull] DesktopScriptParser.StatementContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.conditionalStatementBlock"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitConditionalStatementBlock([NotNull] DesktopScriptParser.ConditionalStatementBlockContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.conditionalStatement"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitConditionalStatement([NotNull] DesktopScriptParser.ConditionalStatementContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.onErrorDirective"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitOnErrorDirective([NotNull] DesktopScriptParser.OnErrorDirectiveContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.waitStatement"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWaitStatement([NotNull] DesktopScriptParser.WaitStatementContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.startProcessFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStartProcessFunction([NotNull] DesktopScriptParser.StartProcessFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.singleInstance"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSingleInstance([NotNull] DesktopScriptParser.SingleInstanceContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.morphs"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMorphs([NotNull] DesktopScriptParser.MorphsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.waitProcessFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWaitProcessFunction([NotNull] DesktopScriptParser.WaitProcessFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.secondary"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSecondary([NotNull] DesktopScriptParser.SecondaryContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bringToForegroundFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBringToForegroundFunction([NotNull] DesktopScriptParser.BringToForegroundFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bringToForegroundOptions"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBringToForegroundOptions([NotNull] DesktopScriptParser.BringToForegroundOptionsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.processMatchOptions"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitProcessMatchOptions([NotNull] DesktopScriptParser.ProcessMatchOptionsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.selectBookmarkFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSelectBookmarkFunction([NotNull] DesktopScriptParser.SelectBookmarkFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bookmarkMatchOptions"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBookmarkMatchOptions([NotNull] DesktopScriptParser.BookmarkMatchOptionsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bookmarkControlText"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBookmarkControlText([NotNull] DesktopScriptParser.BookmarkControlTextContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.interactiveSelectBookmarkFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitInteractiveSelectBookmarkFunction([NotNull] DesktopScriptParser.InteractiveSelectBookmarkFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.injectUser"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitInjectUser([NotNull] DesktopScriptParser.InjectUserContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.injectPassword"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitInjectPassword([NotNull] DesktopScriptParser.InjectPasswordContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.selectOnly"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSelectOnly([NotNull] DesktopScriptParser.SelectOnlyContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.restrict"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitRestrict([NotNull] DesktopScriptParser.RestrictContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.restrictTo"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitRestrictTo([NotNull] DesktopScriptParser.RestrictToContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.messsageToUser"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMesssageToUser([NotNull] DesktopScriptParser.MesssageToUserContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.allowBackgroundWindow"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAllowBackgroundWindow([NotNull] DesktopScriptParser.AllowBackgroundWindowContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.launchUrlFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLaunchUrlFunction([NotNull] DesktopScriptParser.LaunchUrlFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.whenVaultLaunchFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWhenVaultLaunchFunction([NotNull] DesktopScriptParser.WhenVaultLaunchFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.whenWindowFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWhenWindowFunction([NotNull] DesktopScriptParser.WhenWindowFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.selectFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSelectFunction([NotNull] DesktopScriptParser.SelectFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.morphedExecutableName"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMorphedExecutableName([NotNull] DesktopScriptParser.MorphedExecutableNameContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.executableName"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitExecutableName([NotNull] DesktopScriptParser.ExecutableNameContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.browserTarget"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBrowserTarget([NotNull] DesktopScriptParser.BrowserTargetContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.commandArgument"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitCommandArgument([NotNull] DesktopScriptParser.CommandArgumentContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.advancedCommandArgument"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAdvancedCommandArgument([NotNull] DesktopScriptParser.AdvancedCommandArgumentContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.startIn"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStartIn([NotNull] DesktopScriptParser.StartInContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.runtimeValueSource"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitRuntimeValueSource([NotNull] DesktopScriptParser.RuntimeValueSourceContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.windowCaption"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWindowCaption([NotNull] DesktopScriptParser.WindowCaptionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.windowSizeConstraints"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWindowSizeConstraints([NotNull] DesktopScriptParser.WindowSizeConstraintsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.windowSizeConstraint"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWindowSizeConstraint([NotNull] DesktopScriptParser.WindowSizeConstraintContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.windowSizeConstraintQualifier"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitWindowSizeConstraintQualifier([NotNull] DesktopScriptParser.WindowSizeConstraintQualifierContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.poll"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitPoll([NotNull] DesktopScriptParser.PollContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.firstTime"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitFirstTime([NotNull] DesktopScriptParser.FirstTimeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.everyTime"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitEveryTime([NotNull] DesktopScriptParser.EveryTimeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.timeoutMilliseconds"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitTimeoutMilliseconds([NotNull] DesktopScriptParser.TimeoutMillisecondsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.controlSelectOptions"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitControlSelectOptions([NotNull] DesktopScriptParser.ControlSelectOptionsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.controlClass"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitControlClass([NotNull] DesktopScriptParser.ControlClassContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.stringMatch"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStringMatch([NotNull] DesktopScriptParser.StringMatchContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.controlContentPattern"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitControlContentPattern([NotNull] DesktopScriptParser.ControlContentPatternContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.index"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitIndex([NotNull] DesktopScriptParser.IndexContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.controlId"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitControlId([NotNull] DesktopScriptParser.ControlIdContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.loggingProcedure"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLoggingProcedure([NotNull] DesktopScriptParser.LoggingProcedureContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.logProcedure"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitLogProcedure([NotNull] DesktopScriptParser.LogProcedureContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.alertProcedure"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAlertProcedure([NotNull] DesktopScriptParser.AlertProcedureContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.alertMessage"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAlertMessage([NotNull] DesktopScriptParser.AlertMessageContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.alertCaption"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAlertCaption([NotNull] DesktopScriptParser.AlertCaptionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.concatenatedStringParameter"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitConcatenatedStringParameter([NotNull] DesktopScriptParser.ConcatenatedStringParameterContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.stringParameter"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStringParameter([NotNull] DesktopScriptParser.StringParameterContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.constant"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitConstant([NotNull] DesktopScriptParser.ConstantContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.unsignedInteger"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitUnsignedInteger([NotNull] DesktopScriptParser.UnsignedIntegerContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.stringConstant"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStringConstant([NotNull] DesktopScriptParser.StringConstantContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.mouseFunctions"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMouseFunctions([NotNull] DesktopScriptParser.MouseFunctionsContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.mouseX"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMouseX([NotNull] DesktopScriptParser.MouseXContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.horizontalMiddle"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitHorizontalMiddle([NotNull] DesktopScriptParser.HorizontalMiddleContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.mouseY"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitMouseY([NotNull] DesktopScriptParser.MouseYContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.verticalMiddle"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitVerticalMiddle([NotNull] DesktopScriptParser.VerticalMiddleContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.sendKeysFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendKeysFunction([NotNull] DesktopScriptParser.SendKeysFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.sendTextFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendTextFunction([NotNull] DesktopScriptParser.SendTextFunctionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.anyWindow"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitAnyWindow([NotNull] DesktopScriptParser.AnyWindowContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.sendKeysParameter"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendKeysParameter([NotNull] DesktopScriptParser.SendKeysParameterContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.sendKeysConstant"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendKeysConstant([NotNull] DesktopScriptParser.SendKeysConstantContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.sendKeysBookmarkAttribute"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSendKeysBookmarkAttribute([NotNull] DesktopScriptParser.SendKeysBookmarkAttributeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bookmarkAttribute"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBookmarkAttribute([NotNull] DesktopScriptParser.BookmarkAttributeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.staticBookmarkAttribute"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitStaticBookmarkAttribute([NotNull] DesktopScriptParser.StaticBookmarkAttributeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.dynamicBookmarkAttribute"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitDynamicBookmarkAttribute([NotNull] DesktopScriptParser.DynamicBookmarkAttributeContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmAppArgument"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmAppArgument([NotNull] DesktopScriptParser.BmAppArgumentContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmAppPath"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmAppPath([NotNull] DesktopScriptParser.BmAppPathContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmUserName"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmUserName([NotNull] DesktopScriptParser.BmUserNameContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmPassword"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmPassword([NotNull] DesktopScriptParser.BmPasswordContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmTitle"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmTitle([NotNull] DesktopScriptParser.BmTitleContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmNotes"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmNotes([NotNull] DesktopScriptParser.BmNotesContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmEnc1"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmEnc1([NotNull] DesktopScriptParser.BmEnc1Context context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmEnc2"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmEnc2([NotNull] DesktopScriptParser.BmEnc2Context context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmTemplateName"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmTemplateName([NotNull] DesktopScriptParser.BmTemplateNameContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmTemplateDescription"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmTemplateDescription([NotNull] DesktopScriptParser.BmTemplateDescriptionContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmNewPassword"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmNewPassword([NotNull] DesktopScriptParser.BmNewPasswordContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.bmOldPassword"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitBmOldPassword([NotNull] DesktopScriptParser.BmOldPasswordContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.modifierCombination"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitModifierCombination([NotNull] DesktopScriptParser.ModifierCombinationContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.charModifier"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitCharModifier([NotNull] DesktopScriptParser.CharModifierContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.plusPrefixChar"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitPlusPrefixChar([NotNull] DesktopScriptParser.PlusPrefixCharContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.plusPrefixCharModifier"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitPlusPrefixCharModifier([NotNull] DesktopScriptParser.PlusPrefixCharModifierContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.knownKey"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitKnownKey([NotNull] DesktopScriptParser.KnownKeyContext context);
         /// <summary>
         /// Visit a parse tree produced by <see cref="DesktopScriptParser.saveChangesFunction"/>.
         /// </summary>
         /// <param name="context">The parse tree.</param>
         /// <return>The visitor result.</return>
-        [Antlr4.Runtime.Misc.NotNull]
+        [return: Antlr4.Runtime.Misc.NotNull]
         Result VisitSaveChangesFunction([NotNull] DesktopScriptParser.SaveChangesFunctionContext context);
     }
 }

@@ -1205,7 +1205,7 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
 
                 optionsFlags |= context.injectUser() == null
                     ? InteractiveSelectBookmarkOptions.None
-                    : InteractiveSelectBookmarkOptions.InjectUser;
+                    : InteractiveSelectBookmarkOptions.InjectUsername;
 
                 if (optionsFlags == InteractiveSelectBookmarkOptions.None)
                 {
