@@ -8,11 +8,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using CalmeMex.ActiveDirectory.Comet.EitherEnd;
-using CalmeMex.ActiveDirectory.Connector.Host.Dispatch;
-using CalmeMex.ActiveDirectory.Connector.Host.Dispatch.Either;
 using CalmeMex.ActiveDirectory.Connector.Host.PersistentData;
 using CalmeMex.ActiveDirectory.Connector.Host.Properties;
-using CalmeMex.ActiveDirectory.Entity;
 using CalmeMex.Crypto;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common;
@@ -27,7 +24,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
     {
         #region Private variables
 
-        private static readonly ILogger _logger = new EnhancedDesktopLogger();
+        private readonly ILogger _logger = new EnhancedDesktopLogger();
         private readonly string _securityToken;
         private readonly string _accountIdentifier;
         private readonly string _apiKey;
@@ -39,8 +36,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
         #region public methods
 
         public EncryptionResponder(string securityToken, string encryptedOrganisationPrivateKey, string accountIdentifier,
-            string apiKey, Uri apiUri)
+            string apiKey, Uri apiUri, ILogger logger = null)
         {
+            if (logger != null) _logger = logger;
             _securityToken = securityToken;
             _accountIdentifier = accountIdentifier;
             _apiKey = apiKey;
@@ -51,8 +49,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             {
                 var correct = Convert.FromBase64String(_securityToken);
                 var base64 = AesHelper.Decrypt(
-                    encryptedString: Convert.FromBase64String(encryptedOrganisationPrivateKey),
-                    key: correct);
+                    encryptedText: Convert.FromBase64String(encryptedOrganisationPrivateKey),
+                    aesKey: correct);
                 var pem = Encoding.UTF8.GetString(Convert.FromBase64String(base64));
                 _organisationPrivateKeyPemProvider = new RsaPemProvider(){ PrivateKeyPEM = pem };
             }
@@ -230,8 +228,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             {
                 var correct = Convert.FromBase64String(_securityToken);
                 var decryptedKey = AesHelper.Decrypt(
-                    encryptedString: Convert.FromBase64String(encryptedPersonKeyKey),
-                    key: correct);
+                    encryptedText: Convert.FromBase64String(encryptedPersonKeyKey),
+                    aesKey: correct);
                 return decryptedKey;
             }
             catch (Exception ex)

@@ -4,19 +4,17 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using calmemex.connector.Helpers;
 using CalmeMex.ActiveDirectory.Comet.AgentEnd;
 using CalmeMex.ActiveDirectory.Comet.EitherEnd;
-using CalmeMex.ActiveDirectory.Connector.Host.Dispatch.Either;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common.Extensions;
 using CalmeMex.Model.Common.Models;
 using SyslogNet.Client;
 using SyslogNet.Client.Serialization;
 using SyslogNet.Client.Transport;
-using SystemHelpers = CalmeMex.ActiveDirectory.Connector.Desktop.Helpers.SystemHelpers;
 using Facility = CalmeMex.Logging.Facility;
 using Severity = CalmeMex.Logging.Severity;
+using TransportType = CalmeMex.Logging.TransportType;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host
 {
@@ -27,7 +25,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
         private const int TcpTimeoutSeconds = 5;
         private static readonly string _processIdString;
         private static readonly string _processName;
-        private static readonly ILogger _logger = new EnhancedDesktopLogger();
+        private readonly ILogger _logger = new EnhancedDesktopLogger();
 
         #endregion
 
@@ -58,8 +56,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 
         #region Public methods
 
-        public SyslogResponder(bool syslogEnabled, string syslogHost, int syslogPort, TransportType syslogTransportType, Facility facility, Severity severity)
+        public SyslogResponder(bool syslogEnabled, string syslogHost, int syslogPort, TransportType syslogTransportType, Facility facility, Severity severity, ILogger logger = null)
         {
+            if (logger != null) _logger = logger;
             _syslogEnabled = syslogEnabled;
             _syslogHost = syslogHost;
             _syslogPort = syslogPort;

@@ -10,6 +10,7 @@ using CalmeMex.Model.Common.V2Api;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 {
+    using Crypto = CalmeMex.ActiveDirectory.Connector.Host.PersistentData.Crypto;
     [RoutePrefix("api/v3/DataSetInstance")]
     public class DataSetInstanceController : AbstractConfiguredController
     {

@@ -14,8 +14,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 
         private readonly string _principalRootContainer;
 
-        public ActiveDirectoryResponder(string domain, string queryRoot, string securityToken, string encryptedOrganisationPrivateKey)
+        public ActiveDirectoryResponder(string domain, string queryRoot, string securityToken, string encryptedOrganisationPrivateKey, Logging.ILogger logger = null)
         {
+            if (logger != null) _logger = logger;
             _domain = domain;
             _principalRootContainer = queryRoot;
 
@@ -29,7 +30,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 
         private readonly RsaPemProvider _organisationPrivateKeyPemProvider = new RsaPemProvider();
 
-        private static readonly Logging.ILogger _logger = new Logging.EnhancedDesktopLogger();
+        private readonly Logging.ILogger _logger = new Logging.EnhancedDesktopLogger();
 
         private static UserPrincipal FindByEmail(PrincipalContext context, String email)
         {
@@ -53,7 +54,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             return result;
         }
 
-        private static UserPrincipal FindUser(PrincipalContext context, string query)
+        private UserPrincipal FindUser(PrincipalContext context, string query)
         {
             UserPrincipal result = null;
 

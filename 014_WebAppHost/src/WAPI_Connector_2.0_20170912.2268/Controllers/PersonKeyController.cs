@@ -11,10 +11,10 @@ using CalmeMex.Logging;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.V2Api;
-using Crypto = CalmeMex.ActiveDirectory.Connector.Host.PersistentData.Crypto;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 {
+    using Crypto = CalmeMex.ActiveDirectory.Connector.Host.PersistentData.Crypto;
     public class PersonKeyController : AbstractConfiguredController
     {
         private static readonly ILogger _logger = new EnhancedDesktopLogger();

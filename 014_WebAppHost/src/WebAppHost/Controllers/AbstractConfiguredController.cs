@@ -1,4 +1,5 @@
 using System;
+using CalmeMex.Logging;
 using System.Web.Http;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
@@ -28,7 +29,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
             string accountDirectoryGuid,
             Uri webAppUri,
             string privateRsaKey,
-            bool localCacheEnabled)
+            bool localCacheEnabled,
+            Uri customDomain,
+            ILogger logger)
         {
             _accountIdentifier = accountIdentifier;
             _apiKey = apiKey;
@@ -41,6 +44,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
             _accountDirectoryGuid = accountDirectoryGuid;
             _privateRsaKey = privateRsaKey;
             _localCacheEnabled = localCacheEnabled;
+            CustomDomain = customDomain;
+            Logger = logger;
         }
 
         protected string AccountIdentifier
@@ -92,6 +97,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
         {
             get { return _privateRsaKey; }
         }
+        protected static Uri CustomDomain { get; private set; }
+        protected static ILogger Logger { get; private set; }
+
         protected bool LocalCacheEnabled
         {
             get { return _localCacheEnabled; }

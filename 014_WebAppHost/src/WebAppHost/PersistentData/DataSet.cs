@@ -6,6 +6,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.PersistentData
 {
     public class DataSet
     {
+        public const int Directory = 96; // the person keys' data set (UserSecureAuthenticationController)
         [DatabaseGenerated(DatabaseGeneratedOption.None)]
         [Key]
         public int DataSetId { get; set; }

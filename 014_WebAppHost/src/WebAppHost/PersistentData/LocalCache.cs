@@ -24,6 +24,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.PersistentData
 
         public DbSet<AccountSettingType> AccountSettingTypes { get; set; }
 
+        public DbSet<AdcSetting> AdcSettings { get; set; }
+
         public DbSet<AvailableSlot> AvailableSlots { get; set; }
 
         public DbSet<CacheState> CacheStates { get; set; }

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 
@@ -11,6 +12,25 @@ namespace CalmeMex.Model.Common.Extensions
         public static void Forget(this Task task)
         {
             task.ConfigureAwait(false); 
+        }
+
+        /// <summary>
+        /// The task itself when it ends within the timeout, else a TimeoutException
+        /// </summary>
+        public static async Task TimeoutAfter(this Task task, TimeSpan timeout)
+        {
+            if (await Task.WhenAny(task, Task.Delay(timeout)).ConfigureAwait(false) != task)
+                throw new TimeoutException();
+            await task.ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// The task's result when it ends within the timeout, else a TimeoutException
+        /// </summary>
+        public static async Task<T> TimeoutAfter<T>(this Task<T> task, TimeSpan timeout)
+        {
+            await ((Task)task).TimeoutAfter(timeout).ConfigureAwait(false);
+            return await task.ConfigureAwait(false);
         }
     }
 }

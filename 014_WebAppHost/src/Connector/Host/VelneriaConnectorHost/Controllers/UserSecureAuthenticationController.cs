@@ -1,8 +1,5 @@
 using CalmeMex.Logging;
-using CalmeMex.Model.Common.Constants;
-using CalmeMex.Model.Common.ET;
 using CalmeMex.Model.Common.Models;
-using CalmeMex.Model.Common.Service;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;
 using System.Linq;
@@ -10,8 +7,6 @@ using CalmeMex.ActiveDirectory.Connector.Host.PersistentData;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using CalmeMex.Model.Common.Enum;
-using CalmeMex.Model.Common.Helpers;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 {

@@ -1,9 +1,6 @@
 using CalmeMex.ActiveDirectory.Connector.Host.PersistentData;
 using CalmeMex.Logging;
-using CalmeMex.Model.Common.Constants;
-using CalmeMex.Model.Common.ET;
 using CalmeMex.Model.Common.Models.Workgroup;
-using CalmeMex.Model.Common.Service;
 using CalmeMex.Model.Common.V2Api;
 using System.Linq;
 using System.Net;
@@ -12,6 +9,7 @@ using System.Web.Http;
 
 namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 {
+    using Crypto = CalmeMex.ActiveDirectory.Connector.Host.PersistentData.Crypto;
     /// <summary>
     /// The controller class for the workgroup functionality.
     /// </summary>
