@@ -3,13 +3,10 @@ using CalmeMex.Crypto;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Bookmarks;
-using CalmeMex.Model.Common.Events;
 using CalmeMex.Model.Common.Exceptions;
 using CalmeMex.Model.Common.Extensions;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.Models.Workgroup;
-using CalmeMex.Model.Common.Requests.Bookmarks;
-using CalmeMex.Model.Common.V1Api;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;
 using System;
@@ -344,7 +341,7 @@ namespace CalmeMex.BookmarksList
 
                 RefreshDomainMatchingRuleIndexedBookmarks();
 
-                IEnumerable<IBookmarkModel> bookmarks = DomainMatchingRuleIndexedBookmarks;
+                IEnumerable<IBookmarkModel> bookmarks = DomainMatchingRuleIndexedBookmarks.Values.SelectMany(o => o);
 
                 Logger.Debug("Setting permissions on all items.");
 

@@ -11,21 +11,19 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using CalmeMex.Crypto;
-using CalmeMex.Data.Events;
+using CalmeMex.BookmarksList.Events;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.Models.Workgroup;
-using CalmeMex.Model.Common.V1Api.ClientBookmarks;
-using CalmeMex.Model.Common.V1Api.ClientWorkgroups;
+using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate;
 using CalmeMex.Model.Common.V3Api;
 using CalmeMex.Model.Common.Models.DataSetInstance;
-using myEVM;
 
-namespace CalmeMex.Data
+namespace CalmeMex.BookmarksList
 {
-    public abstract partial class BookmarksList<DesktopBookmark, WebBookmark> : INotifyPropertyChanged, INotifyCollectionChanged
+    public abstract partial class AbstractBookmarksList<DesktopBookmark, WebBookmark> : INotifyPropertyChanged, INotifyCollectionChanged
         where DesktopBookmark : class, IDesktopBookmarkModel, new()
         where WebBookmark : class, IWebBookmarkModel, new()
     {
@@ -378,7 +376,7 @@ namespace CalmeMex.Data
 
             IEnumerable<IBookmarkModel> replacedItems = itemsToUpdate.Union(new IBookmarkModel[] { itemToReplace });
 
-            if (LiveUpdates && (itemToReplace.DataSetInstanceId != 0) && ((DataSetInstanceRolePermissions)itemToReplace.Permissions).HasFlag(DataSetInstanceRolePermissions.Write))
+            if (LiveUpdates && (itemToReplace.DataSetInstanceId != 0) && ((DataSetInstanceRolePermissions)itemToReplace.Permissions).HasFlag(DataSetInstanceRolePermissions.UpdateDataSetInstance))
             {
                 List<Task<bool>> tasks = new List<Task<bool>>();
                 foreach (IBookmarkModel existingItem in replacedItems)

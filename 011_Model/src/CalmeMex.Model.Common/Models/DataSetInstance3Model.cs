@@ -12,6 +12,31 @@ namespace CalmeMex.Model.Common.Models
             DataElementInstances = new List<DataElementInstanceModel>();
         }
 
+        /// <summary>
+        /// A copy of another instance, with copies of its data element instances and roles
+        /// </summary>
+        public DataSetInstance3Model(DataSetInstance3Model from)
+        {
+            DataSetId = from.DataSetId;
+            DataSetInstanceId = from.DataSetInstanceId;
+            DataSetInstanceTemplateId = from.DataSetInstanceTemplateId;
+            DataSetInstanceStatusId = from.DataSetInstanceStatusId;
+            Disabled = from.Disabled;
+            DataElementInstances = from.DataElementInstances?.ConvertAll(o => new DataElementInstanceModel(o)) ?? new List<DataElementInstanceModel>();
+            DataSetInstanceRole = from.DataSetInstanceRole == null ? null : new DataSetInstanceRoleModel(from.DataSetInstanceRole);
+            AdminDataSetInstanceRole = from.AdminDataSetInstanceRole == null ? null : new DataSetInstanceRoleModel(from.AdminDataSetInstanceRole);
+            OwningPartyId = from.OwningPartyId;
+            OwningPartyName = from.OwningPartyName;
+            EncryptingPartyId = from.EncryptingPartyId;
+            EnforcedAccountAppAccessPolicyId = from.EnforcedAccountAppAccessPolicyId;
+            AccountAppAccessPolicyId = from.AccountAppAccessPolicyId;
+            AccountTemplateGroupCredentialId = from.AccountTemplateGroupCredentialId;
+            IsDecrypted = from.IsDecrypted;
+            LockedByTemporalAvailabilities = from.LockedByTemporalAvailabilities;
+            InitiallyLockedByTemporalAvailabilities = from.InitiallyLockedByTemporalAvailabilities;
+            LockedByAccountAppAccessPolicy = from.LockedByAccountAppAccessPolicy;
+        }
+
         public int DataSetId { get; set; }
         public int DataSetInstanceId { get; set; }
         public int? DataSetInstanceTemplateId { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CalmeMex.Model.Common.Bookmarks;
 
 namespace CalmeMex.Data.Events
 {

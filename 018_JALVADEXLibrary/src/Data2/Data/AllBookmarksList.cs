@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CalmeMex.Data.Events;
+using CalmeMex.BookmarksList.Events;
 using CalmeMex.Model.Common;
 using CalmeMex.Logging;
-using CalmeMex.Model.Common.V2Api;
+using CalmeMex.Model.Common.Bookmarks;
 
-namespace CalmeMex.Data
+namespace CalmeMex.BookmarksList
 {
-	public class AllBookmarksList<DesktopBookmark, WebBookmark> : BookmarksList<DesktopBookmark, WebBookmark>, IReadOnlyList<IBookmarkModel> 
+	public class AllBookmarksList<DesktopBookmark, WebBookmark> : AbstractBookmarksList<DesktopBookmark, WebBookmark>, IReadOnlyList<IBookmarkModel> 
         where DesktopBookmark: class, IDesktopBookmarkModel, new()
         where WebBookmark: class, IWebBookmarkModel, new()
 	{

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using CalmeMex.Crypto;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common;
+using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.Models.DataSetInstance;
 using CalmeMex.Model.Common.Models.SAML;
@@ -17,9 +18,9 @@ using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate;
 using CalmeMex.Model.Common.V3Api;
 
-namespace CalmeMex.Data
+namespace CalmeMex.BookmarksList
 {
-    public abstract partial class BookmarksList<DesktopBookmark, WebBookmark> :
+    public abstract partial class AbstractBookmarksList<DesktopBookmark, WebBookmark> :
         INotifyPropertyChanged, INotifyCollectionChanged
         where DesktopBookmark : class, IDesktopBookmarkModel, new()
         where WebBookmark : class, IWebBookmarkModel, new()
@@ -257,7 +258,7 @@ namespace CalmeMex.Data
                     {
                         var affectedDataSetInstance =
                             dataSetInstances.FirstOrDefault(o =>
-                                o.DataSetInstanceId == dataSetInstanceId && o.DataSetInstanceRole.RoleId == roleId);
+                                o.DataSetInstanceId == dataSetInstanceId && o.DataSetInstanceRole.DataSetInstanceRoleId == roleId);
 
                         if (affectedDataSetInstance != null)
                         {
@@ -271,7 +272,7 @@ namespace CalmeMex.Data
             {
                 var affectedDataSetInstance =
                     dataSetInstances.FirstOrDefault(o =>
-                        o.DataSetInstanceId == dataSetInstanceId && o.DataSetInstanceRole.RoleId == roleId);
+                        o.DataSetInstanceId == dataSetInstanceId && o.DataSetInstanceRole.DataSetInstanceRoleId == roleId);
 
                 if (affectedDataSetInstance != null)
                 {

@@ -5,11 +5,11 @@ namespace CalmeMex.BookmarksList.Events
 {
     public class DataSetInstanceSharedEventArgs : EventArgs
     {
-        public DataSetInstanceSharedEventArgs(NotifyDataSetInstanceSharedParameters parameters)
+        public DataSetInstanceSharedEventArgs(NotifyDataSetInstanceRoleUpdatedParameters parameters)
         {
             Parameters = parameters;
         }
 
-        public NotifyDataSetInstanceSharedParameters Parameters { get; private set; }
+        public NotifyDataSetInstanceRoleUpdatedParameters Parameters { get; private set; }
     }
 }

@@ -119,7 +119,7 @@ namespace CalmeMex.BookmarksList.Events
                     DataSetInstanceRoleAwaitingRsaDecryption?.Invoke(this, new DataSetInstanceEventArgs(dataSetInstanceId, encryptingPartyId));
                 }));
             _hubSubscriptions.Add(Proxy.On("NotifyDataSetInstanceRoleUpdated",
-                (NotifyDataSetInstanceSharedParameters updatedRoleToNotify) =>
+                (NotifyDataSetInstanceRoleUpdatedParameters updatedRoleToNotify) =>
                 {
                     DataSetInstanceRoleUpdated?.Invoke(this, new DataSetInstanceSharedEventArgs(updatedRoleToNotify));
                 }));

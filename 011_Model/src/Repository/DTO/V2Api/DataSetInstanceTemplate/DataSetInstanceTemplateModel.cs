@@ -24,6 +24,7 @@ namespace CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate
         public int TemplateStatusId { get; set; }
 
         public string DomainName { get; set; }
+        public string DomainMatchingRule { get; set; }
         public List<TemplateChildActionModel> TemplateChildActions { get; set; }
         public List<TemplateElementInstanceModel> TemplateElementInstances { get; set; }
 
