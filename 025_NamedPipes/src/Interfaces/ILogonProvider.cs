@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using CalmeMex.Desktop.Service.HttpApiV3;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;
 

@@ -9,14 +9,13 @@ using CalmeMex.Desktop.Service.Interfaces;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.V2Api;
-using CalmeMex.Model.Common.V2Api.Dto;
 using CalmeMex.Model.Common.V3Api;
 using CalmeMex.Model.Common.V3Api.Payloads;
 using CalmeMex.Model.Common.WebClient;
 
 namespace CalmeMex.Desktop.Service.ServiceProvider
 {
-    public class AdLoginWithAdcProvider : ProviderBase, ILogonProvider
+    public partial class AdLoginWithAdcProvider : ProviderBase, ILogonProvider
     {
         private LogonService _logonService;
         private static readonly EnhancedDesktopLogger _logger = new EnhancedDesktopLogger();

@@ -55,7 +55,7 @@ namespace CalmeMex.Desktop.Service
                 throw new ArgumentNullException("A logon provider needs to be set");
             }
 
-            if (this.UserContext.LogonType != AdDesktopLogonType.Type3)
+            if (this.UserContext.LogonType != AdDesktopLogonType.Desktop3)
             {
                 throw new ApplicationException("This version of the DTC only supports desktop type 3 logins");
             }

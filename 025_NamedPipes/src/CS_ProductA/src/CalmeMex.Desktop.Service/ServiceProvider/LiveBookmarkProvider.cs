@@ -13,7 +13,7 @@ using CalmeMex.Model.Common.V2Api.Audit;
 
 namespace CalmeMex.Desktop.Service.ServiceProvider
 {
-    internal class LiveBookmarkProvider : IBookmarkProvider
+    internal partial class LiveBookmarkProvider : IBookmarkProvider
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
