@@ -1,4 +1,5 @@
-// Stand-in for System.DirectoryServices.Protocols (Mono's throws NotImplementedException): an LDAP attribute, its name and its raw values.
+// Stand-in for System.DirectoryServices.Protocols (Mono's throws NotImplementedException): DirectoryAttribute (an LDAP attribute, its name
+// and its raw values), SearchResultAttributeCollection and SearchResultEntry.
 using System.Collections;
 using System.Text;
 
@@ -43,6 +44,8 @@ namespace System.DirectoryServices.Protocols
         public ICollection Values => Dictionary.Values;
 
         internal void Add(DirectoryAttribute attribute) => Dictionary.Add(attribute.Name.ToLowerInvariant(), attribute);
+
+        internal bool Contains(string name) => Dictionary.Contains(name.ToLowerInvariant());
     }
 
     /// <summary>

@@ -15,11 +15,15 @@
 using System.Collections.Generic;
 using System.Configuration;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using Novell.Directory.Ldap;
 
 [assembly: AssemblyVersion("4.0.1.0")]
+// the Protocols and AccountManagement stand-ins reach the server through these helpers and settings
+[assembly: InternalsVisibleTo("System.DirectoryServices.Protocols")]
+[assembly: InternalsVisibleTo("System.DirectoryServices.AccountManagement")]
 
 namespace System.DirectoryServices
 {
@@ -71,14 +75,39 @@ namespace System.DirectoryServices
             dn = dn.Replace("\\/", "/");
         }
 
-        internal static LdapConnection Open(string server, string username, string password)
+        /// <summary>
+        /// The server to connect to for a server name (null: the default; the domain's own name: the default)
+        /// </summary>
+        internal static string Server(string server)
         {
             string domain = Setting("Domain");
             if (server == null || (domain != null && (server.Equals(domain, StringComparison.OrdinalIgnoreCase)
                                                       || server.Equals(domain.Split('.')[0], StringComparison.OrdinalIgnoreCase))))
                 server = Setting("Server") ?? server;
+            return server;
+        }
+
+        internal static LdapConnection Open(string server, string username, string password)
+        {
+            server = Server(server);
             if (server == null)
                 throw new DirectoryServicesCOMException("The specified domain either does not exist or could not be contacted.", unchecked((int)0x8007054B), null);
+            try
+            {
+                return Connect(server, username, password);
+            }
+            catch (LdapException e)
+            {
+                throw Error(e);
+            }
+        }
+
+        /// <summary>
+        /// A connection to server (host[:port], as Server gives it) bound as username (null: the settings' account; "": anonymous);
+        /// failures are Novell's LdapException
+        /// </summary>
+        internal static LdapConnection Connect(string server, string username, string password)
+        {
             if (username == null)
             {
                 username = Setting("Username");
@@ -103,10 +132,10 @@ namespace System.DirectoryServices
                 }
                 return connection;
             }
-            catch (LdapException e)
+            catch (LdapException)
             {
                 Close(connection);
-                throw Error(e);
+                throw;
             }
         }
 
@@ -119,7 +148,7 @@ namespace System.DirectoryServices
             throw new LdapException("Invalid Credentials", LdapException.INVALID_CREDENTIALS, null);
         }
 
-        private static string EscapeFilterValue(string value)
+        internal static string EscapeFilterValue(string value)
         {
             var escaped = new StringBuilder();
             foreach (char c in value)
@@ -258,14 +287,14 @@ namespace System.DirectoryServices
             return length;
         }
 
-        private static sbyte[] Signed(byte[] bytes)
+        internal static sbyte[] Signed(byte[] bytes)
         {
             var signed = new sbyte[bytes.Length];
             Buffer.BlockCopy(bytes, 0, signed, 0, bytes.Length);
             return signed;
         }
 
-        private static byte[] Bytes(sbyte[] signed)
+        internal static byte[] Bytes(sbyte[] signed)
         {
             var bytes = new byte[signed.Length];
             Buffer.BlockCopy(signed, 0, bytes, 0, signed.Length);

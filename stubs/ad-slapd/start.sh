@@ -3,6 +3,8 @@
 # DC=corp,DC=calmemex,DC=test from seed.ldif under the AD-like schema in ad.schema. The administrator is
 # CN=admin,DC=corp,DC=calmemex,DC=test with the password AD_STANDIN_ADMIN_PASSWORD (admin-pass unless set).
 # Run it again to start over from the seed. Needs the Debian packages slapd and ldap-utils.
+# Members of Domain Admins (the connector's service account svc-adc) may write every entry, as on a domain controller (password
+# resets, unlocks), though not read passwords. AD's change notification is offered as syncprov's syncrepl refreshAndPersist (the Protocols stand-in maps it).
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 port=${AD_STANDIN_PORT:-3389}
@@ -20,13 +22,16 @@ include $here/ad.schema
 pidfile $dir/slapd.pid
 modulepath /usr/lib/ldap
 moduleload back_mdb
+moduleload syncprov
 database mdb
 suffix "$suffix"
 rootdn "CN=admin,$suffix"
 rootpw ${AD_STANDIN_ADMIN_PASSWORD:-admin-pass}
 directory $dir/db
-access to attrs=userPassword by self write by anonymous auth by * none
-access to * by self write by * read
+index objectClass,entryCSN,entryUUID eq
+access to attrs=userPassword by self write by group/group/member.exact="CN=Domain Admins,OU=Groups,$suffix" =w by anonymous auth by * none
+access to * by self write by group/group/member.exact="CN=Domain Admins,OU=Groups,$suffix" write by * read
+overlay syncprov
 CONF
 slapadd -q -f "$dir/slapd.conf" -l "$here/seed.ldif"
 slapd -f "$dir/slapd.conf" -h "ldap://127.0.0.1:$port/"
