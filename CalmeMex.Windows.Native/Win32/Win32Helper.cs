@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace CalmeMex.Windows.Native.Win32
 {
-    public static class Win32Helper
+    public static partial class Win32Helper
     {
         private static readonly Guid LocalAppDataLow = new Guid("A520A1A4-1780-4FF6-BD18-167343C5AF16");
 

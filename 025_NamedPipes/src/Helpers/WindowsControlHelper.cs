@@ -32,7 +32,7 @@ namespace CalmeMex.Desktop.Service.Helpers
 				_logger.Trace($"RealClassName: {realClassName}");
 
 				WindowControlClass controlClass = WindowControlClassHelper.FromRealClassName(realClassName);
-				if (controlClass == WindowControlClass.Unknown && controlSelectOptions.ControlClass == WindowControlClass.Custom)
+				if (controlClass == WindowControlClass.NONE && controlSelectOptions.ControlClass == WindowControlClass.Custom)
 				{
 					if (realClassName == controlSelectOptions.CustomControlClass)
 					{
@@ -111,10 +111,10 @@ namespace CalmeMex.Desktop.Service.Helpers
 
 				var metadata = new WindowsControlMetadata
 				{
-					ControlClass = controlClass == WindowControlClass.Unknown ? realClassName : controlClass.ToString(),
+					ControlClass = controlClass == WindowControlClass.NONE ? realClassName : controlClass.ToString(),
 					Index = index,
 					Text = text,
-					Supported = controlClass != WindowControlClass.Unknown
+					Supported = controlClass != WindowControlClass.NONE
 				};
 				controls.Add(metadata);
 			}

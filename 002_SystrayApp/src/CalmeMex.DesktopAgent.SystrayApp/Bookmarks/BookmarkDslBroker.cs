@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Rectangle = System.Drawing.Rectangle;
+using Win32 = CalmeMex.Windows.Native.Win32;
 
 namespace CalmeMex.DesktopAgent.SystrayApp.Bookmarks
 {

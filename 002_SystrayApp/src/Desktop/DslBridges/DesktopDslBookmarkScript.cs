@@ -304,7 +304,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
                 return false;
             }
 
-            if (entryPoint.ControlSelectOptions.ControlClass == WindowControlClass.Any)
+            if (entryPoint.ControlSelectOptions.ControlClass == WindowControlClass.NONE)
             {
                 return true;
             }
@@ -399,23 +399,23 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
                         _logger.Trace($"BringToForeground Auto used method {methodUsed} with result {result}.");
                         break;
 
-                    case BringToForegroundOption.AutoApplicationSwitch:
+                    case BringToForegroundOption.Switch:
                         result = Win32Helper.SetWindowAsForegroundAndWaitSwitch(options.Process.MainWindowHandle, options.TimeoutMs);
                         break;
 
-                    case BringToForegroundOption.ThreadAttachTopMost:
+                    case BringToForegroundOption.ThreadLink:
                         result = Win32Helper.SetWindowAsForegroundAndWaitThreadLinked(options.Process.MainWindowHandle, options.TimeoutMs);
                         break;
 
-                    case BringToForegroundOption.AltTabBestEffort:
+                    case BringToForegroundOption.AltTab:
                         result = Win32Helper.SetWindowAsForegroundAndWaitAltTab(options.Process.MainWindowHandle, options.TimeoutMs);
                         break;
 
-                    case BringToForegroundOption.ShowWindowRestoreBestEffort:
+                    case BringToForegroundOption.MinRest:
                         result = Win32Helper.SetWindowAsForegroundAndWaitShowWindow(options.Process.MainWindowHandle, options.TimeoutMs);
                         break;
 
-                    case BringToForegroundOption.VaultHotkeyWindowShow:
+                    case BringToForegroundOption.Restore:
                         result = Win32Helper.SetWindowAsForegroundAndWaitHotkeyRestore(options.Process.MainWindowHandle, options.TimeoutMs);
                         break;
                 }
@@ -798,25 +798,25 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
                 string fieldToMatch;
                 switch (bookmarkMatchOptions.Attribute)
                 {
-                    case BookmarkAttribute.Args:
+                    case BookmarkAttribute.bmAppArgument:
                         fieldToMatch = bookmark.CommandLineArguments;
                         break;
-                    case BookmarkAttribute.Arg1:
+                    case BookmarkAttribute.bmAppPath:
                         fieldToMatch = bookmark.PathToApp;
                         break;
-                    case BookmarkAttribute.Configurable1:
+                    case BookmarkAttribute.bmEnc1:
                         fieldToMatch = bookmark.ExtraEncrypted1;
                         break;
-                    case BookmarkAttribute.Configurable2:
+                    case BookmarkAttribute.bmEnc2:
                         fieldToMatch = bookmark.ExtraEncrypted2;
                         break;
-                    case BookmarkAttribute.Description:
+                    case BookmarkAttribute.bmNotes:
                         fieldToMatch = bookmark.Notes;
                         break;
-                    case BookmarkAttribute.Name:
+                    case BookmarkAttribute.bmTitle:
                         fieldToMatch = bookmark.Title;
                         break;
-                    case BookmarkAttribute.Username:
+                    case BookmarkAttribute.bmUserName:
                         fieldToMatch = bookmark.Username;
                         break;
                     default:

@@ -12,7 +12,6 @@ using Quartz.Impl;
 using Quartz;
 using CalmeMex.DesktopAgent.SystrayApp.Configuration;
 using CalmeMex.DesktopAgent.SystrayApp.Jobs;
-using CalmeMex.DesktopAgent.SystrayApp.Jobs.Messages;
 
 namespace CalmeMex.DesktopAgent.SystrayApp
 {

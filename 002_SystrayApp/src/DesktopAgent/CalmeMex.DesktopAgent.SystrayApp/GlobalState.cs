@@ -7,6 +7,7 @@ using CalmeMex.DesktopAgent.SystrayApp.DesktopDsl;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Model.Common.DesktopClient;
+using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;
 using CalmeMex.Model.Common.V3Api.Authentication;
 using CalmeMex.Windows.Native;

@@ -24,7 +24,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl {
             _logger.Trace("Starting Desktop DSL thread");
             using ManualResetEventSlim startEvent = new ManualResetEventSlim();
             var scriptContext = new ExecutingScriptThreadContext(startEvent);
-            _ = scriptContext.AddOrUpdateBookmark(executingBookmarkModel);
+            scriptContext.AddOrUpdateBookmark(executingBookmarkModel);
             scriptContext.Terminating += ScriptContext_Terminating;
 
             scriptContext.ExecutingDslScript.ExecutionContext.ScriptProcess = executingBookmarkModel.ExecutingProcess;

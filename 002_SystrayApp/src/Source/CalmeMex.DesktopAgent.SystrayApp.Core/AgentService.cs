@@ -15,6 +15,8 @@ using CalmeMex.DesktopAgent.SystrayApp.Controls;
 using CalmeMex.DesktopAgent.SystrayApp.Bookmarks;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.DesktopClient;
+using V2Api = CalmeMex.Model.Common.V2Api;
+using V3Api = CalmeMex.Model.Common.V3Api;
 namespace CalmeMex.DesktopAgent.SystrayApp;
 
 public class AgentService : ApplicationContext

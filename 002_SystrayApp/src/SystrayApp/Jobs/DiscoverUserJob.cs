@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using CalmeMex.Model.Common.Dto;
+using CalmeMex.ActiveDirectory.Dto;
 using CalmeMex.Windows.Native;
 using Quartz;
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.DesktopClient;
-using CalmeMex.Model.Common.Dto;
+using CalmeMex.ActiveDirectory.Dto;
 using CalmeMex.Model.Common.Extensions;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V3Api;

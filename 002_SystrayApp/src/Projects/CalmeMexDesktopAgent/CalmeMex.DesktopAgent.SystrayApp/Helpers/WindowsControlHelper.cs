@@ -40,7 +40,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Helpers
 
                 var supportedClassType = WindowControlClassHelper.FromRealClassName(realClassName);
 
-                if (supportedClassType == WindowControlClass.Unsupported &&
+                if (supportedClassType == WindowControlClass.NONE &&
                     controlSelectOptions.ControlClass == WindowControlClass.Custom)
                 {
                     if (realClassName == controlSelectOptions.CustomControlClass)
@@ -131,12 +131,12 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Helpers
 
                 var controlMetadata = new WindowsControlMetadata
                 {
-                    ControlClass = supportedClassType == WindowControlClass.Unsupported
+                    ControlClass = supportedClassType == WindowControlClass.NONE
                         ? realClassName
                         : supportedClassType.ToString(),
                     Index = controlIndex,
                     Text = text,
-                    Supported = supportedClassType != WindowControlClass.Unsupported
+                    Supported = supportedClassType != WindowControlClass.NONE
                 };
 
                 outputSet.Add(controlMetadata);
