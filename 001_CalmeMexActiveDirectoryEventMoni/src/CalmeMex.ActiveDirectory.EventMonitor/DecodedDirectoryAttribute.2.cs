@@ -51,7 +51,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor
                     }
                 }
             }
-            DecodedValue = String.Join(";", returnValues);
+            DecodedValue = returnValues;
         }
         /// <summary>
         /// The attribute name.
@@ -61,7 +61,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor
         /// <summary>
         /// The attribute value, decoded into a string. 
         /// </summary>
-        public string DecodedValue { get; private set; }
+        public List<string> DecodedValue { get; private set; }
 
         /// <summary>
         /// The encoded value as returned from the .net interface.

@@ -120,7 +120,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                                 {
                                     if (userPrincipal.GetUnderlyingObject() is DirectoryEntry)
                                     {
-                                        User userToAdd = null;
+                                        User userToAdd = BuildUserFromActiveDirectory((DirectoryEntry)userPrincipal.GetUnderlyingObject(), (UserPrincipal)userPrincipal, new List<ActiveDirectoryFilter>());
                                         if (userToAdd.UPN != null && userToAdd.UserName != null)
                                         {
                                             userBag.Add(userToAdd);

@@ -1,7 +1,7 @@
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
 using System.Reflection;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using CalmeMex.Data.Common;
 using CalmeMex.ActiveDirectory.EventMonitor.Model;
 using NLog;

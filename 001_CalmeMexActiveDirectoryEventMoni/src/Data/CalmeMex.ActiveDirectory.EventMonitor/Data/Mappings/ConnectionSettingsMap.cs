@@ -8,7 +8,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Data.Mappings
     {
         public ConnectionSettingsMap()
         {
-
+            HasKey(x => x.ConnectionSettingsId);
         }
     }
 }

@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.DirectoryServices.Protocols;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Principal;
+using System.Text;
+using CalmeMex.ActiveDirectory.EventMonitor.Business;
+using CalmeMex.ActiveDirectory.EventMonitor.Model;
+using CalmeMex.ActiveDirectory.EventMonitor.Model.EventArgs;
+using NUnit.Framework;
+using N = Novell.Directory.Ldap;
+
+namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
+{
+    /// <summary>
+    /// 001's change notification (ChangeMonitor), event interpretation (EventInterpreterService, with doubles for the database services)
+    /// and filter validation (ActiveDirectoryService) against the AD stand-in (stubs/ad-slapd, started here on a free port), which the
+    /// System.DirectoryServices stand-ins find through their settings (DIRECTORYSERVICES_*). The tests write to it as its administrator.
+    /// </summary>
+    [NonParallelizable]
+    public class EventMonitorTests
+    {
+        private const string Domain = "corp.calmemex.test";
+        private const string Root = "DC=corp,DC=calmemex,DC=test";
+        private const string StaffDn = "OU=Staff," + Root;
+        private const string StaffAllDn = "CN=Staff All,OU=Groups," + Root;
+        private const string BobDn = "CN=Bob Baker,OU=Sales,OU=Staff," + Root;
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+        private static readonly string[] Settings = { "DIRECTORYSERVICES_SERVER", "DIRECTORYSERVICES_DOMAIN", "DIRECTORYSERVICES_USERNAME", "DIRECTORYSERVICES_PASSWORD" };
+
+        private readonly Dictionary<string, string> _savedSettings = new Dictionary<string, string>();
+        private string _standInDir;
+        private int _port;
+        private Dictionary<string, Dictionary<string, string>> _seed;
+
+        // the domain and the account the monitor reads it with (the connector's service account)
+        private readonly DomainConnectionSettings _settings = new DomainConnectionSettings
+        {
+            Server = Domain,
+            Domain = Domain,
+            Username = "svc-adc@" + Domain,
+            Password = "Service-Pass1"
+        };
+
+        [OneTimeSetUp]
+        public void StartStandIn()
+        {
+            string repository = TestContext.CurrentContext.TestDirectory;
+            while (!File.Exists(Path.Combine(repository, "stubs", "ad-slapd", "start.sh")))
+                repository = Path.GetDirectoryName(repository) ?? throw new InvalidOperationException("stubs/ad-slapd not found");
+            _seed = ReadSeed(Path.Combine(repository, "stubs", "ad-slapd", "seed.ldif"));
+
+            string output = "";
+            for (int attempt = 0; attempt < 3 && _port == 0; attempt++) // another process may take the free port first
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                _standInDir = Path.Combine(Path.GetTempPath(), "calmemex-ad-" + Guid.NewGuid().ToString("N"));
+
+                var start = new ProcessStartInfo("bash", Path.Combine(repository, "stubs", "ad-slapd", "start.sh"))
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                };
+                start.EnvironmentVariables["AD_STANDIN_PORT"] = freePort.ToString();
+                start.EnvironmentVariables["AD_STANDIN_DIR"] = _standInDir;
+                start.EnvironmentVariables["PATH"] = Environment.GetEnvironmentVariable("PATH") + ":/usr/sbin:/sbin";
+                using (Process process = Process.Start(start))
+                {
+                    output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                    if (process.WaitForExit(60000) && process.ExitCode == 0)
+                        _port = freePort;
+                }
+                if (_port == 0)
+                    StopSlapd();
+            }
+            Assert.AreNotEqual(0, _port, "stubs/ad-slapd/start.sh: " + output);
+
+            foreach (string setting in Settings)
+                _savedSettings[setting] = Environment.GetEnvironmentVariable(setting);
+            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", "127.0.0.1:" + _port);
+            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_DOMAIN", Domain);
+            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_USERNAME", _settings.Username);
+            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_PASSWORD", _settings.Password);
+        }
+
+        [OneTimeTearDown]
+        public void StopStandIn()
+        {
+            foreach (KeyValuePair<string, string> setting in _savedSettings)
+                Environment.SetEnvironmentVariable(setting.Key, setting.Value);
+            StopSlapd();
+        }
+
+        private void StopSlapd()
+        {
+            string pidFile = Path.Combine(_standInDir ?? "", "slapd.pid");
+            if (File.Exists(pidFile) && Process.GetProcesses().Any(p => p.Id == int.Parse(File.ReadAllText(pidFile).Trim())))
+            {
+                using (Process slapd = Process.GetProcessById(int.Parse(File.ReadAllText(pidFile).Trim())))
+                {
+                    slapd.Kill();
+                    slapd.WaitForExit(10000);
+                }
+            }
+            if (_standInDir != null && Directory.Exists(_standInDir))
+                Directory.Delete(_standInDir, true);
+        }
+
+        [Test]
+        public void ChangeMonitorRaisesObjectChangedWhenAnEntryIsAdded()
+        {
+            string name = "Project " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string dn = $"CN={name},OU=Groups,{Root}";
+            Guid guid = Guid.NewGuid();
+
+            using (var watch = new Watch(_settings, this))
+            {
+                Write(c => c.Add(new N.LdapEntry(dn, Attributes(
+                    ("objectClass", new object[] { "top", "group", "adObject" }), ("cn", name), ("sAMAccountName", name),
+                    ("groupType", "-2147483646"), ("sAMAccountType", "268435456"), ("distinguishedName", dn), ("name", name),
+                    ("objectGUID", guid.ToByteArray()), ("objectCategory", "group"), ("uSNCreated", "3000"), ("uSNChanged", "3000")))));
+
+                SearchResultEntry added = watch.Next(e => Same(e.DistinguishedName, dn));
+                Dictionary<string, DirectoryAttribute> attributes = added.Attributes.Values.Cast<DirectoryAttribute>().ToDictionary(a => a.Name, StringComparer.OrdinalIgnoreCase);
+                Assert.AreEqual(guid, new Guid((byte[])attributes["objectGUID"].Cast<object>().Single()));
+                CollectionAssert.Contains(attributes["objectClass"].Cast<byte[]>().Select(Encoding.UTF8.GetString).ToList(), "group");
+                Assert.IsFalse(attributes.ContainsKey("isDeleted"));
+            }
+        }
+
+        [Test]
+        public void InterpreterTurnsAChangedGroupIntoWorkgroupModifiedEvent()
+        {
+            var modified = new BlockingCollection<Workgroup>();
+            using (var watch = new Watch(_settings, this))
+            {
+                EventInterpreterService interpreter = Interpreter(watch, new OrganizationalUnitServiceDouble());
+                interpreter.WorkgroupModifiedEvent += (s, e) => modified.Add(e.Workgroup);
+
+                Write(c => c.Modify(StaffAllDn, new N.LdapModification(N.LdapModification.ADD, new N.LdapAttribute("member", BobDn))));
+
+                Workgroup workgroup = Next(modified, w => Same(w.DistinguishedName, StaffAllDn), watch);
+                Assert.AreEqual("Staff All", workgroup.WorkgroupName);
+                Assert.AreEqual(SeededGuid(StaffAllDn), workgroup.Guid);
+                Assert.AreEqual(new SecurityIdentifier(Convert.FromBase64String(_seed[StaffAllDn]["objectSid"]), 0).Value, workgroup.SID);
+                CollectionAssert.AreEquivalent(
+                    new[] { SeededGuid("CN=Alice Archer,OU=Staff," + Root).ToString(), SeededGuid(BobDn).ToString() }, workgroup.UserMemberGuids);
+                CollectionAssert.AreEquivalent(new[] { SeededGuid("CN=Sales Team,OU=Groups," + Root).ToString() }, workgroup.GroupMemberGuids);
+                watch.AssertNoErrors();
+            }
+        }
+
+        [Test]
+        public void InterpreterTurnsANewOrganizationalUnitIntoOrganizationalUnitAddedEvent()
+        {
+            string name = "Projects " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // at the top of the domain: the stand-in gives DN values written over LDAP as "ou=…,dc=…", and ActiveDirectoryService finds
+            // the parent of an OU by its "OU=" (as AD writes it), so an OU added inside another would not find its parent here
+            string dn = $"OU={name},{Root}";
+            Guid guid = Guid.NewGuid();
+            // the OUs the monitor's database holds
+            var staff = new OrganizationalUnit { Name = "Staff", DistinguishedName = StaffDn, Guid = SeededGuid(StaffDn) };
+            var groups = new OrganizationalUnit { Name = "Groups", DistinguishedName = "OU=Groups," + Root, Guid = SeededGuid("OU=Groups," + Root) };
+
+            var added = new BlockingCollection<OrganizationalUnit>();
+            using (var watch = new Watch(_settings, this))
+            {
+                EventInterpreterService interpreter = Interpreter(watch, new OrganizationalUnitServiceDouble(staff, groups));
+                interpreter.OrganizationalUnitAddedEvent += (s, e) => added.Add(e.AddedOrganizationalUnit);
+
+                // a new OU as AD writes it: its uSNChanged is its uSNCreated (the stand-in keeps no update sequence numbers)
+                Write(c => c.Add(new N.LdapEntry(dn, Attributes(
+                    ("objectClass", new object[] { "top", "organizationalUnit", "adObject" }), ("ou", name), ("distinguishedName", dn),
+                    ("name", name), ("objectGUID", guid.ToByteArray()), ("objectCategory", "organizationalUnit"),
+                    ("uSNCreated", "3100"), ("uSNChanged", "3100")))));
+
+                OrganizationalUnit organizationalUnit = Next(added, o => Same(o.DistinguishedName, dn), watch);
+                Assert.AreEqual(name, organizationalUnit.Name);
+                Assert.AreEqual(guid, organizationalUnit.Guid);
+                Assert.IsNull(organizationalUnit.Owner);
+                CollectionAssert.IsEmpty(staff.Children.Concat(groups.Children));
+                watch.AssertNoErrors();
+            }
+        }
+
+        [Test]
+        public void ValidateActiveDirectoryQueryCountsTheFiltersHits()
+        {
+            int users = _seed.Values.Count(e => e["objectClass"].Split(',').Contains("user"));
+            var service = new ActiveDirectoryService();
+
+            var byClass = new ActiveDirectoryFilter { FilterExpression = "(objectClass=user)", IsInclusive = true };
+            service.ValidateActiveDirectoryQuery(byClass, _settings);
+            Assert.IsTrue(byClass.IsValid, byClass.ValidationResult);
+            Assert.AreEqual($"Query will return {users} objects", byClass.ValidationResult);
+
+            var paged = new ActiveDirectoryFilter { FilterExpression = "(sAMAccountType=805306368)", IsInclusive = true };
+            service.ValidateActiveDirectoryQuery(paged, _settings, 2);
+            Assert.IsTrue(paged.IsValid, paged.ValidationResult);
+            Assert.AreEqual($"Query will return {users} objects", paged.ValidationResult);
+
+            var disabled = new ActiveDirectoryFilter { FilterExpression = "(&(objectClass=user)(userAccountControl=514))", IsInclusive = false };
+            service.ValidateActiveDirectoryQuery(disabled, _settings);
+            Assert.AreEqual("Query will return 1 objects", disabled.ValidationResult);
+
+            var malformed = new ActiveDirectoryFilter { FilterExpression = "(objectClass=user", IsInclusive = true };
+            service.ValidateActiveDirectoryQuery(malformed, _settings);
+            Assert.IsFalse(malformed.IsValid);
+            Assert.IsNotEmpty(malformed.ValidationResult);
+        }
+
+        /// <summary>
+        /// The interpreter wired to the monitor's changes as the README says, over the stand-in, with doubles for the database services;
+        /// the filters include the groups OU
+        /// </summary>
+        private EventInterpreterService Interpreter(Watch watch, OrganizationalUnitServiceDouble organizationalUnits)
+        {
+            var interpreter = new EventInterpreterService(new UserServiceDouble(), new ActiveDirectoryService(_settings), new WorkgroupServiceDouble(),
+                organizationalUnits, new FilterServiceDouble(new ActiveDirectoryFilter { FilterExpression = "OU=Groups," + Root, IsInclusive = true, IsValid = true }),
+                _settings);
+            watch.Monitor.ObjectChanged += (s, e) =>
+            {
+                try
+                {
+                    interpreter.InterpretEvent(new SearchResultEntryFacade(e.Result));
+                }
+                catch (Exception ex)
+                {
+                    watch.Errors.Enqueue(ex);
+                }
+            };
+            return interpreter;
+        }
+
+        private static T Next<T>(BlockingCollection<T> raised, Func<T, bool> wanted, Watch watch)
+        {
+            var deadline = DateTime.UtcNow + Wait;
+            while (DateTime.UtcNow < deadline)
+            {
+                if (raised.TryTake(out T item, TimeSpan.FromMilliseconds(200)) && wanted(item))
+                    return item;
+                watch.AssertNoErrors();
+            }
+            Assert.Fail($"no event within {Wait.TotalSeconds} s");
+            return default(T);
+        }
+
+        private static bool Same(string dn, string other) => string.Equals(dn, other, StringComparison.OrdinalIgnoreCase);
+
+        private Guid SeededGuid(string dn) => new Guid(Convert.FromBase64String(_seed[dn]["objectGUID"]));
+
+        /// <summary>
+        /// Writes to the stand-in as its administrator
+        /// </summary>
+        private void Write(Action<N.LdapConnection> write)
+        {
+            var connection = new N.LdapConnection();
+            try
+            {
+                connection.Connect("127.0.0.1", _port);
+                connection.Bind(3, "CN=admin," + Root, "admin-pass");
+                write(connection);
+            }
+            finally
+            {
+                connection.Disconnect();
+            }
+        }
+
+        private static N.LdapAttributeSet Attributes(params (string Name, object Value)[] attributes)
+        {
+            var set = new N.LdapAttributeSet();
+            foreach ((string name, object value) in attributes)
+            {
+                var attribute = new N.LdapAttribute(name);
+                foreach (object one in value is object[] many ? many : new[] { value })
+                {
+                    if (one is byte[] bytes)
+                        attribute.addValue(Array.ConvertAll(bytes, b => unchecked((sbyte)b)));
+                    else
+                        attribute.addValue((string)one);
+                }
+                set.Add(attribute);
+            }
+            return set;
+        }
+
+        /// <summary>
+        /// The seed's entries by DN: the first value of each attribute (base64 for binary ones), objectClass as all values joined with ","
+        /// </summary>
+        private static Dictionary<string, Dictionary<string, string>> ReadSeed(string path)
+        {
+            var entries = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> entry = null;
+            foreach (string line in File.ReadAllLines(path))
+            {
+                if (line.StartsWith("#"))
+                    continue;
+                if (line.Trim().Length == 0)
+                {
+                    entry = null;
+                    continue;
+                }
+                int colon = line.IndexOf(':');
+                string name = line.Substring(0, colon);
+                string value = line.Substring(colon + 1).TrimStart(':', ' ');
+                if (entry == null)
+                    entries.Add(value, entry = new Dictionary<string, string>());
+                if (name == "objectClass" && entry.ContainsKey(name))
+                    entry[name] += "," + value;
+                else if (!entry.ContainsKey(name))
+                    entry[name] = value;
+            }
+            return entries;
+        }
+
+        /// <summary>
+        /// A ChangeMonitor on the domain, registered as the README says, that keeps what it raises; it is ready once a change made after
+        /// it was registered arrives (the stand-in's feed passes on only what changes after its refresh)
+        /// </summary>
+        private sealed class Watch : IDisposable
+        {
+            private readonly BlockingCollection<SearchResultEntry> _changed = new BlockingCollection<SearchResultEntry>();
+
+            public Watch(DomainConnectionSettings settings, EventMonitorTests tests)
+            {
+                Monitor = new ChangeMonitor(new LdapConnection(new LdapDirectoryIdentifier(settings.Server), settings.GetNetworkCredentials()));
+                Assert.IsTrue(Monitor.TestLdapConnection(), "bind as " + settings.Username);
+                Monitor.ObjectChanged += (s, e) => _changed.Add(e.Result);
+                Monitor.RegisterForNotifications(settings.GetDomainDn(), SearchScope.Subtree);
+
+                var deadline = DateTime.UtcNow + Wait;
+                for (int probe = 0; ; probe++)
+                {
+                    Assert.Less(DateTime.UtcNow, deadline, "the change notification did not start");
+                    string description = "probe " + probe;
+                    tests.Write(c => c.Modify(Root, new N.LdapModification(N.LdapModification.REPLACE, new N.LdapAttribute("description", description))));
+                    if (_changed.TryTake(out SearchResultEntry entry, TimeSpan.FromMilliseconds(500)) && Same(entry.DistinguishedName, Root))
+                        break;
+                }
+            }
+
+            public ChangeMonitor Monitor { get; }
+
+            public ConcurrentQueue<Exception> Errors { get; } = new ConcurrentQueue<Exception>();
+
+            public void AssertNoErrors()
+            {
+                if (Errors.TryPeek(out Exception error))
+                    Assert.Fail("ObjectChanged handler: " + error);
+            }
+
+            /// <summary>
+            /// The next change raised that is wanted (those before it are passed over)
+            /// </summary>
+            public SearchResultEntry Next(Func<SearchResultEntry, bool> wanted)
+            {
+                var deadline = DateTime.UtcNow + Wait;
+                while (DateTime.UtcNow < deadline)
+                {
+                    if (_changed.TryTake(out SearchResultEntry entry, TimeSpan.FromMilliseconds(200)) && wanted(entry))
+                        return entry;
+                }
+                Assert.Fail($"no ObjectChanged within {Wait.TotalSeconds} s");
+                return null;
+            }
+
+            public void Dispose()
+            {
+                Monitor.StopListeningToActiveDirectory();
+                Monitor.Dispose();
+            }
+        }
+    }
+}
