@@ -2,7 +2,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.Bookmarks
 {
     using System.Windows.Forms;
 
-    using CalmeMex.Data;
+    using CalmeMex.Model.Common.Bookmarks;
     using CalmeMex.Logging;
 
     public static class DesktopBookmarkHelper

@@ -87,7 +87,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.ManagerComms
             SendToClients(oBody);
         }
 
-        public void GetCredentialsFromUser(CalmeMex.Data.DesktopBookmarkModel desktopBookmark)
+        public void GetCredentialsFromUser(CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel desktopBookmark)
         {
             var oBody = new GetAppCredentialsBody()
             {
@@ -111,7 +111,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.ManagerComms
             }
         }
 
-        public CalmeMex.Data.DesktopBookmarkModel GetPreferredBookmarkFromUser(List<CalmeMex.Data.DesktopBookmarkModel> bookmarks, int x, int y, int width, int height)
+        public CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel GetPreferredBookmarkFromUser(List<CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel> bookmarks, int x, int y, int width, int height)
         {
             var appTitle = bookmarks.First().TemplateName;
             var bookmarkIds = bookmarks.OrderBy(o => o.TemplateName).Select(s=>s.DataSetInstanceId).ToList();
@@ -139,7 +139,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.ManagerComms
             return null;
         }
 
-        public CalmeMex.Data.DesktopBookmarkModel GetManualPopupOptionFromUser(List<CalmeMex.Data.DesktopBookmarkModel> bookmarks, int x, int y, int width, int height)
+        public CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel GetManualPopupOptionFromUser(List<CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel> bookmarks, int x, int y, int width, int height)
         {
             var appTitle = bookmarks.First().TemplateName;
             var bookmarkIds = bookmarks.OrderBy(o => o.TemplateName).Select(s => s.DataSetInstanceId).ToList();
@@ -167,8 +167,8 @@ namespace CalmeMex.DesktopAgent.WindowsService.ManagerComms
             return null;
         }
 
-        public CalmeMex.Data.DesktopBookmarkModel GetForcedPreferredBookmarkFromUser(
-            List<CalmeMex.Data.DesktopBookmarkModel> bookmarks,
+        public CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel GetForcedPreferredBookmarkFromUser(
+            List<CalmeMex.Model.Common.Bookmarks.DesktopBookmarkModel> bookmarks,
             CalmeMex.DomainSpecificLanguages.DesktopScript.InteractiveSelectBookmarkOptions options,
             string restrictTo,
             string userPrompt,
