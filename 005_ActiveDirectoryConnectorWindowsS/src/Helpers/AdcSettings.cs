@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CalmeMex.Logging;
 using System.Net;
 using System.Text.RegularExpressions;
+using TransportType = CalmeMex.Logging.TransportType;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
 {
@@ -449,6 +450,12 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
         /// Gets or sets the value to enable am ampersand to be escaped when creating distinguished names
         /// </summary>
         public bool EscapeDistinguishedNames { get; set; }
+
+        // read and written by AdcSettingsHelper
+        public string ApiServer { get; set; }
+        public string ServiceName { get; set; }
+        public bool EnableUdpDiscovery { get; set; }
+        public int UdpDiscoveryPort { get; set; }
         #region Constructors
 
         /// <summary>

@@ -145,7 +145,7 @@ public class AdUser : IDisposable
         domainDirectory.Close();
     }
 
-    private static string EscapeLdapFilterValue(string value)
+    internal static string EscapeLdapFilterValue(string value)
     {
         if (value == null)
         {

@@ -73,15 +73,18 @@ namespace CalmeMex.ActiveDirectory
         }
 
         /// <summary>
-        /// The distinguished names of the groups the user with that UPN or email is a member of
+        /// The distinguished names of the groups the user (UPN, email or DOMAIN\name) is a member of, from the domain of the machine this runs on
         /// </summary>
         public static List<string> GetAdGroupsForUserFromUpn(string upn)
         {
-            using (var user = new AdUser(upn))
+            string name = AdUser.EscapeLdapFilterValue(upn.Substring(upn.IndexOf('\\') + 1));
+            using (var domain = new AdDomain())
+            using (var searcher = new DirectorySearcher(domain.Entry, $"(&(objectClass=user)(|(userPrincipalName={name})(mail={name})(sAMAccountName={name})))"))
             {
-                return user.UserDirectoryEntry == null
+                SearchResult user = searcher.FindOne();
+                return user == null
                     ? new List<string>()
-                    : user.UserDirectoryEntry.entry.Properties["memberOf"].Cast<object>().Select(o => o.ToString()).ToList();
+                    : user.Properties["memberOf"].Cast<object>().Select(o => o.ToString()).ToList();
             }
         }
 

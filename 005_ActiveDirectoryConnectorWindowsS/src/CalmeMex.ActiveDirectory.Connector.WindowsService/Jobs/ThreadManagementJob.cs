@@ -4,6 +4,7 @@ using CalmeMex.Windows.Native;
 using Quartz;
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
 {
@@ -14,7 +15,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
         private ManualResetEventSlim _messageListenerStart;
         private ManualResetEventSlim _domainListenerStart;
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -9,6 +9,7 @@ using CalmeMex.Windows.Native;
 using Quartz;
 using System;
 using System.Net;
+using System.Threading.Tasks;
 using Microsoft.Owin.Hosting;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
@@ -76,7 +77,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
             }
         }
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {   //use the "web services keep alive" to check the health of our web services host

@@ -5,6 +5,7 @@ using System.Data.Entity;
 using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using CalmeMex.ActiveDirectory.Connector.Host.PersistentData;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.Crypto;
@@ -29,10 +30,11 @@ using PartySettingModel = CalmeMex.Model.Common.V3Api.Payloads.PartySettingModel
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
 {
     [DisallowConcurrentExecution]
-    public class LocalCacheUpdateJob : IInterruptableJob
+    public class LocalCacheUpdateJob : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
+            context.CancellationToken.Register(Interrupt);
             using (var localCache = new Host.PersistentData.LocalCache())
             {
                 // Prepare for timing.

@@ -2,6 +2,7 @@ using Quartz;
 using CalmeMex.Logging;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.Windows.Native;
+using System.Threading.Tasks;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
 {
@@ -9,7 +10,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
     {
         static readonly ILogger _logger = new EnhancedDesktopLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             if (ServiceContext.Current.AdcSettings.EnableDomainMonitor)
             {

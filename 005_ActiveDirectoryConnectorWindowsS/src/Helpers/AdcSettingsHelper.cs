@@ -1,4 +1,4 @@
-namespace CalmeMex.ActiveDirectory.EventMonitor.Business
+namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
 {
     using System;
     using System.Configuration;
@@ -6,7 +6,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
     using System.Management;
     using System.Reflection;
     using System.Threading.Tasks;
-    using DirectoryServices.Business;
+    using CalmeMex.ActiveDirectory.Connector.WindowsService.AD;
     using Model;
     using CalmeMex.Crypto;
     using CalmeMex.Logging;
@@ -17,8 +17,8 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
     {
         private static readonly EnhancedDesktopLogger _logger = new EnhancedDesktopLogger();
 
-        public static readonly string ConfigFileExeLocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) +
-                                                      @"\My1Login.ActiveDirectory.Connector.Management.App.exe";
+        public static readonly string ConfigFileExeLocation = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(AdcSettingsHelper).Assembly.Location),
+                                                      "CalmeMex.ActiveDirectory.Connector.Management.App.exe");
 
         private static readonly string DpApiEntropy = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("DPAPI_ENTROPY_PLACEHOLDER"));
 
@@ -231,7 +231,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                     ApiKey = adcSettings.ApiKey
                 };
 
-                var client = new ApiClient<System.Collections.Generic.List<CalmeMex.Model.Common.Ldap.AdDirectoryModel>>(new Uri(adcSettings.ApiServer));
+                var client = new ApiClient<System.Collections.Generic.List<CalmeMex.ActiveDirectory.Dto.AdDirectoryModel>>(new Uri(adcSettings.ApiServer));
                 
                 var matchedDirectory = await client.FetchAsync("/api/v2/ad/directories", apiCall)
                     .ConfigureAwait(false);
