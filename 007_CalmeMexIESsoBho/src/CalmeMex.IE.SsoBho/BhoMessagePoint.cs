@@ -27,8 +27,8 @@ namespace CalmeMex.IE.SsoBho
                 var document = (IExpando)tmpWindow;
                 var windowProperties = document.AddProperty("bhoMessagePoint");
                 windowProperties.SetValue(document, this);
-                Marshal.ReleaseComObject(document);
-                Marshal.ReleaseComObject(tmpWindow);
+                if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
+                if (Marshal.IsComObject(tmpWindow)) Marshal.ReleaseComObject(tmpWindow);
             }
             catch (Exception ex)
             {

@@ -170,7 +170,7 @@ namespace CalmeMex.IE.SsoBho
         /// </summary>
         public void OnDocumentComplete(object pDisp, ref object URL)
         {
-            Marshal.ReleaseComObject(pDisp);
+            if (Marshal.IsComObject(pDisp)) Marshal.ReleaseComObject(pDisp);
             OnProgressChange(-1, 0);
         }
 
@@ -218,9 +218,9 @@ namespace CalmeMex.IE.SsoBho
                     {
                         _clientSide.Log(LogLevel.Warn, e, "BHO " + BhoId + " failed to send message \"" + eventArgs.MessageName + "\".");
                     }
-                    Marshal.ReleaseComObject(document);
+                    if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
                 }
-                Marshal.ReleaseComObject(pageDocument);
+                if (Marshal.IsComObject(pageDocument)) Marshal.ReleaseComObject(pageDocument);
                 _clientSide.Log(LogLevel.Debug, "BHO " + BhoId + " sent message \"" + eventArgs.MessageName + "\".");
             }
             catch
@@ -372,7 +372,7 @@ namespace CalmeMex.IE.SsoBho
                             {
                                 var styleSheet = treeDocument.createStyleSheet(string.Empty, 0);
                                 styleSheet.cssText = Stylesheet;
-                                Marshal.ReleaseComObject(styleSheet);
+                                if (Marshal.IsComObject(styleSheet)) Marshal.ReleaseComObject(styleSheet);
                             }
                             catch (Exception e)
                             {
@@ -412,7 +412,7 @@ namespace CalmeMex.IE.SsoBho
                             _clientSide.Log(LogLevel.Info, e, "BHO " + BhoId + " failed to run the " + (isWebApp ? "web app" : "combined") + " script at " + webBrowserUrl + ".");
                         }
                     }
-                    Marshal.ReleaseComObject(treeDocument);
+                    if (Marshal.IsComObject(treeDocument)) Marshal.ReleaseComObject(treeDocument);
                 }
             }
         }
@@ -461,7 +461,7 @@ namespace CalmeMex.IE.SsoBho
             {
                 var styleSheet = document.createStyleSheet(string.Empty, 0);
                 styleSheet.cssText = style + BootstrapStylesheet;
-                Marshal.ReleaseComObject(styleSheet);
+                if (Marshal.IsComObject(styleSheet)) Marshal.ReleaseComObject(styleSheet);
             }
             catch (Exception e)
             {
@@ -499,7 +499,7 @@ namespace CalmeMex.IE.SsoBho
             {
                 _clientSide.Log(LogLevel.Info, e, "BHO " + BhoId + " failed to run the loginlist script at " + documentUrl + ".");
             }
-            Marshal.ReleaseComObject(document);
+            if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
         }
 
         private bool UrlIsCalmeMexControl(string locationUrl)
@@ -613,7 +613,7 @@ namespace CalmeMex.IE.SsoBho
                     {
                         _clientSide.Log(LogLevel.Warn, "BHO " + BhoId + " failed to cast WebBrowser into document.");
                     }
-                    Marshal.ReleaseComObject(frame);
+                    if (Marshal.IsComObject(frame)) Marshal.ReleaseComObject(frame);
                     if (frameDocument == null) /*$$NOTE$$ Cannot guarante that the document is ready to take new script or that a cast to HTMLDocument was successful */
                     {
                         return documentsInFrameTree;
@@ -705,7 +705,7 @@ namespace CalmeMex.IE.SsoBho
                     {
                         _clientSide.Log(LogLevel.Debug, "BHO " + BhoId + " is not interested in " + documentUrl + ".");
                     }
-                    Marshal.ReleaseComObject(document);
+                    if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace CalmeMex.IE.SsoBho.Background
 		public string OriginTabUrl { get; set; }
 
 		public bool CanModifyEncryptedFields =>
-			Permissions.HasFlag(DataSetInstanceRolePermissions.Execute);
+			((DataSetInstanceRolePermissions)Permissions).HasFlag(DataSetInstanceRolePermissions.Execute);
 
 		public BookmarkDataModel() {
 			RequireUserValidation = true;

@@ -1,4 +1,3 @@
-using CalmeMex.Model.Common.Lookups;
 using System;
 using System.Collections.Generic;
 using System.IO;

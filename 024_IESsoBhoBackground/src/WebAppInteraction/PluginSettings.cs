@@ -122,7 +122,7 @@ namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction
 
             if (response != null && response.Successful && response.Payload != null)
             {
-                var pluginTypeArea = response.Payload.FirstOrDefault(x => x.SettingTypeAreaId == (int)SettingTypeAreaEnum.Plugin);
+                var pluginTypeArea = response.Payload.FirstOrDefault(x => x.Code == "Plugin");
                 if (pluginTypeArea?.AccountSettings != null)
                 {
                     foreach (var setting in pluginTypeArea.AccountSettings)

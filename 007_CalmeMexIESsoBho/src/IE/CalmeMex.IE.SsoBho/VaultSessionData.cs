@@ -6,5 +6,6 @@ namespace CalmeMex.IE.SsoBho
     public string SystemUserIdentifier { get; set; }
     public string PersonKeyEncryptionKey { get; set; }
     public string VaultUrl { get; set; }
+    public int? UserSessionId { get; set; }
   }
 }

@@ -37,11 +37,8 @@ using Newtonsoft.Json;
 using AuthenticationResult = CalmeMex.Model.Common.V3Api.LoginResult3;
 using Microsoft.AspNetCore.SignalR.Client;
 using Path = System.IO.Path;
-using CalmeMex.Model.Common.Bookmarks.Interface;
-using CalmeMex.Model.Common.Bookmarks.Dto.Request;
 using Microsoft.AspNet.SignalR.Client.Transports;
 using System.Text.RegularExpressions;
-using CalmeMex.Model.Common.V3Api.Dictionary;
 
 namespace CalmeMex.IE.SsoBho.Background
 {
@@ -2298,7 +2295,7 @@ namespace CalmeMex.IE.SsoBho.Background
             DesktopAgentHubConnection?.Dispose();
             _hubConnectionTimer.Dispose();
 
-            _connection?.DisposeAsync().ContinueWith(t => {
+            _connection?.DisposeAsync().AsTask().ContinueWith(t => {
                 _connectionHandlers.ForEach(o => o.Dispose());
             });
         }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CalmeMex.IE.SsoBho.WebAppInteraction.DataSetInstanceTemplate;
+using CalmeMex.IE.SsoBho.Background.WebAppInteraction.DataSetInstanceTemplate;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate;
@@ -7,7 +7,7 @@ using CalmeMex.Model.Common.V3Api;
 using System;
 using System.Threading.Tasks;
 
-namespace CalmeMex.IE.SsoBho.WebAppInteraction
+namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction
 {
   public class ContentScriptSiteExceptionDictionary : Dictionary<string, DomainScriptCollectionModel>
   {

@@ -6,6 +6,7 @@ namespace CalmeMex.IE.SsoBho.Common
 		Error,
 		Info,
 		Trace,
-		Warn
+		Warn,
+		Notice
 	}
 }
