@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using CalmeMex.ActiveDirectory.Connector.Management.App.Properties;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
+using CalmeMex.Logging;
 using CalmeMex.Windows.Native;
 
 namespace CalmeMex.ActiveDirectory.Connector.Management.App
