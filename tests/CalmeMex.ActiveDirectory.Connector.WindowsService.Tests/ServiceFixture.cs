@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Properties;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
@@ -24,10 +24,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         public const string Root = "DC=corp,DC=calmemex,DC=test";
         public const int AccountDirectoryId = 7;
         public static readonly string SecurityToken = Convert.ToBase64String(Enumerable.Range(1, 48).Select(i => (byte)i).ToArray());
-        private static readonly string[] DirectorySettings = { "DIRECTORYSERVICES_SERVER", "DIRECTORYSERVICES_DOMAIN", "DIRECTORYSERVICES_USERNAME", "DIRECTORYSERVICES_PASSWORD" };
 
-        private readonly Dictionary<string, string> _savedSettings = new Dictionary<string, string>();
-        private string _standInDir;
+        private readonly AdStandIn _adStandIn = new AdStandIn("calmemex-adc-");
 
         public static CloudStandIn Cloud { get; private set; }
         public static int AdPort { get; private set; }
@@ -40,13 +38,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         [OneTimeSetUp]
         public void Start()
         {
-            StartAdStandIn();
-            foreach (string setting in DirectorySettings)
-                _savedSettings[setting] = Environment.GetEnvironmentVariable(setting);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", "127.0.0.1:" + AdPort);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_DOMAIN", Domain);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_USERNAME", "svc-adc@" + Domain);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_PASSWORD", "Service-Pass1");
+            Seed = ReadSeed(Path.Combine(AdStandIn.Folder, "seed.ldif"));
+            AdPort = _adStandIn.Start();
 
             Cloud = new CloudStandIn();
             AgentPort = CloudStandIn.FreePort();
@@ -110,60 +103,9 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         {
             StopBatchProcessor();
             Cloud?.Dispose();
-            foreach (KeyValuePair<string, string> setting in _savedSettings)
-                Environment.SetEnvironmentVariable(setting.Key, setting.Value);
-            StopSlapd();
+            _adStandIn.Stop();
             File.Delete(AdcSettingsHelper.ConfigFileExeLocation);
             File.Delete(AdcSettingsHelper.ConfigFileExeLocation + ".config");
-        }
-
-        private void StartAdStandIn()
-        {
-            string repository = TestContext.CurrentContext.TestDirectory;
-            while (!File.Exists(Path.Combine(repository, "stubs", "ad-slapd", "start.sh")))
-                repository = Path.GetDirectoryName(repository) ?? throw new InvalidOperationException("stubs/ad-slapd not found");
-            string standIn = Path.Combine(repository, "stubs", "ad-slapd");
-            Seed = ReadSeed(Path.Combine(standIn, "seed.ldif"));
-
-            string output = "";
-            for (int attempt = 0; attempt < 3 && AdPort == 0; attempt++) // another process may take the free port first
-            {
-                int port = CloudStandIn.FreePort();
-                _standInDir = Path.Combine(Path.GetTempPath(), "calmemex-adc-" + Guid.NewGuid().ToString("N"));
-                var start = new ProcessStartInfo("bash", Path.Combine(standIn, "start.sh"))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.EnvironmentVariables["AD_STANDIN_PORT"] = port.ToString();
-                start.EnvironmentVariables["AD_STANDIN_DIR"] = _standInDir;
-                start.EnvironmentVariables["PATH"] = Environment.GetEnvironmentVariable("PATH") + ":/usr/sbin:/sbin";
-                using (Process process = Process.Start(start))
-                {
-                    output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                    if (process.WaitForExit(60000) && process.ExitCode == 0)
-                        AdPort = port;
-                }
-                if (AdPort == 0)
-                    StopSlapd();
-            }
-            Assert.AreNotEqual(0, AdPort, "stubs/ad-slapd/start.sh: " + output);
-        }
-
-        private void StopSlapd()
-        {
-            string pidFile = Path.Combine(_standInDir ?? "", "slapd.pid");
-            if (File.Exists(pidFile) && Process.GetProcesses().Any(p => p.Id == int.Parse(File.ReadAllText(pidFile).Trim())))
-            {
-                using (Process slapd = Process.GetProcessById(int.Parse(File.ReadAllText(pidFile).Trim())))
-                {
-                    slapd.Kill();
-                    slapd.WaitForExit(10000);
-                }
-            }
-            if (_standInDir != null && Directory.Exists(_standInDir))
-                Directory.Delete(_standInDir, true);
         }
 
         /// <summary>

@@ -1,17 +1,15 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.DirectoryServices.Protocols;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Principal;
 using System.Text;
 using CalmeMex.ActiveDirectory.EventMonitor.Business;
 using CalmeMex.ActiveDirectory.EventMonitor.Model;
 using CalmeMex.ActiveDirectory.EventMonitor.Model.EventArgs;
+using CalmeMex.Tests.Shared;
 using NUnit.Framework;
 using N = Novell.Directory.Ldap;
 
@@ -31,10 +29,8 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         private const string StaffAllDn = "CN=Staff All,OU=Groups," + Root;
         private const string BobDn = "CN=Bob Baker,OU=Sales,OU=Staff," + Root;
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-        private static readonly string[] Settings = { "DIRECTORYSERVICES_SERVER", "DIRECTORYSERVICES_DOMAIN", "DIRECTORYSERVICES_USERNAME", "DIRECTORYSERVICES_PASSWORD" };
 
-        private readonly Dictionary<string, string> _savedSettings = new Dictionary<string, string>();
-        private string _standInDir;
+        private readonly AdStandIn _adStandIn = new AdStandIn();
         private int _port;
         private Dictionary<string, Dictionary<string, string>> _seed;
 
@@ -50,69 +46,14 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         [OneTimeSetUp]
         public void StartStandIn()
         {
-            string repository = TestContext.CurrentContext.TestDirectory;
-            while (!File.Exists(Path.Combine(repository, "stubs", "ad-slapd", "start.sh")))
-                repository = Path.GetDirectoryName(repository) ?? throw new InvalidOperationException("stubs/ad-slapd not found");
-            _seed = ReadSeed(Path.Combine(repository, "stubs", "ad-slapd", "seed.ldif"));
-
-            string output = "";
-            for (int attempt = 0; attempt < 3 && _port == 0; attempt++) // another process may take the free port first
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                _standInDir = Path.Combine(Path.GetTempPath(), "calmemex-ad-" + Guid.NewGuid().ToString("N"));
-
-                var start = new ProcessStartInfo("bash", Path.Combine(repository, "stubs", "ad-slapd", "start.sh"))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.EnvironmentVariables["AD_STANDIN_PORT"] = freePort.ToString();
-                start.EnvironmentVariables["AD_STANDIN_DIR"] = _standInDir;
-                start.EnvironmentVariables["PATH"] = Environment.GetEnvironmentVariable("PATH") + ":/usr/sbin:/sbin";
-                using (Process process = Process.Start(start))
-                {
-                    output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                    if (process.WaitForExit(60000) && process.ExitCode == 0)
-                        _port = freePort;
-                }
-                if (_port == 0)
-                    StopSlapd();
-            }
-            Assert.AreNotEqual(0, _port, "stubs/ad-slapd/start.sh: " + output);
-
-            foreach (string setting in Settings)
-                _savedSettings[setting] = Environment.GetEnvironmentVariable(setting);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", "127.0.0.1:" + _port);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_DOMAIN", Domain);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_USERNAME", _settings.Username);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_PASSWORD", _settings.Password);
+            _seed = ReadSeed(Path.Combine(AdStandIn.Folder, "seed.ldif"));
+            _port = _adStandIn.Start(); // the settings' account is _settings' (the connector's service account)
         }
 
         [OneTimeTearDown]
         public void StopStandIn()
         {
-            foreach (KeyValuePair<string, string> setting in _savedSettings)
-                Environment.SetEnvironmentVariable(setting.Key, setting.Value);
-            StopSlapd();
-        }
-
-        private void StopSlapd()
-        {
-            string pidFile = Path.Combine(_standInDir ?? "", "slapd.pid");
-            if (File.Exists(pidFile) && Process.GetProcesses().Any(p => p.Id == int.Parse(File.ReadAllText(pidFile).Trim())))
-            {
-                using (Process slapd = Process.GetProcessById(int.Parse(File.ReadAllText(pidFile).Trim())))
-                {
-                    slapd.Kill();
-                    slapd.WaitForExit(10000);
-                }
-            }
-            if (_standInDir != null && Directory.Exists(_standInDir))
-                Directory.Delete(_standInDir, true);
+            _adStandIn.Stop();
         }
 
         [Test]

@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Principal;
 using CalmeMex.ActiveDirectory.ADC;
 using CalmeMex.ActiveDirectory.Dto;
 using CalmeMex.Logging;
+using CalmeMex.Tests.Shared;
 using NUnit.Framework;
 
 namespace CalmeMex.ActiveDirectory.Tests
@@ -23,80 +21,21 @@ namespace CalmeMex.ActiveDirectory.Tests
     {
         private const string Domain = "corp.calmemex.test";
         private const string Root = "DC=corp,DC=calmemex,DC=test";
-        private static readonly string[] Settings = { "DIRECTORYSERVICES_SERVER", "DIRECTORYSERVICES_DOMAIN", "DIRECTORYSERVICES_USERNAME", "DIRECTORYSERVICES_PASSWORD" };
 
-        private readonly Dictionary<string, string> _savedSettings = new Dictionary<string, string>();
-        private string _standInDir;
+        private readonly AdStandIn _adStandIn = new AdStandIn();
         private List<Dictionary<string, string>> _seed;
 
         [OneTimeSetUp]
         public void StartStandIn()
         {
-            string repository = TestContext.CurrentContext.TestDirectory;
-            while (!File.Exists(Path.Combine(repository, "stubs", "ad-slapd", "start.sh")))
-                repository = Path.GetDirectoryName(repository) ?? throw new InvalidOperationException("stubs/ad-slapd not found");
-            string standIn = Path.Combine(repository, "stubs", "ad-slapd");
-            _seed = ReadSeed(Path.Combine(standIn, "seed.ldif"));
-
-            int port = 0;
-            string output = "";
-            for (int attempt = 0; attempt < 3 && port == 0; attempt++) // another process may take the free port first
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                _standInDir = Path.Combine(Path.GetTempPath(), "calmemex-ad-" + Guid.NewGuid().ToString("N"));
-
-                var start = new ProcessStartInfo("bash", Path.Combine(standIn, "start.sh"))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.EnvironmentVariables["AD_STANDIN_PORT"] = freePort.ToString();
-                start.EnvironmentVariables["AD_STANDIN_DIR"] = _standInDir;
-                start.EnvironmentVariables["PATH"] = Environment.GetEnvironmentVariable("PATH") + ":/usr/sbin:/sbin";
-                using (Process process = Process.Start(start))
-                {
-                    output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                    if (process.WaitForExit(60000) && process.ExitCode == 0)
-                        port = freePort;
-                }
-                if (port == 0)
-                    StopSlapd();
-            }
-            Assert.AreNotEqual(0, port, "stubs/ad-slapd/start.sh: " + output);
-
-            foreach (string setting in Settings)
-                _savedSettings[setting] = Environment.GetEnvironmentVariable(setting);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", "127.0.0.1:" + port);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_DOMAIN", Domain);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_USERNAME", "svc-adc@" + Domain);
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_PASSWORD", "Service-Pass1");
+            _seed = ReadSeed(Path.Combine(AdStandIn.Folder, "seed.ldif"));
+            _adStandIn.Start();
         }
 
         [OneTimeTearDown]
         public void StopStandIn()
         {
-            foreach (KeyValuePair<string, string> setting in _savedSettings)
-                Environment.SetEnvironmentVariable(setting.Key, setting.Value);
-            StopSlapd();
-        }
-
-        private void StopSlapd()
-        {
-            string pidFile = Path.Combine(_standInDir ?? "", "slapd.pid");
-            if (File.Exists(pidFile) && Process.GetProcesses().Any(p => p.Id == int.Parse(File.ReadAllText(pidFile).Trim())))
-            {
-                using (Process slapd = Process.GetProcessById(int.Parse(File.ReadAllText(pidFile).Trim())))
-                {
-                    slapd.Kill();
-                    slapd.WaitForExit(10000);
-                }
-            }
-            if (_standInDir != null && Directory.Exists(_standInDir))
-                Directory.Delete(_standInDir, true);
+            _adStandIn.Stop();
         }
 
         [Test]

@@ -1,32 +1,26 @@
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json;
 
 namespace CalmeMex.BookmarksList.Tests
 {
     /// <summary>
-    /// An HttpListener on 127.0.0.1 (the idea of 011's tests' LoopbackServer) that answers each route with what the test's handler returns
-    /// for the request's body, as JSON; 404 for any other route. It keeps encrypted data and decrypts nothing.
+    /// A LoopbackServer (an HttpListener on 127.0.0.1) that answers each route with what the test's handler returns for the request's
+    /// body, as JSON; 404 for any other route. It keeps encrypted data and decrypts nothing.
     /// </summary>
     public sealed class VaultServer : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
         private readonly ConcurrentDictionary<string, Func<string, object>> _routes = new ConcurrentDictionary<string, Func<string, object>>(StringComparer.OrdinalIgnoreCase);
+        private readonly LoopbackServer _server;
 
         public VaultServer()
         {
-            Uri = new Uri($"http://127.0.0.1:{FreePort()}/");
-            _listener.Prefixes.Add(Uri.ToString());
-            _listener.Start();
-            Task.Run(Serve);
+            _server = new LoopbackServer(Answer);
         }
 
-        public Uri Uri { get; }
+        public Uri Uri => _server.Uri;
 
         public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
 
@@ -38,59 +32,34 @@ namespace CalmeMex.BookmarksList.Tests
             _routes[path] = handler;
         }
 
-        private static int FreePort()
+        private (int status, string body) Answer(HttpListenerRequest request, string body)
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
-        }
+            string path = request.Url.AbsolutePath.TrimStart('/');
+            Requests.Enqueue($"{request.HttpMethod} {path}");
 
-        private async Task Serve()
-        {
-            while (_listener.IsListening)
+            int status = 404;
+            string json = "{}";
+
+            if (_routes.TryGetValue(path, out Func<string, object> handler))
             {
-                HttpListenerContext context;
-                try { context = await _listener.GetContextAsync(); }
-                catch (Exception) { return; }
-
-                string path = context.Request.Url.AbsolutePath.TrimStart('/');
-                string body;
-                using (var reader = new StreamReader(context.Request.InputStream))
-                    body = reader.ReadToEnd();
-
-                Requests.Enqueue($"{context.Request.HttpMethod} {path}");
-
-                int status = 404;
-                string json = "{}";
-
-                if (_routes.TryGetValue(path, out Func<string, object> handler))
+                try
                 {
-                    try
-                    {
-                        json = JsonConvert.SerializeObject(handler(body));
-                        status = 200;
-                    }
-                    catch (Exception e)
-                    {
-                        json = JsonConvert.SerializeObject(new { Successful = false, Result = e.Message });
-                        status = 500;
-                    }
+                    json = JsonConvert.SerializeObject(handler(body));
+                    status = 200;
                 }
-
-                byte[] bytes = Encoding.UTF8.GetBytes(json);
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                catch (Exception e)
+                {
+                    json = JsonConvert.SerializeObject(new { Successful = false, Result = e.Message });
+                    status = 500;
+                }
             }
+
+            return (status, json);
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _server.Dispose();
         }
     }
 }

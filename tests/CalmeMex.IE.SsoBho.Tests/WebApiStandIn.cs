@@ -1,8 +1,6 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
+using CalmeMex.Tests.Shared;
 
 namespace CalmeMex.IE.SsoBho.Tests
 {
@@ -14,45 +12,26 @@ namespace CalmeMex.IE.SsoBho.Tests
     {
         public const string PermittedBHODomains = "calmemex.com";
 
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly LoopbackServer _server;
 
         public WebApiStandIn()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-
-            Url = $"http://127.0.0.1:{port}";
-            _listener.Prefixes.Add(Url + "/");
-            _listener.Start();
-            Task.Run(Serve);
+            _server = new LoopbackServer(Answer);
+            Url = $"http://127.0.0.1:{_server.Uri.Port}";
         }
 
         /// <summary>Where it answers, without a closing slash (as the background's WebAppUrl)</summary>
         public string Url { get; }
 
-        private async Task Serve()
+        private static (int status, string body) Answer(HttpListenerRequest request, string body)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await _listener.GetContextAsync(); }
-                catch (Exception) { return; }
-
-                var found = context.Request.Url.AbsolutePath == "/api/v3/Service/GetPermittedBHODomains";
-                var bytes = Encoding.UTF8.GetBytes(found ? "{\"Successful\":true,\"Payload\":\"" + PermittedBHODomains + "\"}" : "{}");
-                context.Response.StatusCode = found ? 200 : 404;
-                context.Response.ContentType = "application/json";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
+            var found = request.Url.AbsolutePath == "/api/v3/Service/GetPermittedBHODomains";
+            return found ? (200, "{\"Successful\":true,\"Payload\":\"" + PermittedBHODomains + "\"}") : (404, "{}");
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _server.Dispose();
         }
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using CalmeMex.Tests.Shared;
 using CalmeMex.Windows.Native.Win32;
 using Microsoft.Deployment.WindowsInstaller;
 using NUnit.Framework;
@@ -20,70 +16,18 @@ namespace CalmeMex.Installer.CustomActions.Tests
     {
         private const string Domain = "corp.calmemex.test";
 
-        private string _savedServer;
-        private string _standInDir;
+        private readonly AdStandIn _adStandIn = new AdStandIn(serverOnly: true);
 
         [OneTimeSetUp]
         public void StartStandIn()
         {
-            string repository = TestContext.CurrentContext.TestDirectory;
-            while (!File.Exists(Path.Combine(repository, "stubs", "ad-slapd", "start.sh")))
-                repository = Path.GetDirectoryName(repository) ?? throw new InvalidOperationException("stubs/ad-slapd not found");
-
-            int port = 0;
-            string output = "";
-            for (int attempt = 0; attempt < 3 && port == 0; attempt++) // another process may take the free port first
-            {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                _standInDir = Path.Combine(Path.GetTempPath(), "calmemex-ad-" + Guid.NewGuid().ToString("N"));
-
-                var start = new ProcessStartInfo("bash", Path.Combine(repository, "stubs", "ad-slapd", "start.sh"))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.EnvironmentVariables["AD_STANDIN_PORT"] = freePort.ToString();
-                start.EnvironmentVariables["AD_STANDIN_DIR"] = _standInDir;
-                start.EnvironmentVariables["PATH"] = Environment.GetEnvironmentVariable("PATH") + ":/usr/sbin:/sbin";
-                using (Process process = Process.Start(start))
-                {
-                    output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                    if (process.WaitForExit(60000) && process.ExitCode == 0)
-                        port = freePort;
-                }
-                if (port == 0)
-                    StopSlapd();
-            }
-            Assert.AreNotEqual(0, port, "stubs/ad-slapd/start.sh: " + output);
-
-            _savedServer = Environment.GetEnvironmentVariable("DIRECTORYSERVICES_SERVER");
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", "127.0.0.1:" + port); // the "default DC" of the action's bind
+            _adStandIn.Start(); // DIRECTORYSERVICES_SERVER only: the "default DC" of the action's bind
         }
 
         [OneTimeTearDown]
         public void StopStandIn()
         {
-            Environment.SetEnvironmentVariable("DIRECTORYSERVICES_SERVER", _savedServer);
-            StopSlapd();
-        }
-
-        private void StopSlapd()
-        {
-            string pidFile = Path.Combine(_standInDir ?? "", "slapd.pid");
-            if (File.Exists(pidFile) && Process.GetProcesses().Any(p => p.Id == int.Parse(File.ReadAllText(pidFile).Trim())))
-            {
-                using (Process slapd = Process.GetProcessById(int.Parse(File.ReadAllText(pidFile).Trim())))
-                {
-                    slapd.Kill();
-                    slapd.WaitForExit(10000);
-                }
-            }
-            if (_standInDir != null && Directory.Exists(_standInDir))
-                Directory.Delete(_standInDir, true);
+            _adStandIn.Stop();
         }
 
         private static Session Check(string account, string password)

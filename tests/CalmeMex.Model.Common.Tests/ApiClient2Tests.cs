@@ -9,6 +9,7 @@ using CalmeMex.Model.Common.V3Api;
 using CalmeMex.Model.Common.V3Api.Authentication;
 using CalmeMex.Model.Common.V3Api.Authentication.AuthenticationStep;
 using CalmeMex.Model.Common.WebClient;
+using CalmeMex.Tests.Shared;
 using NUnit.Framework;
 
 namespace CalmeMex.Model.Common.Tests
@@ -18,7 +19,7 @@ namespace CalmeMex.Model.Common.Tests
         [Test]
         public async Task SignedFetchCarriesAnHmacOfTheRequestUnderTheSigningKey()
         {
-            using (var server = new LoopbackServer((method, body) => (200, "{\"Successful\":true,\"ResultStatus\":0}")))
+            using (var server = new LoopbackServer((request, body) => (200, "{\"Successful\":true,\"ResultStatus\":0}")))
             {
                 IApiClient2 client = new ApiClient2(server.Uri, false);
                 var request = new UnifiedRequestMessageBaseParameters
@@ -44,7 +45,7 @@ namespace CalmeMex.Model.Common.Tests
         [Test]
         public async Task ServerErrorAndNoServerBecomeFailedResponses()
         {
-            using (var server = new LoopbackServer((method, body) => (500, "\"database down\"")))
+            using (var server = new LoopbackServer((request, body) => (500, "\"database down\"")))
             {
                 var failed = await new ApiClient2(server.Uri).PostAsync<RequestMessageBaseParameters, ApiBaseResponse>("api/x", new RequestMessageBaseParameters());
 
@@ -62,7 +63,7 @@ namespace CalmeMex.Model.Common.Tests
         [Test]
         public async Task RequestMarkedOfflineIsNotSent()
         {
-            using (var server = new LoopbackServer((method, body) => (200, "{}")))
+            using (var server = new LoopbackServer((request, body) => (200, "{}")))
             {
                 var response = await new ApiClient2(server.Uri).PostAsync<RequestMessageBaseParameters, ApiBaseResponse>("api/x", new RequestMessageBaseParameters { Online = false });
 
@@ -76,7 +77,7 @@ namespace CalmeMex.Model.Common.Tests
         public async Task AuthenticationStepsArriveAsTheirOwnKinds()
         {
             string json = "{\"Successful\":true,\"Payload\":{\"UserAuthenticationTypeId\":100,\"SecondFactorAuthenticationChoices\":[{\"UserAuthenticationTypeId\":110},{\"UserAuthenticationTypeId\":999}]}}";
-            using (var server = new LoopbackServer((method, body) => (200, json)))
+            using (var server = new LoopbackServer((request, body) => (200, json)))
             {
                 var response = await new ApiClient2(server.Uri).GetAsync<ApiBaseResponse<BaseAuthenticationSessionStepModel>>("api/v3/step");
 

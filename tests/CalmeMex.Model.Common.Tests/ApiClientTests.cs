@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using CalmeMex.Model.Common.WebClient;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json;
 using NUnit.Framework;
 
@@ -17,7 +18,7 @@ namespace CalmeMex.Model.Common.Tests
         [Test]
         public async Task EachVerbReachesTheServerAndItsAnswerComesBackTyped()
         {
-            using (var server = new LoopbackServer((method, body) => (200, JsonConvert.SerializeObject(new Echo { Method = method, Body = body }))))
+            using (var server = new LoopbackServer((request, body) => (200, JsonConvert.SerializeObject(new Echo { Method = request.HttpMethod, Body = body }))))
             {
                 var client = new ApiClient<Echo>(server.Uri);
 

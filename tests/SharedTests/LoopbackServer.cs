@@ -5,17 +5,18 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace CalmeMex.Model.Common.Tests
+namespace CalmeMex.Tests.Shared
 {
     /// <summary>
-    /// An HttpListener on 127.0.0.1 that answers every request with what the test's responder returns, and keeps the last request it saw
+    /// An HttpListener on 127.0.0.1 (a free port) that answers each request, one at a time, with the status and the JSON the test's
+    /// responder returns for the request and its body, and keeps the last request it saw
     /// </summary>
-    public sealed class LoopbackServer : IDisposable
+    internal sealed class LoopbackServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly Func<string, string, (int status, string body)> _responder;
+        private readonly Func<HttpListenerRequest, string, (int status, string body)> _responder;
 
-        public LoopbackServer(Func<string, string, (int status, string body)> responder)
+        public LoopbackServer(Func<HttpListenerRequest, string, (int status, string body)> responder)
         {
             _responder = responder;
             Uri = new Uri($"http://127.0.0.1:{FreePort()}/");
@@ -53,7 +54,7 @@ namespace CalmeMex.Model.Common.Tests
                 using (var reader = new StreamReader(context.Request.InputStream))
                     LastBody = reader.ReadToEnd();
 
-                var (status, body) = _responder(LastMethod, LastBody);
+                var (status, body) = _responder(context.Request, LastBody);
                 byte[] bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json";
