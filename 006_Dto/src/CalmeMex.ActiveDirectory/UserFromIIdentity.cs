@@ -19,6 +19,7 @@ namespace CalmeMex.ActiveDirectory
         public string Guid { get; set; } // objectGUID - the immutable Guid of a user as is returned by the server
         public bool AccountDisabled { get; }
         public int AccountDirectoryId { get; set; } = 0;
+        public int CloudDirectoryId { get; set; } // the Entra directory sync's twin of AccountDirectoryId
         public string AccountDirectoryGuid { get; set; } = null;
 
         /// <summary>

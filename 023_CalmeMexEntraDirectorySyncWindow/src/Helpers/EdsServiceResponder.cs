@@ -1,7 +1,7 @@
 using System;
 using CalmeMex.ActiveDirectory.Comet.EitherEnd;
+using CalmeMex.ActiveDirectory.Connector.Host;
 using CalmeMex.EntraDirectory.Comet.AgentEnd;
-using CalmeMex.EntraDirectory.Comet.EitherEnd;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Properties;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common.AdcApi;

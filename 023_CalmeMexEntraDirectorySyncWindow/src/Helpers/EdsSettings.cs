@@ -3,6 +3,7 @@ using CalmeMex.Logging;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using TransportType = CalmeMex.Logging.TransportType;
 
 namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
 {

@@ -1,6 +1,6 @@
 using CalmeMex.ActiveDirectory.Comet.EitherEnd;
+using CalmeMex.ActiveDirectory.Connector.Host;
 using CalmeMex.EntraDirectory.Comet.AgentEnd;
-using CalmeMex.EntraDirectory.Comet.EitherEnd;
 using CalmeMex.Logging;
 using CalmeMex.Windows.Native;
 using Newtonsoft.Json;
@@ -59,7 +59,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
             }
         }
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

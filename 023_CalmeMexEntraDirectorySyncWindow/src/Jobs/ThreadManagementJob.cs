@@ -1,6 +1,7 @@
 using Quartz;
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Helpers;
 using CalmeMex.Logging;
 
@@ -8,10 +9,10 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;
 
 public class ThreadManagementJob : IJob, IDisposable
 {
-    private static readonly ILogger _logger = new CalmeMex.Windows.Native.EnhancedDesktopLogger();
+    private static readonly ILogger _logger = new EnhancedDesktopLogger();
     private ManualResetEventSlim _messageListenerStart;
 
-    public void Execute(IJobExecutionContext context)
+    public async Task Execute(IJobExecutionContext context)
     {
         try
         {

@@ -1,4 +1,5 @@
 using CalmeMex.ActiveDirectory.Comet.EitherEnd;
+using CalmeMex.ActiveDirectory.Connector.Host;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.V2Api;

@@ -650,6 +650,8 @@ namespace CalmeMex.EntraDirectory.Sync.Host.PersistentData
         public string Username { get; set; }
     }
 
+    // Older copies of TemplateChildAction, TemplateElementInstance and TemporalAvailability; the current ones are the files in CalmeMex.EntraDirectory.Sync.Host/PersistentData (README, "Left out")
+#if EDS_OLDER_TEMPLATE_ENTITIES
     public class TemplateChildAction
     {
         [DatabaseGeneratedAttribute(DatabaseGeneratedOption.None)]
@@ -684,6 +686,7 @@ namespace CalmeMex.EntraDirectory.Sync.Host.PersistentData
         public virtual ICollection<AvailableSlot> AvailableSlots { get; set; }
     }
 
+#endif
     public static class Crypto
     {
         static readonly byte[] AdditionalEntropy = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };

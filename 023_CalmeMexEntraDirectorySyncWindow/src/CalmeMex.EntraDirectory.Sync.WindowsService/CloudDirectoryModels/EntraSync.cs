@@ -1,7 +1,6 @@
 using Azure.Core;
 using Azure.Identity;
 using Microsoft.Graph.Models;
-using CalmeMex.ActiveDirectory;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Helpers;
 using CalmeMex.Logging;
 using CalmeMex.Model.Common.Dto;

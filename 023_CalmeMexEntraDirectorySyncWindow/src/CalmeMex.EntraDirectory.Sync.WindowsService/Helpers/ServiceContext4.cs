@@ -38,6 +38,8 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
 
         public string AdcVersion { get; set; }
 
+        public CalmeMex.ActiveDirectory.Comet.EitherEnd.SupportedFeatures SupportedFeatures => CalmeMex.ActiveDirectory.Comet.EitherEnd.SupportedFeatures.FullSync | CalmeMex.ActiveDirectory.Comet.EitherEnd.SupportedFeatures.Encryption;
+
         public void StopMessageQueueListenerThread()
         {
             _logger.Trace("Stopping Message queue listener thread");

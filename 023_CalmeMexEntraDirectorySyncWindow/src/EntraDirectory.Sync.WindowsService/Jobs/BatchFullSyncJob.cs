@@ -2,6 +2,7 @@ using CalmeMex.Logging;
 using Quartz;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Helpers;
 using CalmeMex.Windows.Native;
+using System.Threading.Tasks;
 
 namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
 {
@@ -13,7 +14,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
 
         #endregion
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             if (ServiceContext.Current.EdsSettings.EnableDomainMonitor)
             {

@@ -104,7 +104,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
                     }
                 };
 
-                var client = new ApiClient2(new Uri(Properties.Settings.Default.ApiServer), useAsyncCalls: false);
+                var client = new ApiClient2(new Uri(Properties.Settings.Default.ApiServer));
 
                 ApiBaseResponse response;
 

@@ -9,7 +9,6 @@ using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Models;
 using CalmeMex.Model.Common.Models.Account;
 using CalmeMex.Model.Common.Models.Auditing;
-using CalmeMex.Model.Common.Models.Client;
 using CalmeMex.Model.Common.V2Api;
 using CalmeMex.Model.Common.V2Api.DataSetInstanceTemplate;
 using CalmeMex.Model.Common.V2Api.SAML;
@@ -18,17 +17,18 @@ using CalmeMex.Model.Common.V3Api.Payloads;
 using CalmeMex.Windows.Native;
 using Newtonsoft.Json;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
 {
-    using CloudDirectoryModels.PersistentData;
+    using CalmeMex.EntraDirectory.Sync.Host.PersistentData;
     using CalmeMex.Crypto;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Data.Entity;
     using System.Security.Cryptography;
 
     [DisallowConcurrentExecution]
-    public class LocalCacheUpdateJob : IJob, IInterruptableJob
+    public class LocalCacheUpdateJob : IJob
     {
         public const string IdentityLocalCacheUpdateJob = "LocalCacheUpdate";
         public const string IdentityTriggerLocalCacheUpdateJob = "LocalCacheUpdateTrigger";
@@ -69,8 +69,9 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
             }
         }
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
+            context.CancellationToken.Register(Interrupt);
             using (var localCache = new EdsLocalCache())
             {
                 var now = DateTime.UtcNow;
