@@ -1,35 +1,15 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
-using Newtonsoft.Json;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
 {
     /// <summary>
-    /// The CalmeMex API for the connector: an HttpListener on 127.0.0.1 that records each call and answers the routes the service calls
+    /// The CalmeMex API for the connector: the routes the service calls
     /// </summary>
-    public sealed class CloudStandIn : IDisposable
+    public sealed class CloudStandIn : CloudApiStandIn
     {
-        private readonly HttpListener _listener = new HttpListener();
-        private readonly List<Call> _calls = new List<Call>();
-
-        public CloudStandIn()
-        {
-            int port = FreePort();
-            Url = $"http://127.0.0.1:{port}";
-            _listener.Prefixes.Add(Url + "/");
-            _listener.Start();
-            new Thread(Serve) { IsBackground = true, Name = "cloud stand-in" }.Start();
-        }
-
-        public string Url { get; }
-
         /// <summary>The metadata R_AdcMetadata answers with</summary>
         public JObject Metadata { get; set; } = new JObject();
 
@@ -39,90 +19,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         /// <summary>When set, FullSyncStart answers only once it is signalled</summary>
         public ManualResetEventSlim HoldFullSyncStart;
 
-        public class Call
+        protected override JObject AnswerTo(Call call, JObject answer)
         {
-            public string Method;
-            public string Route;
-            public JObject Body;
-        }
-
-        public List<Call> Calls
-        {
-            get
-            {
-                lock (_calls)
-                    return _calls.ToList();
-            }
-        }
-
-        public List<Call> CallsTo(string route) => Calls.Where(c => c.Route == route).ToList();
-
-        public void Clear()
-        {
-            lock (_calls)
-                _calls.Clear();
-        }
-
-        /// <summary>
-        /// Waits (bounded) until the route has been called count times
-        /// </summary>
-        public void WaitFor(string route, int count = 1, int seconds = 60)
-        {
-            Wait(() => CallsTo(route).Count >= count, seconds, $"{count} call(s) to {route}; calls so far: " + string.Join(", ", Calls.Select(c => c.Route)));
-        }
-
-        public static void Wait(Func<bool> condition, int seconds, string what)
-        {
-            DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > deadline)
-                    throw new TimeoutException("Waited " + seconds + " s for " + what);
-                Thread.Sleep(50);
-            }
-        }
-
-        public static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
-        }
-
-        private void Serve()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return; // stopped
-                }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            string text;
-            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                text = reader.ReadToEnd();
-            var call = new Call
-            {
-                Method = context.Request.HttpMethod,
-                Route = context.Request.Url.AbsolutePath,
-                Body = text.Length > 0 ? JObject.Parse(text) : new JObject()
-            };
-            lock (_calls)
-                _calls.Add(call);
-
-            var answer = new JObject { ["Successful"] = true, ["ResultStatus"] = 0, ["Timestamp"] = DateTime.UtcNow };
             switch (call.Route)
             {
                 case "/api/v3/ad/R_AdcMetadata":
@@ -137,18 +35,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
                         answer = new JObject { ["Successful"] = false, ["ResultStatus"] = -1, ["Result"] = "Refused by the stand-in" };
                     break;
             }
-
-            byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-        }
-
-        public void Dispose()
-        {
-            _listener.Stop();
-            _listener.Close();
+            return answer;
         }
     }
 }
