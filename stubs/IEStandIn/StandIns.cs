@@ -1,7 +1,7 @@
 // Stand-in for Internet Explorer's side of a browser helper object: a tab's browser (SHDocVw.WebBrowser, with its events), its
-// page (mshtml.HTMLDocument with a head, a body, a window and no frames) and the site IE hands the plug-in (IServiceProvider, which
-// gives the browser). What the plug-in does to them, the scripts and style sheets it injects and the tabs it opens, is reported
-// through StandInBrowser.Output.
+// page (mshtml.HTMLDocument with a head, a body, a window and the frames it is given) and the site IE hands the plug-in
+// (IServiceProvider, which gives the browser). What the plug-in does to them, the scripts and style sheets it injects and the
+// tabs it opens, is reported through StandInBrowser.Output.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,10 +53,10 @@ namespace IEStandIn
             Report("navigate " + URL + " (" + flags + ")");
         }
 
-        /// <summary>Shows <paramref name="url"/>: the document is complete, then the progress is done (-1)</summary>
-        public void Load(string url)
+        /// <summary>Shows <paramref name="url"/> with <paramref name="frames"/>: the document is complete, then the progress is done (-1)</summary>
+        public void Load(string url, params StandInBrowser[] frames)
         {
-            _document = new StandInDocument(url, this);
+            _document = new StandInDocument(url, this, frames);
             object location = url;
             DocumentComplete?.Invoke(this, ref location);
             ProgressChange?.Invoke(-1, -1);
@@ -78,9 +78,10 @@ namespace IEStandIn
         private readonly StandInBrowser _browser;
         private readonly StandInHead _head;
 
-        public StandInDocument(string url, StandInBrowser browser)
+        public StandInDocument(string url, StandInBrowser browser, StandInBrowser[] frames)
         {
             this.url = url;
+            this.frames = new StandInFrames(frames);
             _browser = browser;
             _head = new StandInHead(browser);
             parentWindow = new StandInWindow();
@@ -95,7 +96,7 @@ namespace IEStandIn
 
         public IHTMLElementCollection all => new StandInCollection(new List<object> { _head, body });
 
-        public FramesCollection frames { get; } = new StandInFrames();
+        public FramesCollection frames { get; }
 
         public IHTMLElement createElement(string eTag) => new StandInElement(eTag);
 
@@ -180,11 +181,19 @@ namespace IEStandIn
         public dynamic tags(object tagName) => new StandInCollection(_elements.FindAll(o => (o is StandInHead && (string)tagName == "head") || (o is StandInElement e && e.TagName == (string)tagName)));
     }
 
+    /// <summary>The page's frames, each a browser of its own, which IE gives through a site as the plug-in asks for it</summary>
     public class StandInFrames : FramesCollection
     {
-        public int length => 0;
+        private readonly StandInBrowser[] _frames;
 
-        public object item(ref object pvarIndex) => null;
+        public StandInFrames(StandInBrowser[] frames)
+        {
+            _frames = frames;
+        }
+
+        public int length => _frames.Length;
+
+        public object item(ref object pvarIndex) => new StandInSite(_frames[(int)pvarIndex]);
     }
 
     /// <summary>The page's window, to which script (here, the plug-in) may add properties: only bhoMessagePoint is added</summary>

@@ -62,23 +62,47 @@ namespace CalmeMex.IE.SsoBho.Tests
                 PlugIn.SetSite(new StandInSite(Browser));
             }
 
-            public string Next(string prefix)
-            {
-                var until = DateTime.UtcNow + Wait;
-                while (Output.TryTake(out var what, until - DateTime.UtcNow > TimeSpan.Zero ? until - DateTime.UtcNow : TimeSpan.Zero))
-                {
-                    if (what.StartsWith(prefix))
-                        return what;
-                }
-
-                return null;
-            }
+            public string Next(string prefix) => PlugInAndBackgroundTests.Next(Output, prefix);
 
             public void Dispose()
             {
                 Browser.Quit();
                 PlugIn.SetSite(null);
                 PlugIn.Dispose();
+            }
+        }
+
+        /// <summary>The next thing done that starts with <paramref name="prefix"/>, or null after a wait</summary>
+        private static string Next(BlockingCollection<string> output, string prefix)
+        {
+            var until = DateTime.UtcNow + Wait;
+            while (output.TryTake(out var what, until - DateTime.UtcNow > TimeSpan.Zero ? until - DateTime.UtcNow : TimeSpan.Zero))
+            {
+                if (what.StartsWith(prefix))
+                    return what;
+            }
+
+            return null;
+        }
+
+        [Test]
+        public void APageLoadInjectsTheCombinedScriptAndALoginListFrameGetsItsHtmlAndScript()
+        {
+            var frame = new StandInBrowser();
+            var frameOutput = new BlockingCollection<string>();
+            frame.Output += frameOutput.Add;
+            frame.Load("https://www.example.com/login#javascript:calmemex=loginList/loginList.html?frame=1");
+            frame.Document.body.innerHTML = "<p>CalmeMex</p>";
+
+            using (var tab = new Tab())
+            {
+                tab.Browser.Load("https://www.example.com/login", frame);
+
+                // How SsoBho wraps a script it injects
+                const string wrapped = "script (function() { try{ if (typeof CalmeMexApi === 'undefined' && document != null && document.body != null) { {0} } } catch(e) { console.log(e); window.bhoMessagePoint.sendMessageToBho(\"LogJavascriptException\", e.message+e.name, null); };})()";
+                Assert.That(tab.Next("script "), Is.EqualTo(wrapped.Replace("{0}", tab.PlugIn.CombinedScript)));
+                Assert.That(Next(frameOutput, "script "), Is.EqualTo(wrapped.Replace("{0}", tab.PlugIn.LoginListScript)));
+                Assert.That(frame.Document.body.innerHTML, Is.EqualTo(tab.PlugIn.LoginListHtml));
             }
         }
 
@@ -143,7 +167,7 @@ namespace CalmeMex.IE.SsoBho.Tests
 
                 messagePoint.SendMessageToBho("IsLoggedIn", null, null, null);
 
-                Assert.That(tab.Next("script "), Does.Contain("CalmeMexApi.message.processMessage('IsLoggedIn', 'false', null, '')"));
+                Assert.That(tab.Next("script try"), Does.Contain("CalmeMexApi.message.processMessage('IsLoggedIn', 'false', null, '')"));
             }
         }
 
