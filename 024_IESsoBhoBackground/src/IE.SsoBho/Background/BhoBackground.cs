@@ -1,4 +1,3 @@
-using Microsoft.AspNet.SignalR.Client;
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices.AccountManagement;
@@ -37,7 +36,6 @@ using Newtonsoft.Json;
 using AuthenticationResult = CalmeMex.Model.Common.V3Api.LoginResult3;
 using Microsoft.AspNetCore.SignalR.Client;
 using Path = System.IO.Path;
-using Microsoft.AspNet.SignalR.Client.Transports;
 using System.Text.RegularExpressions;
 
 namespace CalmeMex.IE.SsoBho.Background
@@ -719,7 +717,7 @@ namespace CalmeMex.IE.SsoBho.Background
                 {
                     if (DesktopAgentHubProxy != null)
                     {
-                        DesktopAgentHubProxy.Invoke("launchDesktopBookmark", bookmarkData.DataSetInstanceId);
+                        DesktopAgentHubProxy.InvokeAsync("LaunchDesktopBookmark", bookmarkData.DataSetInstanceId);
                     }
                     else
                     {
@@ -1112,7 +1110,7 @@ namespace CalmeMex.IE.SsoBho.Background
 
                 try
                 {
-                    DesktopAgentHubProxy.Invoke("browserExtensionPageLoaded", details);
+                    DesktopAgentHubProxy.InvokeAsync("BrowserExtensionPageLoaded", details);
                 }
                 catch
                 {
@@ -1399,8 +1397,8 @@ namespace CalmeMex.IE.SsoBho.Background
             return new BackgroundMessageResponse(JsonConvert.SerializeObject(PasswordPolicyCollection.GetPolicyForUrl(data)));
         }
 
-        public Microsoft.AspNet.SignalR.Client.HubConnection DesktopAgentHubConnection { get; private set; }
-        public IHubProxy DesktopAgentHubProxy { get; private set; }
+        public Microsoft.AspNetCore.SignalR.Client.HubConnection DesktopAgentHubConnection { get; private set; }
+        public Microsoft.AspNetCore.SignalR.Client.HubConnection DesktopAgentHubProxy { get; private set; }
         public DomainScriptModel ScriptExecutionToTransfer { get; private set; }
         public string UrlToTransferScriptExecutionTo { get; private set; }
         public string ScriptExecutionTabUUID { get; private set; }
@@ -1712,12 +1710,12 @@ namespace CalmeMex.IE.SsoBho.Background
                         var task = Task.Factory.StartNew((parameter) =>
                         {
                             var p = (int)parameter;
-                            var connection = new Microsoft.AspNet.SignalR.Client.HubConnection($"http://localhost:{p}/signalr");
-                            var hubProxy = connection.CreateHubProxy("SignalRHub");
+                            var connection = new Microsoft.AspNetCore.SignalR.Client.HubConnectionBuilder().WithUrl($"http://127.0.0.1:{p}/signalr").Build();
+                            var hubProxy = connection;
 
                             try
                             {
-                                if (connection.Start().Wait(TimeSpan.FromSeconds(10)))
+                                if (connection.StartAsync().Wait(TimeSpan.FromSeconds(10)))
                                 {
                                     tokenSource.Cancel();
 
@@ -1732,7 +1730,7 @@ namespace CalmeMex.IE.SsoBho.Background
                             }
                             catch
                             {
-                                connection.Dispose();
+                                connection.DisposeAsync();
                             }
                         }, port, tokenSource.Token);
 
@@ -1749,12 +1747,18 @@ namespace CalmeMex.IE.SsoBho.Background
             if (DesktopAgentHubConnection != null)
             {
                 DesktopAgentHubConnection.Closed -= DisconnectFromDesktopAgent;
-                DesktopAgentHubConnection.Dispose();
+                DesktopAgentHubConnection.DisposeAsync();
                 DesktopAgentHubProxy = null;
                 DesktopAgentHubConnection = null;
 
                 Logger.Trace($"Disconnected from the desktop agent.");
             }
+        }
+
+        private Task DisconnectFromDesktopAgent(Exception error)
+        {
+            DisconnectFromDesktopAgent();
+            return Task.CompletedTask;
         }
 
         public void LogInDesktopAgent()
@@ -1763,15 +1767,13 @@ namespace CalmeMex.IE.SsoBho.Background
             {
                 Logger.Debug("Ensuring the desktop agent is logged out.");
 
-                DesktopAgentHubProxy.Invoke("logout").Wait();
-                DesktopAgentHubConnection.Dispose();
-                DesktopAgentHubProxy = null;
-                DesktopAgentHubConnection = null;
+                DesktopAgentHubProxy.InvokeAsync("Logout").Wait();
+                DisconnectFromDesktopAgent(); // before the connection's Closed, which this client raises later, on another thread
             }
 
             ConnectToDesktopAgent(() =>
             {
-                DesktopAgentHubProxy.Invoke("loginFromWebAppSession", LoginResult)
+                DesktopAgentHubProxy.InvokeAsync("LoginFromWebAppSession", LoginResult)
                     .ContinueWith(t => Logger.Debug("Asked the desktop agent to log in."));
             });
         }
@@ -1780,7 +1782,7 @@ namespace CalmeMex.IE.SsoBho.Background
         {
             if (DesktopAgentHubProxy != null)
             {
-                DesktopAgentHubProxy.Invoke("logout").ContinueWith(t => Logger.Debug("Asked the desktop agent to log out."));
+                DesktopAgentHubProxy.InvokeAsync("Logout").ContinueWith(t => Logger.Debug("Asked the desktop agent to log out."));
             }
         }
 
@@ -2292,7 +2294,7 @@ namespace CalmeMex.IE.SsoBho.Background
 
         public void Dispose()
         {
-            DesktopAgentHubConnection?.Dispose();
+            DesktopAgentHubConnection?.DisposeAsync();
             _hubConnectionTimer.Dispose();
 
             _connection?.DisposeAsync().AsTask().ContinueWith(t => {
