@@ -85,6 +85,31 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Tests
             Assert.IsFalse(_agent.HasExited, "The agent stopped: " + _output);
         }
 
+        [Test]
+        public void TheNativeMessagingHostAnswersAMessageWithThePortOfTheAgentsHub()
+        {
+            int port = AskForPort();
+
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "CalmeMex.NativeMessagingHost.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables["USER"] = _user;
+            using (var host = Process.Start(start))
+            {
+                var message = Encoding.UTF8.GetBytes("{\"text\":\"GetPort\"}");
+                host.StandardInput.BaseStream.Write(BitConverter.GetBytes(message.Length), 0, 4);
+                host.StandardInput.BaseStream.Write(message, 0, message.Length);
+                host.StandardInput.Close();
+
+                var answer = new BinaryReader(host.StandardOutput.BaseStream);
+                Assert.AreEqual("{\"port\":" + port + "}", Encoding.UTF8.GetString(answer.ReadBytes(answer.ReadInt32())));
+                Assert.IsTrue(host.WaitForExit(10000), "the host did not end with its input");
+            }
+        }
+
         private int AskForPort()
         {
             var deadline = DateTime.UtcNow + StartTimeout;
