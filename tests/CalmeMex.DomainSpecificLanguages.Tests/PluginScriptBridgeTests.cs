@@ -16,6 +16,7 @@ namespace CalmeMex.DomainSpecificLanguages.Tests.PluginScript
   SetValue(user, bmUsername);
   DoClick(user);
 Else
+  LogInfo(""timed out"");
   TerminateScript();
 EndWhen;");
 
@@ -26,8 +27,10 @@ EndWhen;");
             var value = js.IndexOf("BookmarksManager.ScriptTargetBookmark.getValueAt(\"Username\");");
             var set = js.IndexOf("setNativeValue(user, value");
             var click = js.IndexOf("simulateClickEvent(user);");
-            var timeout = js.IndexOf("if(clockCount" + node + " > 5000)\nBookmarksManager.TerminateScript();");
-            var positions = new[] { then, find, value, set, click, timeout };
+            var timeout = js.IndexOf("if(clockCount" + node + " > 5000){\n");
+            var log = js.IndexOf("timed out", timeout);
+            var terminate = js.IndexOf("BookmarksManager.TerminateScript();\n}", log);
+            var positions = new[] { then, find, value, set, click, timeout, log, terminate };
             Assert.That(positions, Is.All.GreaterThan(-1), js);
             Assert.That(positions, Is.Ordered, js);
             StringAssert.StartsWith("var user = null;", js);

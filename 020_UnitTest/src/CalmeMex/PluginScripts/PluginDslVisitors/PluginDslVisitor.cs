@@ -205,8 +205,9 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             PluginDslBridge.CompiledJavascript += "{ window.clearInterval(interval" + count + ");\n";
             PluginDslBridge.CompiledJavascript += "}\n";
 
-            PluginDslBridge.CompiledJavascript += "if(clockCount" + count + " > " + Visit(context.timePeriod()) + ")\n";
+            PluginDslBridge.CompiledJavascript += "if(clockCount" + count + " > " + Visit(context.timePeriod()) + "){\n";
             Visit(context.conditionalBlock()[1]);
+            PluginDslBridge.CompiledJavascript += "}\n";
 
             //Close off the interval
             PluginDslBridge.CompiledJavascript += "if(clockCount" + count + " > " + Visit(context.timePeriod()) + "){\n";
