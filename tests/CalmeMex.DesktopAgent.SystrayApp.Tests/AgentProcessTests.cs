@@ -36,7 +36,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Tests
                 RedirectStandardError = true
             };
             start.EnvironmentVariables["USER"] = _user;
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = _registry;
+            start.EnvironmentVariables["HOME"] = _registry;
             start.EnvironmentVariables["DOTNET_ENVIRONMENT"] = "Test";
             _agent = Process.Start(start);
             _agent.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };

@@ -1,26 +1,21 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using NUnit.Framework;
 
 namespace CalmeMex.DesktopAgent.SystrayApp.Tests
 {
     /// <summary>
-    /// What the agent needs here: cloud URLs where nothing answers (appsettings.Test.json), a registry of its own (Mono's file registry
-    /// in a temporary folder) and an X display for Windows Forms: unless DISPLAY is set, an Xvfb of the tests' own on a display number
-    /// it picks, ended once the test process has gone (the agent's Windows Forms threads hold their X connection until then)
+    /// What the agent needs here: cloud URLs where nothing answers (appsettings.Test.json), a registry of its own (Mono keeps HKCU
+    /// under $HOME/.mono/registry: agent.runsettings gives the test host a HOME of its own, AgentProcessTests each agent it starts)
+    /// and an X display for Windows Forms: unless DISPLAY is set, an Xvfb of the tests' own on a display number it picks, ended once
+    /// the test process has gone (the agent's Windows Forms threads hold their X connection until then)
     /// </summary>
     [SetUpFixture]
     public class AgentTestEnvironment
     {
-        public static string RegistryFolder { get; private set; }
-
         [OneTimeSetUp]
         public void Prepare()
         {
-            RegistryFolder = Path.Combine(Path.GetTempPath(), "cmx-agent-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(RegistryFolder);
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryFolder);
             Environment.SetEnvironmentVariable("DOTNET_ENVIRONMENT", "Test");
 
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
@@ -36,18 +31,6 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Tests
             var display = xvfb.StandardOutput.ReadLineAsync();
             Assert.IsTrue(display.Wait(TimeSpan.FromSeconds(15)) && !string.IsNullOrWhiteSpace(display.Result), "Xvfb gave no display number");
             Environment.SetEnvironmentVariable("DISPLAY", ":" + display.Result.Trim());
-        }
-
-        [OneTimeTearDown]
-        public void CleanUp()
-        {
-            try
-            {
-                Directory.Delete(RegistryFolder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
     }
 }
