@@ -19,7 +19,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService
     /// </summary>
     public class EntraDirectorySyncService : ServiceBase
     {
-        private static readonly ILogger _logger = new EnhancedDesktopLogger();
+        private static readonly ILogger _logger = new EnhancedDesktopLogger("CalmeMex Entra Directory Sync");
 
         private IScheduler _scheduler;
 

@@ -16,7 +16,7 @@ namespace CalmeMex.ActiveDirectoryService
     /// </summary>
     public class ActiveDirectoryConnectorService : ServiceBase
     {
-        private static readonly ILogger _logger = new EnhancedDesktopLogger();
+        private static readonly ILogger _logger = new EnhancedDesktopLogger("CalmeMex Active Directory Connector");
 
         private IScheduler _scheduler;
 
