@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -11,7 +12,8 @@ using static CalmeMex.ActiveDirectory.Connector.WindowsService.Tests.ServiceFixt
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
 {
     /// <summary>
-    /// The domain monitor (EnableDomainMonitor), started by ThreadManagementJob: changes made on the AD stand-in reach the API as batches
+    /// The domain monitor (the appSetting EnableDomainMonitor), started by ThreadManagementJob: changes made on the AD stand-in reach
+    /// the API as batches, without a full sync
     /// </summary>
     [NonParallelizable]
     public class DomainChangeWorkItemTests
@@ -24,7 +26,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
             Cloud.Clear();
             Cloud.RefuseBatches = false;
             StartBatchProcessor(1);
-            ServiceContext.Current.AdcSettings.EnableDomainMonitor = true;
+            SetEnableDomainMonitor("True");
             try
             {
                 new ThreadManagementJob().Execute(null).Wait();
@@ -52,13 +54,26 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
                 Func<JToken, bool> isErin = d => string.Equals((string)d["DistinguishedName"], erin, StringComparison.OrdinalIgnoreCase);
                 CloudStandIn.Wait(() => Uploaded("AdDeletedObjects").Any(isErin), 30, "Erin's deletion");
                 Assert.IsTrue((bool)Uploaded("AdDeletedObjects").Single(isErin)["IsDeleted"]);
+                CollectionAssert.IsEmpty(Cloud.CallsTo("/api/v3/ad/FullSyncStart"));
             }
             finally
             {
-                ServiceContext.Current.AdcSettings.EnableDomainMonitor = false;
+                SetEnableDomainMonitor("False");
                 ServiceContext.Current.StopDomainListenerThread();
             }
             Assert.IsTrue(ServiceContext.Current.DomainListenerThread.Join(TimeSpan.FromSeconds(15)), "the domain listener stopped");
+        }
+
+        /// <summary>
+        /// Sets the appSetting in the Management App's config, then has the service read its settings again
+        /// </summary>
+        private static void SetEnableDomainMonitor(string value)
+        {
+            var config = ConfigurationManager.OpenExeConfiguration(AdcSettingsHelper.ConfigFileExeLocation);
+            config.AppSettings.Settings.Remove("EnableDomainMonitor");
+            config.AppSettings.Settings.Add("EnableDomainMonitor", value);
+            config.Save();
+            ServiceContext.Current.RefreshAdcSettings();
         }
 
         private static JToken[] Uploaded(string kind) =>

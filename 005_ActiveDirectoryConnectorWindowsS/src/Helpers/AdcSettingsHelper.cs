@@ -42,6 +42,15 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
         private const string SettingUploadUserAttributeChanges = "UploadUserAttributeChanges";
 
         private const string SettingEnableWmiGroupMonitoring = "EnableWmiGroupMonitoring";
+        private const string SettingEnableLocalCache = "EnableLocalCache";
+        private const string SettingLocalCacheMaxAge = "LocalCacheMaxAge";
+        private const string SettingLocalCacheUpdateInterval = "LocalCacheUpdateInterval";
+        private const string SettingEnableDomainMonitor = "EnableDomainMonitor";
+        private const string SettingEnableSyslogLogging = "EnableSyslogLogging";
+        private const string SettingSyslogHost = "SyslogHost";
+        private const string SettingSyslogPort = "SyslogPort";
+        private const string SettingSyslogFacility = "SyslogFacility";
+        private const string SettingSyslogTransportType = "SyslogTransportType";
 
         #endregion        
 
@@ -69,6 +78,16 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
                 var accountDirectoryId = configurationFile.AppSettings.Settings[SettingAccountDirectoryId]?.Value ?? "0";
                 var uploadUserAttributeChanges = configurationFile.AppSettings.Settings[SettingUploadUserAttributeChanges]?.Value ?? "true";
                 var enableWmiGroupMonitoring = configurationFile.AppSettings.Settings[SettingEnableWmiGroupMonitoring]?.Value ?? "false";
+                // absent or unreadable: false, 0, the first facility and transport
+                bool.TryParse(configurationFile.AppSettings.Settings[SettingEnableLocalCache]?.Value, out var enableLocalCache);
+                int.TryParse(configurationFile.AppSettings.Settings[SettingLocalCacheMaxAge]?.Value, out var localCacheMaxAge);
+                int.TryParse(configurationFile.AppSettings.Settings[SettingLocalCacheUpdateInterval]?.Value, out var localCacheUpdateInterval);
+                bool.TryParse(configurationFile.AppSettings.Settings[SettingEnableDomainMonitor]?.Value, out var enableDomainMonitor);
+                bool.TryParse(configurationFile.AppSettings.Settings[SettingEnableSyslogLogging]?.Value, out var enableSyslogLogging);
+                var syslogHost = configurationFile.AppSettings.Settings[SettingSyslogHost]?.Value;
+                int.TryParse(configurationFile.AppSettings.Settings[SettingSyslogPort]?.Value, out var syslogPort);
+                Enum.TryParse(configurationFile.AppSettings.Settings[SettingSyslogFacility]?.Value, out Facility syslogFacility);
+                Enum.TryParse(configurationFile.AppSettings.Settings[SettingSyslogTransportType]?.Value, out TransportType syslogTransportType);
 
                 if (!bool.TryParse(enableUdpDiscovery, out var enableUdp))
                 {
@@ -140,6 +159,15 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
                     EncryptedAccountPrivateKeyPem = DpApiHelper.DecryptLocalMachine(
                         privateRsaKey, DpApiEntropy),
                     LogLevel = (LogLevel) Enum.Parse(typeof(LogLevel), logLevel ?? "Info"),
+                    EnableLocalCache = enableLocalCache,
+                    LocalCacheMaxAge = localCacheMaxAge,
+                    LocalCacheUpdateInterval = localCacheUpdateInterval,
+                    EnableDomainMonitor = enableDomainMonitor,
+                    EnableSyslogLogging = enableSyslogLogging,
+                    SyslogHost = syslogHost,
+                    SyslogPort = syslogPort,
+                    SyslogFacility = syslogFacility,
+                    SyslogTransportType = syslogTransportType,
                     ServiceName = serviceName
                 };
 
@@ -177,6 +205,15 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
                     AddOrUpdateAppSettings(SettingUdpDiscoveryPort, settings.UdpDiscoveryPort.ToString()) &&
                     AddOrUpdateAppSettings(SettingUploadUserAttributeChanges, settings.UploadUserAttributeChanges.ToString()) &&
                     AddOrUpdateAppSettings(SettingEnableWmiGroupMonitoring, settings.EnableWmiGroupMonitoring.ToString()) &&
+                    AddOrUpdateAppSettings(SettingEnableLocalCache, settings.EnableLocalCache.ToString()) &&
+                    AddOrUpdateAppSettings(SettingLocalCacheMaxAge, settings.LocalCacheMaxAge.ToString()) &&
+                    AddOrUpdateAppSettings(SettingLocalCacheUpdateInterval, settings.LocalCacheUpdateInterval.ToString()) &&
+                    AddOrUpdateAppSettings(SettingEnableDomainMonitor, settings.EnableDomainMonitor.ToString()) &&
+                    AddOrUpdateAppSettings(SettingEnableSyslogLogging, settings.EnableSyslogLogging.ToString()) &&
+                    AddOrUpdateAppSettings(SettingSyslogHost, settings.SyslogHost) &&
+                    AddOrUpdateAppSettings(SettingSyslogPort, settings.SyslogPort.ToString()) &&
+                    AddOrUpdateAppSettings(SettingSyslogFacility, settings.SyslogFacility.ToString()) &&
+                    AddOrUpdateAppSettings(SettingSyslogTransportType, settings.SyslogTransportType.ToString()) &&
                     AddOrUpdateAppSettings(SettingServiceName, settings.ServiceName);
         }
 

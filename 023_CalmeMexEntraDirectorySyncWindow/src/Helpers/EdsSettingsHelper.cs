@@ -31,6 +31,8 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
         private const string SettingCloudDirectoryId = "CloudDirectoryId";
         private const string SettingUploadUserAttributeChanges = "UploadUserAttributeChanges";
         private const string SettingCustomDomain = "CustomDomain";
+        private const string SettingEnableDomainMonitor = "EnableDomainMonitor";
+        private const string SettingEnableSyslogLogging = "EnableSyslogLogging";
 
         #endregion
 
@@ -53,6 +55,9 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
                 var cloudDirectoryId = configurationFile.AppSettings.Settings[SettingCloudDirectoryId]?.Value ?? "0";
                 var uploadUserAttributeChanges = configurationFile.AppSettings.Settings[SettingUploadUserAttributeChanges]?.Value ?? "true";
                 var customDomain = configurationFile.AppSettings.Settings[SettingCustomDomain]?.Value;
+                // absent or unreadable: false
+                bool.TryParse(configurationFile.AppSettings.Settings[SettingEnableDomainMonitor]?.Value, out var enableDomainMonitor);
+                bool.TryParse(configurationFile.AppSettings.Settings[SettingEnableSyslogLogging]?.Value, out var enableSyslogLogging);
 
                 if (!int.TryParse(cloudDirectoryId, out var directoryId))
                 {
@@ -78,6 +83,8 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
                     UploadUserAttributeChanges = bUploadUserAttributeChanges,
                     EncryptedAccountPrivateKeyPem = DpApiHelper.DecryptLocalMachine(privateRsaKey, DpApiEntropy),
                     CustomDomain = customDomain,
+                    EnableDomainMonitor = enableDomainMonitor,
+                    EnableSyslogLogging = enableSyslogLogging,
                     LogLevel = (LogLevel)Enum.Parse(typeof(LogLevel), logLevel ?? "Info")
                 };
 
@@ -111,6 +118,8 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
                            DpApiEntropy)) &&
                    AddOrUpdateAppSettings(SettingLogLevel, settings.LogLevel.ToString()) &&
                    AddOrUpdateAppSettings(SettingUploadUserAttributeChanges, settings.UploadUserAttributeChanges.ToString()) &&
+                   AddOrUpdateAppSettings(SettingEnableDomainMonitor, settings.EnableDomainMonitor.ToString()) &&
+                   AddOrUpdateAppSettings(SettingEnableSyslogLogging, settings.EnableSyslogLogging.ToString()) &&
                    AddOrUpdateAppSettings(SettingCustomDomain, settings.CustomDomain);
         }
 

@@ -37,6 +37,15 @@ namespace CalmeMex.ActiveDirectory.Connector.Management.App
             AddSetting("UdpDiscoveryPort", settings.UdpDiscoveryPort.ToString());
             AddSetting("UploadUserAttributeChanges", settings.UploadUserAttributeChanges.ToString());
             AddSetting("EnableWmiGroupMonitoring", settings.EnableWmiGroupMonitoring.ToString());
+            AddSetting("EnableLocalCache", settings.EnableLocalCache.ToString());
+            AddSetting("LocalCacheMaxAge", settings.LocalCacheMaxAge.ToString());
+            AddSetting("LocalCacheUpdateInterval", settings.LocalCacheUpdateInterval.ToString());
+            AddSetting("EnableDomainMonitor", settings.EnableDomainMonitor.ToString());
+            AddSetting("EnableSyslogLogging", settings.EnableSyslogLogging.ToString());
+            AddSetting("SyslogHost", settings.SyslogHost);
+            AddSetting("SyslogPort", settings.SyslogPort.ToString());
+            AddSetting("SyslogFacility", settings.SyslogFacility.ToString());
+            AddSetting("SyslogTransportType", settings.SyslogTransportType.ToString());
         }
 
         private void AddSetting(string name, string value)
