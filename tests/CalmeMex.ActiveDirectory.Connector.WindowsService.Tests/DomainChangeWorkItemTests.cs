@@ -29,7 +29,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
             SetEnableDomainMonitor("True");
             try
             {
-                new ThreadManagementJob().Execute(null).Wait();
+                using (var job = new ThreadManagementJob()) // as the scheduler runs it: disposed after each run
+                    job.Execute(null).Wait();
                 Assert.IsTrue(ServiceContext.Current.DomainListenerThread.IsAlive);
                 // changes count once the notification searches have passed their refresh phase: change Alice until one arrives
                 string alice = "CN=Alice Archer,OU=Staff," + Root;

@@ -135,7 +135,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
                 if (disposing)
                 {
                     _domainListenerStart?.Dispose();
-                    ServiceContext.Current.DomainListener?.Dispose();
+                    // not the domain listener: Quartz disposes the job after each run, and the listener outlives it (OnStop stops it)
                 }
                 disposedValue = true;
             }
