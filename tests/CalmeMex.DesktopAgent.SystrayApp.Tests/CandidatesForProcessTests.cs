@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using CalmeMex.DesktopAgent.SystrayApp.Bookmarks;
 using CalmeMex.Model.Common.Bookmarks;
 using NUnit.Framework;
@@ -17,6 +18,8 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Tests
         public void LaunchProgram()
         {
             _launched = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false });
+            // until the child has exec'd, its name is the test host's
+            SpinWait.SpinUntil(() => { _launched.Refresh(); return _launched.ProcessName == "sleep"; }, 5000);
         }
 
         [TearDown]
