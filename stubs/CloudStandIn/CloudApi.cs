@@ -105,19 +105,27 @@ namespace CloudStandIn
             return port;
         }
 
+        /// <summary>A whole answer, not a Payload</summary>
+        public sealed class Reply : JObject
+        {
+        }
+
         /// <summary>A successful answer</summary>
         public static JObject Ok(JToken payload = null, int resultStatus = 0)
         {
-            var answer = new JObject { ["Successful"] = true, ["ResultStatus"] = resultStatus, ["Timestamp"] = DateTime.UtcNow };
+            var answer = new Reply { ["Successful"] = true, ["ResultStatus"] = resultStatus, ["Timestamp"] = DateTime.UtcNow };
             if (payload != null)
                 answer["Payload"] = payload;
             return answer;
         }
 
         public static JObject Refused(string why) =>
-            new JObject { ["Successful"] = false, ["ResultStatus"] = -1, ["Result"] = why, ["Comments"] = new JArray(why), ["Timestamp"] = DateTime.UtcNow };
+            new Reply { ["Successful"] = false, ["ResultStatus"] = -1, ["Result"] = why, ["Comments"] = new JArray(why), ["Timestamp"] = DateTime.UtcNow };
 
-        /// <summary>Answers the route (a path, as "/api/v3/ad/FullSyncStart"); the handler gives the Payload, or a whole answer from Ok or Refused</summary>
+        /// <summary>
+        /// Answers the route (a path, as "/api/v3/ad/FullSyncStart", or a path's start ending in "/"); the handler gives the Payload,
+        /// or a whole answer: Ok, Refused or JRaw
+        /// </summary>
         protected void On(string route, Func<Call, JToken> handler) => _routes[route] = handler;
 
         private void Serve()
@@ -166,7 +174,7 @@ namespace CloudStandIn
                 try
                 {
                     answer = _routes[route](call);
-                    if (!(answer is JObject o && o["Successful"] != null) && !(answer is JValue))
+                    if (!(answer is Reply) && !(answer is JRaw))
                         answer = Ok(answer);
                 }
                 catch (Exception e)
@@ -176,7 +184,7 @@ namespace CloudStandIn
                 }
             }
             if (call.Result == null)
-                call.Result = answer is JObject a ? ((bool?)a["Successful"] == true ? "ok" : "refused: " + a["Result"]) : "ok";
+                call.Result = (bool?)(answer as JObject)?["Successful"] == false ? "refused: " + answer["Result"] : "ok";
             _log?.WriteLine($"{DateTime.Now:HH:mm:ss} {call.Method} {call.Route} -> {status} {call.Result}");
 
             byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
