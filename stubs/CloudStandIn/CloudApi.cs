@@ -34,6 +34,7 @@ namespace CloudStandIn
             _log = log;
             AddDirectoryRoutes();
             AddVaultRoutes();
+            AddLoginRoutes();
             Url = url.TrimEnd('/');
             _listener.Prefixes.Add(Url + "/");
             _listener.Start();
