@@ -24,21 +24,31 @@ namespace CloudStandIn
             set => Data["EdsMetadata"] = value;
         }
 
-        /// <summary>The users, groups and OUs the cloud holds for the directories, by GUID: what earlier syncs posted</summary>
-        private JObject DirectoryObjects => (JObject)(Data["DirectoryObjects"] ?? (Data["DirectoryObjects"] = new JObject()));
+        /// <summary>
+        /// The users, groups and OUs the cloud holds for a directory ("ad/7": the AD directory 7, "CloudDirectory/11": the Entra one), by GUID:
+        /// what earlier syncs posted
+        /// </summary>
+        private JObject DirectoryObjects(string directory)
+        {
+            var all = (JObject)(Data["DirectoryObjects"] ?? (Data["DirectoryObjects"] = new JObject()));
+            return (JObject)(all[directory] ?? (all[directory] = new JObject()));
+        }
 
-        /// <summary>The GUIDs of the users and groups the cloud holds for the directories, which FullSyncStart answers with</summary>
+        private static string DirectoryOf(Call call) =>
+            call.Route.Split('/')[3] + "/" + (call.Body["Payload"]?["AccountDirectoryId"] ?? call.Body["Payload"]?["CloudDirectoryId"]);
+
+        /// <summary>The GUIDs of the users and groups the cloud holds for the Entra directory (EdsMetadata's), which its FullSyncStart answers with</summary>
         public List<string> ExistingGuids
         {
             get
             {
                 lock (Data)
-                    return DirectoryObjects.Properties().Select(p => p.Name).ToList();
+                    return DirectoryObjects("CloudDirectory/" + EdsMetadata["CloudDirectoryId"]).Properties().Select(p => p.Name).ToList();
             }
             set
             {
                 lock (Data)
-                    Data["DirectoryObjects"] = new JObject(value.Select(guid => new JProperty(guid, new JObject { ["Guid"] = guid })));
+                    DirectoryObjects("CloudDirectory/" + EdsMetadata["CloudDirectoryId"]).Replace(new JObject(value.Select(guid => new JProperty(guid, new JObject { ["Guid"] = guid }))));
             }
         }
 
@@ -73,8 +83,10 @@ namespace CloudStandIn
         private JToken FullSyncStart(Call call)
         {
             HoldFullSyncStart?.Wait(TimeSpan.FromSeconds(60));
-            var guids = ExistingGuids;
-            call.Result = $"a sync may start; {guids.Count} GUID(s) held";
+            List<string> guids;
+            lock (Data)
+                guids = DirectoryObjects(DirectoryOf(call)).Properties().Select(p => p.Name).ToList();
+            call.Result = $"a sync may start; {guids.Count} GUID(s) held for {DirectoryOf(call)}";
             return Ok(new JArray(guids), 1);
         }
 
@@ -83,22 +95,24 @@ namespace CloudStandIn
         {
             var payload = (JObject)call.Body["Payload"] ?? new JObject();
             var counts = new List<string>();
+            JObject held;
             lock (Data)
             {
+                held = DirectoryObjects(DirectoryOf(call));
                 foreach (var list in payload.Properties().Where(p => p.Value is JArray))
                 {
                     bool deleted = list.Name.Contains("Deleted");
                     foreach (var o in list.Value.OfType<JObject>().Where(o => o["Guid"] != null))
                     {
                         if (deleted)
-                            DirectoryObjects.Remove((string)o["Guid"]);
+                            held.Remove((string)o["Guid"]);
                         else
-                            DirectoryObjects[(string)o["Guid"]] = o;
+                            held[(string)o["Guid"]] = o;
                     }
                     counts.Add($"{((JArray)list.Value).Count} {list.Name}");
                 }
             }
-            call.Result = "ok: " + string.Join(", ", counts) + $"; {DirectoryObjects.Count} object(s) held";
+            call.Result = "ok: " + string.Join(", ", counts) + $"; {held.Count} object(s) held for {DirectoryOf(call)}";
             return Ok();
         }
 
