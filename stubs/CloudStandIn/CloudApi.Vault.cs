@@ -54,6 +54,16 @@ namespace CloudStandIn
             On("/api/v3/AccountSettings/GetUserAccountSettingTypeAreas", call => Account["SettingTypeAreas"] ?? new JArray());
             On("/api/v3/PartyPreferences/R_Caller", call => Session(call, (v, s) => new JObject { ["Settings"] = v.User["PartySettings"] ?? new JArray() }));
             On("/api/v3/Audit/CreateAuditEntry", call => Store("AuditEntries", call.Body["Payload"]));
+            On("/api/v3/AccountAppAccessPolicy/CreateAccountAppAccessPolicyUnlockSession", call =>
+            {
+                var unlock = new JObject
+                {
+                    ["UserAuthenticationSessionId"] = ((JArray)Data["UnlockSessions"])?.Count + 1 ?? 1, ["ValidationCode"] = Guid.NewGuid().ToString("N"),
+                    ["AccountAppAccessPolicyId"] = call.Body["Payload"], ["AccountId"] = Account["AccountId"]
+                };
+                Store("UnlockSessions", unlock);
+                return unlock;
+            });
 
             // the vault's updates: what the programs post is kept as it came and served back
             On("/api/v3/DataSetInstance/GetEncryptingPartyDataSetInstance", call => Session(call, (v, s) =>
