@@ -1,9 +1,11 @@
 // Stands in for the CalmeMex cloud's web API: the routes of the directory connectors (005 with 014, 023), their metadata, full syncs
-// (the users, groups and OUs they post are kept by GUID) and their local caches' "since" fetches.
+// (the users, groups and OUs they post are kept by GUID), their local caches' "since" fetches and their part in sharing keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
+using CalmeMex.Crypto;
 using Newtonsoft.Json.Linq;
 
 namespace CloudStandIn
@@ -60,8 +62,8 @@ namespace CloudStandIn
 
         private void AddDirectoryRoutes()
         {
-            On("/api/v3/ad/R_AdcMetadata", call => AdcMetadata);
-            On("/api/v3/CloudDirectory/R_EdsMetadata", call => EdsMetadata);
+            On("/api/v3/ad/R_AdcMetadata", call => WithAccountKey(AdcMetadata));
+            On("/api/v3/CloudDirectory/R_EdsMetadata", call => WithAccountKey(EdsMetadata));
             On("/api/v3/HmacPing/ServerTime", call => Ok());
             foreach (string directory in new[] { "ad", "CloudDirectory" })
             {
@@ -78,6 +80,65 @@ namespace CloudStandIn
                 On("/api/v3/" + route, call => Since(call, route.Split('/')[1]));
             On("/api/v3/AdcSeeding/FetchSeedingSince", call => Data["LocalCache"]?["FetchSeedingSince"] ?? new JObject());
             On("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", call => Store("BookmarkCacheAudits", call.Body["Payload"]));
+            On("/api/v2/SAML/AccountAgentCertificate", call => Account["AgentCertificate"] ?? new JObject { ["AccountId"] = Account["AccountId"] });
+            On("/api/v3/SecureCache/ConsumeSecureCache", call =>
+            {
+                lock (Data)
+                {
+                    var entry = ((JObject)Data["SecureCache"])?.Property((string)call.Body["Payload"]);
+                    entry?.Remove();
+                    return entry?.Value ?? Refused("No such entry");
+                }
+            });
+
+            // the connector's part in sharing: the person key's admin role, its key encrypted with the account's security token (key status
+            // 103, as the connector decrypts it), and the roles the data file lists to initialise, whose keys it re-encrypts for their users
+            On("/api/v2/PersonKey/RequestPersonKeyAdminRole", call =>
+            {
+                var request = call.Body["Payload"];
+                var user = UserWith("PartyId", (string)request["PartyId"]);
+                if (user == null || Account["SecurityToken"] == null)
+                    return Refused("No such party, or no security token");
+                return new JObject
+                {
+                    ["DataSetInstanceId"] = request["DataSetInstanceId"], ["DataSetInstanceRoleId"] = 20000 + (int)request["DataSetInstanceId"], ["KeyStatusId"] = 103,
+                    ["EncryptionKey"] = AesHelper.EncryptToBase64((string)user["PersonKeyKey"], (string)Account["SecurityToken"])
+                };
+            });
+            On("/api/v3/DataSetInstance/GetDataSetInstanceRolesToInitialise", call =>
+            {
+                var roles = (JArray)Data["RolesToInitialise"] ?? new JArray();
+                call.Result = $"ok: {roles.Count} role(s)";
+                return new Reply { ["Successful"] = true, ["ResultStatus"] = 0, ["Items"] = roles, ["ReturnedResultCount"] = roles.Count, ["TotalAvailableResultCount"] = roles.Count };
+            });
+            On("/api/v3/DataSharing/BulkInitialiseShare", call =>
+            {
+                foreach (var share in call.Body["Payload"] ?? new JArray())
+                {
+                    var role = _vaults.Values.SelectMany(v => v.Instances).Select(i => i["DataSetInstanceRole"] as JObject).FirstOrDefault(r => (int?)r?["DataSetInstanceRoleId"] == (int)share["DataSetInstanceRoleId"]);
+                    if (role != null)
+                    {
+                        role["EncryptionKey"] = share["KeyValue"];
+                        role["KeyStatusId"] = 102; // encrypted with the user's public RSA key, awaiting the user's finalisation
+                    }
+                    lock (Data)
+                        ((JArray)Data["RolesToInitialise"])?.Where(r => (int)r["DataSetInstanceRoleId"] == (int)share["DataSetInstanceRoleId"]).ToList().ForEach(r => r.Remove());
+                }
+                return Ok();
+            });
+        }
+
+        /// <summary>
+        /// The metadata, with the account's private RSA key encrypted with the account's security token (as the connectors decrypt it) when
+        /// the data file gives the token
+        /// </summary>
+        private JObject WithAccountKey(JObject metadata)
+        {
+            if (Account["SecurityToken"] == null || metadata["EncryptedAccountPrivateKeyPem"] != null)
+                return metadata;
+            var answer = (JObject)metadata.DeepClone();
+            answer["EncryptedAccountPrivateKeyPem"] = AesHelper.EncryptToBase64(Convert.ToBase64String(Encoding.UTF8.GetBytes(_organisationRsa.PrivateKeyPem)), (string)Account["SecurityToken"]);
+            return answer;
         }
 
         private JToken FullSyncStart(Call call)

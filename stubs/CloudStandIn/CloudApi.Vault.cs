@@ -97,6 +97,7 @@ namespace CloudStandIn
                 return Ok();
             }));
             On("/api/v3/DataSharing/NotifyRSAReady", call => Session(call, (v, s) => Ok()));
+            On("/api/v3/DataSharing/ShareDataSetInstance", call => Session(call, (v, s) => Store("Shares", call.Body["Payload"])));
             On("/api/v3/Party/UpdatePersonPartyRsa", call => Session(call, (v, s) =>
             {
                 v.Identity["PrivateRsaKey"] = call.Body["Payload"]["PrivateRsaKey"];
