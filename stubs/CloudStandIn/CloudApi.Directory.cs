@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using CalmeMex.Crypto;
@@ -182,9 +183,49 @@ namespace CloudStandIn
         {
             var request = (JObject)call.Body["Payload"] ?? new JObject();
             int skip = (int?)request["Pagination"]?["Skip"] ?? 0, take = (int?)request["Pagination"]?["Take"] ?? int.MaxValue;
-            var changed = new JArray(((JArray)Data["LocalCache"]?[name] ?? new JArray()).Skip(skip).Take(take));
+            var changed = new JArray(((JArray)Data["LocalCache"]?[name] ?? Cached(name, (string)request["PublicKeyPem"])).Skip(skip).Take(take));
             call.Result = $"ok: {changed.Count} changed";
             return new JObject { ["Changed"] = changed, ["Deleted"] = new JArray(), ["Pagination"] = request["Pagination"], ["Since"] = request["Since"] };
+        }
+
+        /// <summary>
+        /// What a connector's local cache holds when the data file lists nothing under the route's name: the users, their parties, their data
+        /// set instances and roles, each role's key encrypted (RSA, OAEP) with the public key the fetch sent
+        /// </summary>
+        private JArray Cached(string name, string publicKeyPem)
+        {
+            lock (Data)
+            {
+                var vaults = _vaults.Values.ToList();
+                var roles = vaults.SelectMany(v => v.Instances).Select(i => (JObject)i["DataSetInstanceRole"]?.DeepClone()).Where(r => r != null);
+                switch (name)
+                {
+                    case "FetchSystemUsersSince":
+                        return new JArray(vaults.Select(v => new JObject { ["SystemUserId"] = v.User["SystemUserId"], ["Identifier"] = v.User["SystemUserIdentifier"], ["PartyId"] = v.User["PartyId"], ["Username"] = v.User["UserName"] }));
+                    case "FetchPartiesSince":
+                        return new JArray(vaults.Select(v => new JObject
+                        {
+                            ["PartyId"] = v.User["PartyId"], ["EncryptionVersion"] = v.Identity["EncryptionVersion"], ["ExternalGUID"] = v.User["Guid"], ["ExternalIdentifier"] = v.User["UserName"],
+                            ["Name"] = $"{v.User["FirstName"]} {v.User["LastName"]}", ["EncryptedPrivateKey"] = v.Identity["PrivateRsaKey"], ["PublicKey"] = v.Identity["PublicRsaKey"], ["PartySaltBase64"] = v.Identity["PartySalt"]
+                        }));
+                    case "FetchDataSetInstancesSince":
+                        return new JArray(vaults.SelectMany(v => v.Instances).Select(i => { var instance = (JObject)i.DeepClone(); instance.Remove("DataSetInstanceRole"); return instance; }));
+                    case "FetchDataSetInstanceRolesSince":
+                        return new JArray(roles.Select(r =>
+                        {
+                            if (publicKeyPem != null && !string.IsNullOrEmpty((string)r["EncryptionKey"]))
+                                using (var rsa = new RSACryptoServiceProvider { PersistKeyInCsp = false })
+                                {
+                                    rsa.LoadPublicKeyPEM(publicKeyPem);
+                                    r["EncryptionKey"] = Convert.ToBase64String(rsa.Encrypt(Convert.FromBase64String((string)r["EncryptionKey"]), true));
+                                }
+                            var instance = vaults.SelectMany(v => v.Instances).First(i => (int)i["DataSetInstanceId"] == (int)r["DataSetInstanceId"]);
+                            r["FromPartyId"] = r["ToPartyId"] = instance["EncryptingPartyId"];
+                            return r;
+                        }));
+                }
+                return new JArray();
+            }
         }
 
         /// <summary>Keeps what a program posted in the data's list of that name</summary>
