@@ -146,8 +146,17 @@ namespace CloudStandIn
             }
         }
 
+        /// <summary>When set, takes each request that no route answers, before its body is read; it answers it and returns true, or leaves it (404)</summary>
+        public Func<HttpListenerContext, bool> Unrouted { get; set; }
+
+        private string RouteOf(string path) => _routes.Keys.FirstOrDefault(r => r.Equals(path, StringComparison.OrdinalIgnoreCase))
+            ?? _routes.Keys.FirstOrDefault(r => r.EndsWith("/") && path.StartsWith(r, StringComparison.OrdinalIgnoreCase));
+
         private void Answer(HttpListenerContext context)
         {
+            string route = RouteOf(context.Request.Url.AbsolutePath);
+            if (route == null && Unrouted?.Invoke(context) == true)
+                return;
             string text;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 text = reader.ReadToEnd();
@@ -161,8 +170,6 @@ namespace CloudStandIn
             lock (_calls)
                 _calls.Add(call);
 
-            string route = _routes.Keys.FirstOrDefault(r => r.Equals(call.Route, StringComparison.OrdinalIgnoreCase))
-                ?? _routes.Keys.FirstOrDefault(r => r.EndsWith("/") && call.Route.StartsWith(r, StringComparison.OrdinalIgnoreCase));
             JToken answer;
             int status = 200;
             if (route == null)
