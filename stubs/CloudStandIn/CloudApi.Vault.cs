@@ -54,6 +54,14 @@ namespace CloudStandIn
             On("/api/v3/AccountSettings/GetUserAccountSettingTypeAreas", call => Account["SettingTypeAreas"] ?? new JArray());
             On("/api/v3/PartyPreferences/R_Caller", call => Session(call, (v, s) => new JObject { ["Settings"] = v.User["PartySettings"] ?? new JArray() }));
             On("/api/v3/Audit/CreateAuditEntry", call => Store("AuditEntries", call.Body["Payload"]));
+            On("/api/v3/DataSetInstanceTemplate/CreateShadowITDiscoveryAlert", call => Store("ShadowITDiscoveryAlerts", call.Body["Payload"]));
+            On("/api/v3/PartyPreferences/CU_Caller", call => Session(call, (v, s) =>
+            {
+                var settings = (JArray)(v.User["PartySettings"] ?? (v.User["PartySettings"] = new JArray()));
+                foreach (var setting in call.Body["Payload"]["Settings"] ?? new JArray())
+                    settings.Add(setting);
+                return new JObject { ["Settings"] = settings };
+            }));
             On("/api/v3/AccountAppAccessPolicy/CreateAccountAppAccessPolicyUnlockSession", call =>
             {
                 var unlock = new JObject
