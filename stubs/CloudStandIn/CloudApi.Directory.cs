@@ -67,6 +67,7 @@ namespace CloudStandIn
                          "Party/FetchPartyRolesSince", "PartyPreferences/FetchPartySettingsSince", "SystemUser/FetchSystemUsersSince" })
                 On("/api/v3/" + route, call => Since(call, route.Split('/')[1]));
             On("/api/v3/AdcSeeding/FetchSeedingSince", call => Data["LocalCache"]?["FetchSeedingSince"] ?? new JObject());
+            On("/api/v2/SAML/AccountAgentCertificate", call => Data["LocalCache"]?["AccountAgentCertificate"] ?? new JObject());
             On("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", call => Store("BookmarkCacheAudits", call.Body["Payload"]));
         }
 
@@ -106,7 +107,7 @@ namespace CloudStandIn
         private JToken Since(Call call, string name)
         {
             var request = (JObject)call.Body["Payload"] ?? new JObject();
-            int skip = (int?)request["Pagination"]?["Skip"] ?? 0, take = (int?)request["Pagination"]?["Take"] ?? int.MaxValue;
+            int skip = (int?)(request["Pagination"] as JObject)?["Skip"] ?? 0, take = (int?)(request["Pagination"] as JObject)?["Take"] ?? int.MaxValue;
             var changed = new JArray(((JArray)Data["LocalCache"]?[name] ?? new JArray()).Skip(skip).Take(take));
             call.Result = $"ok: {changed.Count} changed";
             return new JObject { ["Changed"] = changed, ["Deleted"] = new JArray(), ["Pagination"] = request["Pagination"], ["Since"] = request["Since"] };
