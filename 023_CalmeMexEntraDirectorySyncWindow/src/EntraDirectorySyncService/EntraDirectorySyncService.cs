@@ -31,6 +31,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService
         protected override void OnStart(string[] args)
         {
             var context = ServiceContext.Current; // reads the settings
+            EnhancedDesktopLogger.FileLoggerLevel = context.EdsSettings.LogLevel; // the account settings' LogLevel
             context.AdcVersion = GetType().Assembly.GetName().Version.ToString();
             try
             {

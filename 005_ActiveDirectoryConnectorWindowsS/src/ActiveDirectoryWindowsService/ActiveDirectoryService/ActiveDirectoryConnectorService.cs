@@ -28,6 +28,7 @@ namespace CalmeMex.ActiveDirectoryService
         protected override void OnStart(string[] args)
         {
             var context = ServiceContext.Current; // reads the settings
+            EnhancedDesktopLogger.FileLoggerLevel = context.AdcSettings.LogLevel; // the account settings' LogLevel
             context.AdcVersion = GetType().Assembly.GetName().Version.ToString();
             try
             {
