@@ -1,7 +1,7 @@
 // Stand-in for an EF6 SQLite provider's SQL generation (none that runs here is served): SQLite SQL for the query, insert, update
 // and delete command trees of the project's contexts. Every relational node becomes a sub-select whose columns are named by the
-// node's element type, members of nested rows joined with dots ("Extent1.Id"); SQLite has no APPLY, so an APPLY whose right
-// side gives at most one row becomes one correlated scalar sub-select per column.
+// node's element type, members of nested rows joined with dots ("Extent1.Id"); SQLite has no APPLY, so an APPLY becomes one
+// correlated scalar sub-select per column of its right side, over the rows json_each numbers when it may give more than one.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -183,17 +183,18 @@ namespace EntityFramework.SQLite
 
         private string Apply(DbApplyExpression apply)
         {
-            if (!SingleRow(apply.Apply.Expression))
-            {
-                throw new NotSupportedException("SQLite stand-in: APPLY of more than one row");
-            }
-
             string left = From(apply.Input);
             var type = Element(apply.Apply.Expression);
-            var right = Columns(type, null).Zip(Columns(type, apply.Apply.VariableName),
-                (inner, outer) => $"(SELECT {Q(inner)} FROM ({Rel(apply.Apply.Expression)})) AS {Q(outer)}");
-            string where = apply.ExpressionKind == DbExpressionKind.CrossApply ? $" WHERE EXISTS ({Rel(apply.Apply.Expression)})" : "";
-            return $"SELECT {Spread(apply.Input)}, {string.Join(", ", right)} FROM {left}{where}";
+            bool single = SingleRow(apply.Apply.Expression);
+            string n = "n" + _nextAlias++;
+            // more than one row: json_each, whose argument may name the left side, numbers the right side's rows for each left row
+            string rows = single ? "" : $" {(apply.ExpressionKind == DbExpressionKind.CrossApply ? "" : "LEFT ")}JOIN "
+                                        + $"json_each((SELECT json_group_array(0) FROM ({Rel(apply.Apply.Expression)}))) AS {n}";
+            var right = Columns(type, null).Zip(Columns(type, apply.Apply.VariableName), (inner, outer) => single
+                ? $"(SELECT {Q(inner)} FROM ({Rel(apply.Apply.Expression)})) AS {Q(outer)}"
+                : $"(SELECT {Q(inner)} FROM (SELECT *, row_number() OVER () AS \"#\" FROM ({Rel(apply.Apply.Expression)})) WHERE \"#\" = {n}.key + 1) AS {Q(outer)}");
+            string where = single && apply.ExpressionKind == DbExpressionKind.CrossApply ? $" WHERE EXISTS ({Rel(apply.Apply.Expression)})" : "";
+            return $"SELECT {Spread(apply.Input)}, {string.Join(", ", right)} FROM {left}{rows}{where}";
         }
 
         private static bool SingleRow(DbExpression e)
