@@ -182,7 +182,7 @@ namespace CloudStandIn
         private JToken Since(Call call, string name)
         {
             var request = (JObject)call.Body["Payload"] ?? new JObject();
-            int skip = (int?)request["Pagination"]?["Skip"] ?? 0, take = (int?)request["Pagination"]?["Take"] ?? int.MaxValue;
+            int skip = (int?)(request["Pagination"] as JObject)?["Skip"] ?? 0, take = (int?)(request["Pagination"] as JObject)?["Take"] ?? int.MaxValue;
             var changed = new JArray(((JArray)Data["LocalCache"]?[name] ?? Cached(name, (string)request["PublicKeyPem"])).Skip(skip).Take(take));
             call.Result = $"ok: {changed.Count} changed";
             return new JObject { ["Changed"] = changed, ["Deleted"] = new JArray(), ["Pagination"] = request["Pagination"], ["Since"] = request["Since"] };
