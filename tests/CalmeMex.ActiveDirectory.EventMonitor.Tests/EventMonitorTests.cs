@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.DirectoryServices.Protocols;
 using System.IO;
 using System.Linq;
 using System.Security.Principal;
 using System.Text;
 using CalmeMex.ActiveDirectory.EventMonitor.Business;
+using CalmeMex.ActiveDirectory.EventMonitor.Data;
 using CalmeMex.ActiveDirectory.EventMonitor.Model;
 using CalmeMex.ActiveDirectory.EventMonitor.Model.EventArgs;
 using CalmeMex.Tests.Shared;
@@ -16,8 +18,8 @@ using N = Novell.Directory.Ldap;
 namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
 {
     /// <summary>
-    /// 001's change notification (ChangeMonitor), event interpretation (EventInterpreterService, with doubles for the database services)
-    /// and filter validation (ActiveDirectoryService) against the AD stand-in (stubs/ad-slapd, started here on a free port), which the
+    /// 001's full scan (ActiveDirectoryService) into the monitor's database, change notification (ChangeMonitor), event interpretation
+    /// (EventInterpreterService, with the filters in the database) and filter validation against the AD stand-in (stubs/ad-slapd, started here on a free port), which the
     /// System.DirectoryServices stand-ins find through their settings (DIRECTORYSERVICES_*). The tests write to it as its administrator.
     /// </summary>
     [NonParallelizable]
@@ -28,11 +30,13 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         private const string StaffDn = "OU=Staff," + Root;
         private const string StaffAllDn = "CN=Staff All,OU=Groups," + Root;
         private const string BobDn = "CN=Bob Baker,OU=Sales,OU=Staff," + Root;
+        private const string CarolDn = "CN=Carol Cooper,OU=Staff," + Root;
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
         private readonly AdStandIn _adStandIn = new AdStandIn();
         private int _port;
         private Dictionary<string, Dictionary<string, string>> _seed;
+        private string _databaseFolder;
 
         // the domain and the account the monitor reads it with (the connector's service account)
         private readonly DomainConnectionSettings _settings = new DomainConnectionSettings
@@ -54,6 +58,63 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         public void StopStandIn()
         {
             _adStandIn.Stop();
+        }
+
+        /// <summary>
+        /// Each test its own database folder
+        /// </summary>
+        [SetUp]
+        public void UseOwnDatabase()
+        {
+            _databaseFolder = Path.Combine(Path.GetTempPath(), "calmemex-eventmonitor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_databaseFolder);
+            AppDomain.CurrentDomain.SetData("DataDirectory", _databaseFolder); // App.config: the database is made there
+        }
+
+        [TearDown]
+        public void RemoveDatabase()
+        {
+            Directory.Delete(_databaseFolder, true);
+        }
+
+        [Test]
+        public void FullScanStoresTheSeededOrganizationalUnitsGroupsAndUsers()
+        {
+            new ActiveDirectoryService(_settings).FetchDirectoryStructure(_settings, out List<string> duplicateUPNs);
+
+            CollectionAssert.IsEmpty(duplicateUPNs);
+            using (var db = new EventMonitorContext())
+            {
+                CollectionAssert.AreEquivalent(Seeded(e => e["objectClass"].Split(',').Contains("organizationalUnit")), Dns(db.OrganizationalUnits));
+                CollectionAssert.AreEquivalent(Seeded(e => e.ContainsKey("groupType") && int.Parse(e["groupType"]) < 0), Dns(db.Workgroups)); // security groups
+                CollectionAssert.AreEquivalent(Seeded(e => e["objectClass"].Split(',').Contains("user")), Dns(db.Users));
+                Assert.AreEqual("Staff", db.OrganizationalUnits.Include(o => o.Owner).Single(o => o.Name == "Sales").Owner.Name);
+                CollectionAssert.Contains(db.Users.Include(u => u.Workgroups).Single(u => u.UserName == "bob").Workgroups.Select(w => w.WorkgroupName).ToList(), "Sales Team");
+                CollectionAssert.AreEqual(new[] { "Sales Team" },
+                    db.Workgroups.Include(w => w.Workgroups).Single(w => w.WorkgroupName == "Staff All").Workgroups.Select(w => w.WorkgroupName));
+                Assert.IsTrue(db.SystemParameters.Any(p => p.ParameterName == "Last Full Active Directory Scan"));
+            }
+        }
+
+        [Test]
+        public void AFilterInTheDatabaseIncludesOrExcludesAChangedUser()
+        {
+            new FilterService().Add(new ActiveDirectoryFilter { FilterExpression = "OU=Sales," + StaffDn, IsInclusive = true });
+            var raised = new BlockingCollection<User>();
+            using (var watch = new Watch(_settings, this))
+            {
+                EventInterpreterService interpreter = Interpreter(watch);
+                interpreter.UserCreatedOrUpdatedEvent += (s, e) => raised.Add(e.NewUser);
+
+                // Carol is outside the filter's OU, Bob inside it: the first event raised is Bob's
+                foreach (string dn in new[] { CarolDn, BobDn })
+                    Write(c => c.Modify(dn, new N.LdapModification(N.LdapModification.REPLACE, new N.LdapAttribute("description", "changed"))));
+
+                User user = Next(raised, u => true, watch);
+                Assert.IsTrue(Same(BobDn, user.DistinguishedName), user.DistinguishedName);
+                Assert.AreEqual("bob@" + Domain, user.UPN);
+                watch.AssertNoErrors();
+            }
         }
 
         [Test]
@@ -84,7 +145,8 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
             var modified = new BlockingCollection<Workgroup>();
             using (var watch = new Watch(_settings, this))
             {
-                EventInterpreterService interpreter = Interpreter(watch, new OrganizationalUnitServiceDouble());
+                new FilterService().Add(new ActiveDirectoryFilter { FilterExpression = "OU=Groups," + Root, IsInclusive = true });
+                EventInterpreterService interpreter = Interpreter(watch);
                 interpreter.WorkgroupModifiedEvent += (s, e) => modified.Add(e.Workgroup);
 
                 Write(c => c.Modify(StaffAllDn, new N.LdapModification(N.LdapModification.ADD, new N.LdapAttribute("member", BobDn))));
@@ -108,14 +170,12 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
             // the parent of an OU by its "OU=" (as AD writes it), so an OU added inside another would not find its parent here
             string dn = $"OU={name},{Root}";
             Guid guid = Guid.NewGuid();
-            // the OUs the monitor's database holds
-            var staff = new OrganizationalUnit { Name = "Staff", DistinguishedName = StaffDn, Guid = SeededGuid(StaffDn) };
-            var groups = new OrganizationalUnit { Name = "Groups", DistinguishedName = "OU=Groups," + Root, Guid = SeededGuid("OU=Groups," + Root) };
+            new ActiveDirectoryService(_settings).FetchDirectoryStructure(_settings, out _); // the OUs the monitor's database holds
 
             var added = new BlockingCollection<OrganizationalUnit>();
             using (var watch = new Watch(_settings, this))
             {
-                EventInterpreterService interpreter = Interpreter(watch, new OrganizationalUnitServiceDouble(staff, groups));
+                EventInterpreterService interpreter = Interpreter(watch);
                 interpreter.OrganizationalUnitAddedEvent += (s, e) => added.Add(e.AddedOrganizationalUnit);
 
                 // a new OU as AD writes it: its uSNChanged is its uSNCreated (the stand-in keeps no update sequence numbers)
@@ -128,7 +188,6 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
                 Assert.AreEqual(name, organizationalUnit.Name);
                 Assert.AreEqual(guid, organizationalUnit.Guid);
                 Assert.IsNull(organizationalUnit.Owner);
-                CollectionAssert.IsEmpty(staff.Children.Concat(groups.Children));
                 watch.AssertNoErrors();
             }
         }
@@ -160,14 +219,12 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         }
 
         /// <summary>
-        /// The interpreter wired to the monitor's changes as the README says, over the stand-in, with doubles for the database services;
-        /// the filters include the groups OU
+        /// The interpreter wired to the monitor's changes as the example (examples/EventMonitor) does, over the stand-in and the test's database
         /// </summary>
-        private EventInterpreterService Interpreter(Watch watch, OrganizationalUnitServiceDouble organizationalUnits)
+        private EventInterpreterService Interpreter(Watch watch)
         {
-            var interpreter = new EventInterpreterService(new UserServiceDouble(), new ActiveDirectoryService(_settings), new WorkgroupServiceDouble(),
-                organizationalUnits, new FilterServiceDouble(new ActiveDirectoryFilter { FilterExpression = "OU=Groups," + Root, IsInclusive = true, IsValid = true }),
-                _settings);
+            var interpreter = new EventInterpreterService(new UserLocalDbService(), new ActiveDirectoryService(_settings), new WorkgroupService(),
+                new OrganizationalUnitService(), new FilterService(), _settings);
             watch.Monitor.ObjectChanged += (s, e) =>
             {
                 try
@@ -194,6 +251,12 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
             Assert.Fail($"no event within {Wait.TotalSeconds} s");
             return default(T);
         }
+
+        private List<string> Seeded(Func<Dictionary<string, string>, bool> wanted) =>
+            _seed.Where(e => wanted(e.Value)).Select(e => e.Key.ToLowerInvariant()).ToList();
+
+        private static List<string> Dns<T>(IQueryable<T> stored) where T : ActiveDirectoryObjectModel =>
+            stored.Select(o => o.DistinguishedName).ToList().Select(dn => dn.ToLowerInvariant()).ToList();
 
         private static bool Same(string dn, string other) => string.Equals(dn, other, StringComparison.OrdinalIgnoreCase);
 
