@@ -194,7 +194,7 @@ namespace System.DirectoryServices
             byte[] cookie = new byte[0];
             do
             {
-                var constraints = new LdapSearchConstraints { MaxResults = 0 };
+                var constraints = new LdapSearchConstraints { MaxResults = limit }; // the server stops at the limit (abandoning left a reply half read at Disconnect)
                 if (pageSize > 0)
                     constraints.setControls(new LdapControl(PagedResultsOid, false, Signed(PagedRequest(pageSize, cookie))));
                 LdapSearchResults results = connection.Search(baseDn, scope, filter, attributes, false, constraints);
@@ -214,11 +214,6 @@ namespace System.DirectoryServices
                         return entries; // the server's limit: ADSI returns what came
                     }
                     entries.Add(entry);
-                    if (limit > 0 && entries.Count >= limit)
-                    {
-                        connection.Abandon(results);
-                        return entries;
-                    }
                 }
                 cookie = pageSize > 0 ? PagedCookie(results.ResponseControls) : null;
             } while (cookie != null && cookie.Length > 0);

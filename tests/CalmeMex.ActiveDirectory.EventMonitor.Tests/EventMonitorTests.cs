@@ -77,7 +77,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
             Directory.Delete(_databaseFolder, true);
         }
 
-        [Test]
+        [Test, Order(1)] // before the tests that add entries
         public void FullScanStoresTheSeededOrganizationalUnitsGroupsAndUsers()
         {
             new ActiveDirectoryService(_settings).FetchDirectoryStructure(_settings, out List<string> duplicateUPNs);
@@ -129,7 +129,8 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
                 Write(c => c.Add(new N.LdapEntry(dn, Attributes(
                     ("objectClass", new object[] { "top", "group", "adObject" }), ("cn", name), ("sAMAccountName", name),
                     ("groupType", "-2147483646"), ("sAMAccountType", "268435456"), ("distinguishedName", dn), ("name", name),
-                    ("objectGUID", guid.ToByteArray()), ("objectCategory", "group"), ("uSNCreated", "3000"), ("uSNChanged", "3000")))));
+                    ("objectGUID", guid.ToByteArray()), ("objectSid", Sid(_seed[StaffAllDn]["objectSid"], 5000)), // as AD gives every group
+                    ("objectCategory", "group"), ("uSNCreated", "3000"), ("uSNChanged", "3000")))));
 
                 SearchResultEntry added = watch.Next(e => Same(e.DistinguishedName, dn));
                 Dictionary<string, DirectoryAttribute> attributes = added.Attributes.Values.Cast<DirectoryAttribute>().ToDictionary(a => a.Name, StringComparer.OrdinalIgnoreCase);
@@ -257,6 +258,18 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
 
         private static List<string> Dns<T>(IQueryable<T> stored) where T : ActiveDirectoryObjectModel =>
             stored.Select(o => o.DistinguishedName).ToList().Select(dn => dn.ToLowerInvariant()).ToList();
+
+        /// <summary>
+        /// The SID of a seeded object's domain with another relative identifier
+        /// </summary>
+        private static byte[] Sid(string seededSid, int rid)
+        {
+            string domain = new SecurityIdentifier(Convert.FromBase64String(seededSid), 0).AccountDomainSid.Value;
+            var sid = new SecurityIdentifier($"{domain}-{rid}");
+            var bytes = new byte[sid.BinaryLength];
+            sid.GetBinaryForm(bytes, 0);
+            return bytes;
+        }
 
         private static bool Same(string dn, string other) => string.Equals(dn, other, StringComparison.OrdinalIgnoreCase);
 

@@ -165,6 +165,8 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
 
                     using (var db = new EventMonitorContext())
                     {
+                        foreach (var user in result.Users)
+                            user.Workgroups = new HashSet<Workgroup>(user.Workgroups.Select(w => groupResult.GetOrAdd(w.DistinguishedName, w)));
                         db.Workgroups.AddRange(result.Workgroups);
                         db.Users.AddRange(result.Users);
                         db.OrganizationalUnits.AddRange(result.OrganizationalUnits);
