@@ -48,8 +48,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         {
             string aliceGuid = Seeded("user").First(u => u["sAMAccountName"] == "alice")["objectGUID"];
             Cloud.Clear();
+            Cloud.Data["Account"] = new JObject { ["AgentCertificate"] = new JObject { ["AccountId"] = 3 } };
             Cloud.Data["LocalCache"] = JObject.Parse(@"{
-                AccountAgentCertificate: { AccountId: 3 },
                 FetchSeedingSince: { AccountSettingTypes: [], PartySettingTypes: [], SettingTypeAreas: [],
                     DataSets: [ { DataSetId: 99, DataSetTypeId: 1, Name: 'Web bookmark' } ],
                     DataElements: [ { DataElementId: 100, DataSetId: 99, Name: 'Title', DisplayOrder: 1 }, { DataElementId: 103, DataSetId: 99, Name: 'Password', DisplayOrder: 2, IsEncrypted: true } ] },

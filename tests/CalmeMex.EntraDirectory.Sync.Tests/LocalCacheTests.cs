@@ -40,8 +40,8 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
         public void JobFillsTheCache()
         {
             Cloud.Clear();
+            Cloud.Data["Account"] = new JObject { ["AgentCertificate"] = new JObject { ["AccountId"] = 3 } };
             Cloud.Data["LocalCache"] = JObject.Parse(@"{
-                AccountAgentCertificate: { AccountId: 3 },
                 FetchSeedingSince: { AccountSettingTypes: [], PartySettingTypes: [], SettingTypeAreas: [], DataElements: [],
                     DataSets: [ { DataSetId: 99, DataSetTypeId: 1, Name: 'Web bookmark' } ] },
                 FetchPartiesSince: [ { PartyId: 1, PartyTypeId: 101, Name: 'Contoso' }, { PartyId: 2, PartyTypeId: 100, Name: 'Adele', ExternalGUID: 'a1b2' } ],
