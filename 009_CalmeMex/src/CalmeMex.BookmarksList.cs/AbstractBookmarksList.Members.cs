@@ -61,9 +61,10 @@ namespace CalmeMex.BookmarksList
             };
 
             updateEvents.DataSetInstanceUpdatedOrRoleAdded += (s, e) => Handle(() => DataSetInstanceUpdatedOrRoleAdded(e.DataSetInstanceId, e.EncryptingPartyId));
+            // the parameters' values are numbers as the hub client read them (a long from Newtonsoft, a JsonElement from System.Text.Json)
             updateEvents.ObjDataSetInstanceUpdatedOrRoleAdded += (s, e) => Handle(() => DataSetInstanceUpdatedOrRoleAdded(
-                Convert.ToInt32(e.NotifyParams.Parameters["DataSetInstanceId"]),
-                e.NotifyParams.Parameters.TryGetValue("EncryptingPartyId", out object encryptingPartyId) ? Convert.ToInt32(encryptingPartyId) : (int?)null));
+                Convert.ToInt32(e.NotifyParams.Parameters["DataSetInstanceId"].ToString()),
+                e.NotifyParams.Parameters.TryGetValue("EncryptingPartyId", out object encryptingPartyId) ? Convert.ToInt32(encryptingPartyId.ToString()) : (int?)null));
             updateEvents.DataSetInstanceDeleted += (s, e) => Handle(() => DataSetInstanceDeleted(e.DataSetInstanceId));
             updateEvents.DataSetInstanceRoleAwaitingRsaDecryption += (s, e) => Handle(() => BookmarkAwaitingRsaDecryption(e.DataSetInstanceId, e.EncryptingPartyId ?? 0));
             updateEvents.DataSetInstanceRoleUpdated += (s, e) => Handle(() => PermissionsChanged(e.Parameters.DataSetInstanceRole.DataSetInstanceRoleId, e.Parameters.DataSetInstanceRole.DataSetInstanceId, e.Parameters.DataSetInstanceRole.Permissions));
@@ -72,7 +73,7 @@ namespace CalmeMex.BookmarksList
             updateEvents.DataSetInstanceTemplateDeleted += (s, e) => Handle(() => TemplateRemoved(e.DataSetInstanceTemplateId));
             updateEvents.AccountAppAccessPolicyUnlocked += (s, e) => Handle(() => UnlockBookmarkOrWorkgroup(e.AccountAppAccessPolicyId));
             updateEvents.SamlApplicationAdded += (s, e) => Handle(() => SamlAppAdded(e.SamlAccountServiceProviderId));
-            updateEvents.ObjSamlApplicationAdded += (s, e) => Handle(() => SamlAppAdded(Convert.ToInt32(e.NotifyParams.Parameters["SamlAccountServiceProviderId"])));
+            updateEvents.ObjSamlApplicationAdded += (s, e) => Handle(() => SamlAppAdded(Convert.ToInt32(e.NotifyParams.Parameters["SamlAccountServiceProviderId"].ToString())));
             updateEvents.SamlApplicationRemoved += (s, e) => Handle(() => SamlAppRemoved(e.SamlAccountServiceProviderId));
         }
 
