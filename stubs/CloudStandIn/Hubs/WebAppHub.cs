@@ -109,7 +109,7 @@ namespace CloudStandIn.Hubs
             HttpRequest request = context.Request;
             string action = request.Path.Value.Trim('/');
             string token = request.Query["connectionToken"];
-            Connection(token, out Connector connector);
+            Connections.TryGetValue(token ?? "", out Connector connector);
 
             switch (action)
             {
@@ -148,8 +148,6 @@ namespace CloudStandIn.Hubs
                     break;
             }
         }
-
-        private static bool Connection(string token, out Connector connector) => Connections.TryGetValue(token ?? "", out connector);
 
         /// <summary>
         /// The event stream: "initialized", on connect the init message (S=1), then the hub's messages and keep-alives until the
