@@ -166,6 +166,10 @@ namespace System.DirectoryServices
             {
                 // not connected
             }
+            catch (NullReferenceException)
+            {
+                // Mono's Novell Disconnect aborts its reader thread, which may end (and clear its reference) first: the connection is closed
+            }
         }
 
         internal static string DefaultNamingContext(LdapConnection connection)
