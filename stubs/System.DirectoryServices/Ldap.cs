@@ -18,6 +18,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Novell.Directory.Ldap;
 
 [assembly: AssemblyVersion("4.0.1.0")]
@@ -156,10 +157,19 @@ namespace System.DirectoryServices
             return escaped.ToString();
         }
 
+        /// <summary>
+        /// Unbinds and waits for the server to close the connection, so that Novell's reader thread ends by itself: Mono's Novell Disconnect
+        /// closes the stream under a reader still reading (an unhandled ObjectDisposedException there ends the process) and aborts the reader
+        /// </summary>
         internal static void Close(LdapConnection connection)
         {
             try
             {
+                if (connection.Connected)
+                {
+                    connection.SendRequest(new LdapUnbindRequest(null), null);
+                    SpinWait.SpinUntil(() => !connection.Connected, 5000);
+                }
                 connection.Disconnect();
             }
             catch (LdapException)
@@ -168,7 +178,7 @@ namespace System.DirectoryServices
             }
             catch (NullReferenceException)
             {
-                // Mono's Novell Disconnect aborts its reader thread, which may end (and clear its reference) first: the connection is closed
+                // the server was slow to close: Disconnect aborted the reader thread, which may end (and clear its reference) first; it is closed
             }
         }
 
