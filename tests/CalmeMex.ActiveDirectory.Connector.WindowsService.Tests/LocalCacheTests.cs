@@ -10,6 +10,7 @@ using CalmeMex.ActiveDirectory.Connector.Host;
 using CalmeMex.ActiveDirectory.Connector.Host.Controllers;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs;
 using CalmeMex.Logging;
+using CalmeMex.Tests.Shared;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -25,23 +26,13 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
     [NonParallelizable]
     public class LocalCacheTests
     {
-        private string _folder;
-        private object _fixtureFolder;
+        private DatabaseFolder _database;
 
         [SetUp]
-        public void UseOwnDatabaseFolder()
-        {
-            _fixtureFolder = AppDomain.CurrentDomain.GetData("DataDirectory");
-            _folder = Path.Combine(Path.GetTempPath(), "calmemex-cache-" + Guid.NewGuid().ToString("N"));
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
-        }
+        public void UseOwnDatabaseFolder() => _database = new DatabaseFolder();
 
         [TearDown]
-        public void DeleteDatabaseFolder()
-        {
-            AppDomain.CurrentDomain.SetData("DataDirectory", _fixtureFolder);
-            Directory.Delete(_folder, true);
-        }
+        public void DeleteDatabaseFolder() => _database.Dispose();
 
         [Test]
         public void JobFillsTheCacheAndTheHostAnswersFromIt()
@@ -67,7 +58,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
             scheduler.Shutdown(true).Wait();
             var audit = Cloud.CallsTo("/api/v3/AdcSeeding/CreateBookmarkCacheAudit").Single().Body["Payload"];
             Assert.AreEqual(true, (bool)audit["Successful"], string.Join("\n", Cloud.Calls.Select(c => c.Route + " " + c.Result)));
-            Assert.IsTrue(File.Exists(Path.Combine(_folder, "CalmeMex.ActiveDirectory.Connector.Host.PersistentData.LocalCache.sqlite")));
+            Assert.IsTrue(File.Exists(Path.Combine(_database.Path, "CalmeMex.ActiveDirectory.Connector.Host.PersistentData.LocalCache.sqlite")));
 
             var url = $"http://127.0.0.1:{CloudStandIn.FreePort()}/";
             AbstractConfiguredController.SetUp("test-account", "test-api-key", Root, Domain, Root, SecurityToken, AccountDirectoryId, null,

@@ -26,7 +26,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         public static readonly string SecurityToken = Convert.ToBase64String(Enumerable.Range(1, 48).Select(i => (byte)i).ToArray());
 
         private readonly AdStandIn _adStandIn = new AdStandIn("calmemex-adc-");
-        private static readonly string DatabaseFolder = Path.Combine(Path.GetTempPath(), "calmemex-adc-db-" + Guid.NewGuid().ToString("N"));
+        private DatabaseFolder _database;
 
         public static CloudStandIn Cloud { get; private set; }
         public static int AdPort { get; private set; }
@@ -40,7 +40,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         public void Start()
         {
             Seed = ReadSeed(Path.Combine(AdStandIn.Folder, "seed.ldif"));
-            AppDomain.CurrentDomain.SetData("DataDirectory", DatabaseFolder); // the local cache of the service's tests
+            _database = new DatabaseFolder(); // the local cache of the service's tests
             AdPort = _adStandIn.Start();
 
             Cloud = new CloudStandIn();
@@ -108,8 +108,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
             _adStandIn.Stop();
             File.Delete(AdcSettingsHelper.ConfigFileExeLocation);
             File.Delete(AdcSettingsHelper.ConfigFileExeLocation + ".config");
-            if (Directory.Exists(DatabaseFolder))
-                Directory.Delete(DatabaseFolder, true);
+            _database?.Dispose();
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         private readonly AdStandIn _adStandIn = new AdStandIn();
         private int _port;
         private Dictionary<string, Dictionary<string, string>> _seed;
-        private string _databaseFolder;
+        private DatabaseFolder _database;
 
         // the domain and the account the monitor reads it with (the connector's service account)
         private readonly DomainConnectionSettings _settings = new DomainConnectionSettings
@@ -64,18 +64,10 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         /// Each test its own database folder
         /// </summary>
         [SetUp]
-        public void UseOwnDatabase()
-        {
-            _databaseFolder = Path.Combine(Path.GetTempPath(), "calmemex-eventmonitor-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_databaseFolder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _databaseFolder); // App.config: the database is made there
-        }
+        public void UseOwnDatabase() => _database = new DatabaseFolder();
 
         [TearDown]
-        public void RemoveDatabase()
-        {
-            Directory.Delete(_databaseFolder, true);
-        }
+        public void RemoveDatabase() => _database.Dispose();
 
         [Test, Order(1)] // before the tests that add entries
         public void FullScanStoresTheSeededOrganizationalUnitsGroupsAndUsers()

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using CalmeMex.EntraDirectory.Sync.Host.PersistentData;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using Quartz;
@@ -18,23 +19,13 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
     [NonParallelizable]
     public class LocalCacheTests
     {
-        private string _folder;
-        private object _fixtureFolder;
+        private DatabaseFolder _database;
 
         [SetUp]
-        public void UseOwnDatabaseFolder()
-        {
-            _fixtureFolder = AppDomain.CurrentDomain.GetData("DataDirectory");
-            _folder = Path.Combine(Path.GetTempPath(), "calmemex-eds-cache-" + Guid.NewGuid().ToString("N"));
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
-        }
+        public void UseOwnDatabaseFolder() => _database = new DatabaseFolder();
 
         [TearDown]
-        public void DeleteDatabaseFolder()
-        {
-            AppDomain.CurrentDomain.SetData("DataDirectory", _fixtureFolder);
-            Directory.Delete(_folder, true);
-        }
+        public void DeleteDatabaseFolder() => _database.Dispose();
 
         [Test]
         public void JobFillsTheCache()

@@ -5,6 +5,7 @@ using System.Linq;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Helpers;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Properties;
+using CalmeMex.Tests.Shared;
 using GraphStandIn;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -24,7 +25,7 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
         public const string QueryFilter = "(AU=Sales)(Group=Engineering)";
         public static readonly string SecurityToken = Convert.ToBase64String(Enumerable.Range(1, 48).Select(i => (byte)i).ToArray());
 
-        private static readonly string DatabaseFolder = Path.Combine(Path.GetTempPath(), "calmemex-eds-db-" + Guid.NewGuid().ToString("N"));
+        private DatabaseFolder _database;
         private byte[] _savedConfig;
 
         public static CloudStandIn Cloud { get; private set; }
@@ -44,7 +45,7 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
         public void Start()
         {
             Tenant = JObject.Parse(File.ReadAllText(TenantFile));
-            AppDomain.CurrentDomain.SetData("DataDirectory", DatabaseFolder); // the local cache of the service's tests
+            _database = new DatabaseFolder(); // the local cache of the service's tests
 
             Cloud = new CloudStandIn();
             Cloud.EdsMetadata = new JObject
@@ -108,8 +109,7 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
                 File.WriteAllBytes(config, _savedConfig);
             else
                 File.Delete(config);
-            if (Directory.Exists(DatabaseFolder))
-                Directory.Delete(DatabaseFolder, true);
+            _database?.Dispose();
         }
     }
 }
