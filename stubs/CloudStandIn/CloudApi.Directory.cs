@@ -79,7 +79,10 @@ namespace CloudStandIn
                          "DataSetInstanceTemplate/FetchDataSetTemplatesSince", "DataSetInstanceTemplate/FetchCompiledSystemExceptionsSince", "Party/FetchPartiesSince",
                          "Party/FetchPartyRolesSince", "PartyPreferences/FetchPartySettingsSince", "SystemUser/FetchSystemUsersSince" })
                 On("/api/v3/" + route, call => Since(call, route.Split('/')[1]));
-            On("/api/v3/AdcSeeding/FetchSeedingSince", call => Data["LocalCache"]?["FetchSeedingSince"] ?? new JObject());
+            On("/api/v3/AdcSeeding/FetchSeedingSince", call => Data["LocalCache"]?["FetchSeedingSince"] ?? new JObject
+            {
+                ["AccountSettingTypes"] = new JArray(), ["DataElements"] = new JArray(), ["DataSets"] = new JArray(), ["PartySettingTypes"] = new JArray(), ["SettingTypeAreas"] = new JArray()
+            });
             On("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", call => Store("BookmarkCacheAudits", call.Body["Payload"]));
             On("/api/v2/SAML/AccountAgentCertificate", call => Account["AgentCertificate"] ?? new JObject { ["AccountId"] = Account["AccountId"] });
             On("/api/v3/SecureCache/ConsumeSecureCache", call =>

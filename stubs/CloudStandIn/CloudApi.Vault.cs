@@ -210,7 +210,7 @@ namespace CloudStandIn
                     ["DataSetInstanceId"] = id, ["DataSetInstanceRoleId"] = 10000 + id, ["EncryptionKey"] = encryptionKey, ["KeyStatusId"] = 103,
                     ["Permissions"] = 2047, ["UserSecureAuthenticationId"] = userSecureAuthenticationId
                 },
-                ["DataElementInstances"] = new JArray(elements.Where(e => e.value != null).Select(e => new JObject { ["DataElementId"] = e.element, ["Value"] = e.value }))
+                ["DataElementInstances"] = new JArray(elements.Where(e => e.value != null).Select(e => new JObject { ["DataElementInstanceId"] = id * 1000 + e.element, ["DataElementId"] = e.element, ["Value"] = e.value }))
             };
 
             vault.Instances.Add(Instance(96, (int)user["PersonKeyDataSetInstanceId"],
