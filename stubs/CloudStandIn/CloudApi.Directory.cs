@@ -103,11 +103,7 @@ namespace CloudStandIn
                 var user = UserWith("PartyId", (string)request["PartyId"]);
                 if (user == null || Account["SecurityToken"] == null)
                     return Refused("No such party, or no security token");
-                return new JObject
-                {
-                    ["DataSetInstanceId"] = request["DataSetInstanceId"], ["DataSetInstanceRoleId"] = 20000 + (int)request["DataSetInstanceId"], ["KeyStatusId"] = 103,
-                    ["EncryptionKey"] = AesHelper.EncryptToBase64((string)user["PersonKeyKey"], (string)Account["SecurityToken"])
-                };
+                return PersonKeyAdminRole(user, (int)request["DataSetInstanceId"]);
             });
             On("/api/v3/DataSetInstance/GetDataSetInstanceRolesToInitialise", call =>
             {
@@ -131,6 +127,14 @@ namespace CloudStandIn
                 return Ok();
             });
         }
+
+        /// <summary>The organisation's (administrator's) role on a user's person key: its key encrypted with the account's security token</summary>
+        private JObject PersonKeyAdminRole(JObject user, int dataSetInstanceId) => new JObject
+        {
+            ["DataSetInstanceId"] = dataSetInstanceId, ["DataSetInstanceRoleId"] = 20000 + dataSetInstanceId, ["DataSetInstanceRoleTypeId"] = 101, ["KeyStatusId"] = 103,
+            ["EncryptionKey"] = AesHelper.EncryptToBase64((string)user["PersonKeyKey"], (string)Account["SecurityToken"]),
+            ["FromPartyId"] = user["PartyId"], ["ToPartyId"] = Account["OrganisationPartyId"]
+        };
 
         /// <summary>
         /// The metadata, with the account's private RSA key encrypted with the account's security token (as the connectors decrypt it) when
@@ -192,15 +196,17 @@ namespace CloudStandIn
         }
 
         /// <summary>
-        /// What a connector's local cache holds when the data file lists nothing under the route's name: the users, their parties, their data
-        /// set instances and roles, each role's key encrypted (RSA, OAEP) with the public key the fetch sent
+        /// What a connector's local cache holds when the data file lists nothing under the route's name: the users, their parties and the
+        /// organisation's, their data set instances and roles (with the organisation's role on each person key when the data file gives the
+        /// security token), each role's key encrypted (RSA, OAEP) with the public key the fetch sent, but for a key already so encrypted (102)
         /// </summary>
         private JArray Cached(string name, string publicKeyPem)
         {
             lock (Data)
             {
                 var vaults = _vaults.Values.ToList();
-                var roles = vaults.SelectMany(v => v.Instances).Select(i => (JObject)i["DataSetInstanceRole"]?.DeepClone()).Where(r => r != null);
+                var roles = vaults.SelectMany(v => v.Instances).Select(i => (JObject)i["DataSetInstanceRole"]?.DeepClone()).Where(r => r != null)
+                    .Concat(Account["SecurityToken"] == null ? new JObject[0] : vaults.Select(v => PersonKeyAdminRole(v.User, (int)v.User["PersonKeyDataSetInstanceId"])));
                 switch (name)
                 {
                     case "FetchSystemUsersSince":
@@ -208,22 +214,27 @@ namespace CloudStandIn
                     case "FetchPartiesSince":
                         return new JArray(vaults.Select(v => new JObject
                         {
-                            ["PartyId"] = v.User["PartyId"], ["EncryptionVersion"] = v.Identity["EncryptionVersion"], ["ExternalGUID"] = v.User["Guid"], ["ExternalIdentifier"] = v.User["UserName"],
+                            ["PartyId"] = v.User["PartyId"], ["PartyTypeId"] = 100, ["EncryptionVersion"] = v.Identity["EncryptionVersion"], ["ExternalGUID"] = v.User["Guid"], ["ExternalIdentifier"] = v.User["UserName"],
                             ["Name"] = $"{v.User["FirstName"]} {v.User["LastName"]}", ["EncryptedPrivateKey"] = v.Identity["PrivateRsaKey"], ["PublicKey"] = v.Identity["PublicRsaKey"], ["PartySaltBase64"] = v.Identity["PartySalt"]
+                        }).Append(new JObject
+                        {
+                            ["PartyId"] = Account["OrganisationPartyId"], ["PartyTypeId"] = 101, ["Name"] = Account["BusinessName"],
+                            ["PublicKey"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(_organisationRsa.PublicKeyPem))
                         }));
                     case "FetchDataSetInstancesSince":
                         return new JArray(vaults.SelectMany(v => v.Instances).Select(i => { var instance = (JObject)i.DeepClone(); instance.Remove("DataSetInstanceRole"); return instance; }));
                     case "FetchDataSetInstanceRolesSince":
                         return new JArray(roles.Select(r =>
                         {
-                            if (publicKeyPem != null && !string.IsNullOrEmpty((string)r["EncryptionKey"]))
+                            if (publicKeyPem != null && !string.IsNullOrEmpty((string)r["EncryptionKey"]) && (int?)r["KeyStatusId"] != 102)
                                 using (var rsa = new RSACryptoServiceProvider { PersistKeyInCsp = false })
                                 {
                                     rsa.LoadPublicKeyPEM(publicKeyPem);
                                     r["EncryptionKey"] = Convert.ToBase64String(rsa.Encrypt(Convert.FromBase64String((string)r["EncryptionKey"]), true));
                                 }
                             var instance = vaults.SelectMany(v => v.Instances).First(i => (int)i["DataSetInstanceId"] == (int)r["DataSetInstanceId"]);
-                            r["FromPartyId"] = r["ToPartyId"] = instance["EncryptingPartyId"];
+                            r["FromPartyId"] = r["FromPartyId"] ?? instance["EncryptingPartyId"];
+                            r["ToPartyId"] = r["ToPartyId"] ?? instance["EncryptingPartyId"];
                             return r;
                         }));
                 }

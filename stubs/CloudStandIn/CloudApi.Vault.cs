@@ -207,7 +207,7 @@ namespace CloudStandIn
                 ["DataSetId"] = dataSetId, ["DataSetInstanceId"] = id, ["EncryptingPartyId"] = partyId, ["OwningPartyId"] = partyId, ["OwningPartyName"] = user["UserName"],
                 ["DataSetInstanceRole"] = new JObject
                 {
-                    ["DataSetInstanceId"] = id, ["DataSetInstanceRoleId"] = 10000 + id, ["EncryptionKey"] = encryptionKey, ["KeyStatusId"] = 103,
+                    ["DataSetInstanceId"] = id, ["DataSetInstanceRoleId"] = 10000 + id, ["DataSetInstanceRoleTypeId"] = 100, ["EncryptionKey"] = encryptionKey, ["KeyStatusId"] = 103,
                     ["Permissions"] = 2047, ["UserSecureAuthenticationId"] = userSecureAuthenticationId
                 },
                 ["DataElementInstances"] = new JArray(elements.Where(e => e.value != null).Select(e => new JObject { ["DataElementInstanceId"] = id * 1000 + e.element, ["DataElementId"] = e.element, ["Value"] = e.value }))

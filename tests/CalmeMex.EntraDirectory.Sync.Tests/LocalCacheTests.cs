@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using CalmeMex.EntraDirectory.Sync.Host.PersistentData;
+using CalmeMex.EntraDirectory.Sync.WindowsService.Properties;
 using CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;
 using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
@@ -28,30 +29,48 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
         public void DeleteDatabaseFolder() => _database.Dispose();
 
         [Test]
-        public void JobFillsTheCache()
+        public void JobFillsTheCacheFromTheCloudsOwnData()
         {
-            Cloud.Clear();
-            Cloud.Data["Account"] = new JObject { ["AgentCertificate"] = new JObject { ["AccountId"] = 3 } };
-            Cloud.Data["LocalCache"] = JObject.Parse(@"{
-                FetchSeedingSince: { AccountSettingTypes: [], PartySettingTypes: [], SettingTypeAreas: [], DataElements: [],
-                    DataSets: [ { DataSetId: 99, DataSetTypeId: 1, Name: 'Web bookmark' } ] },
-                FetchPartiesSince: [ { PartyId: 1, PartyTypeId: 101, Name: 'Contoso' }, { PartyId: 2, PartyTypeId: 100, Name: 'Adele', ExternalGUID: 'a1b2' } ],
-                FetchSystemUsersSince: [ { SystemUserId: 5, PartyId: 2, Username: 'adele@contoso.test', Identifier: '" + Guid.NewGuid() + @"' } ]
-            }");
-
-            var scheduler = new StdSchedulerFactory(new NameValueCollection { ["quartz.scheduler.instanceName"] = "LocalCacheTests" }).GetScheduler().Result;
-            scheduler.ScheduleJob(JobBuilder.Create<LocalCacheUpdateJob>().Build(), TriggerBuilder.Create().StartNow().Build()).Wait();
-            scheduler.Start().Wait();
-            Cloud.WaitFor("/api/v3/AdcSeeding/CreateBookmarkCacheAudit");
-            scheduler.Shutdown(true).Wait();
-            var audit = Cloud.CallsTo("/api/v3/AdcSeeding/CreateBookmarkCacheAudit").Single().Body["Payload"];
-            Assert.AreEqual(true, (bool)audit["Successful"], string.Join("\n", Cloud.Calls.Select(c => c.Route + " " + c.Result)));
+            // the stand-in's own cloud.json: its user alice with her data set instances and roles, no LocalCache lists
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "cloud.json")));
+            string apiServer = Settings.Default.ApiServer;
+            using (var cloud = new global::CloudStandIn.CloudApi($"http://127.0.0.1:{CloudStandIn.FreePort()}/", data, null))
+            {
+                Settings.Default["ApiServer"] = cloud.Url;
+                using (var cache = new EdsLocalCache()) // the service's identifier, as its start keeps it
+                {
+                    cache.EdsSettings.Add(new EdsSetting { EdsConfigurationId = 100, Description = "Unique Identifier for EDS Installation", Value = Guid.NewGuid().ToString() });
+                    cache.SaveChanges();
+                }
+                try
+                {
+                    for (int run = 1; run <= 2; run++) // a fill, then an update of the filled cache
+                    {
+                        var scheduler = new StdSchedulerFactory(new NameValueCollection { ["quartz.scheduler.instanceName"] = "LocalCacheTests" }).GetScheduler().Result;
+                        scheduler.ScheduleJob(JobBuilder.Create<LocalCacheUpdateJob>().Build(), TriggerBuilder.Create().StartNow().Build()).Wait();
+                        scheduler.Start().Wait();
+                        cloud.WaitFor("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", run);
+                        scheduler.Shutdown(true).Wait();
+                        var audit = cloud.CallsTo("/api/v3/AdcSeeding/CreateBookmarkCacheAudit").Last().Body["Payload"];
+                        Assert.AreEqual(true, (bool)audit["Successful"], string.Join("\n", cloud.Calls.Select(c => c.Route + " " + c.Result)));
+                    }
+                }
+                finally
+                {
+                    Settings.Default["ApiServer"] = apiServer;
+                }
+            }
 
             using (var cache = new EdsLocalCache())
             {
-                Assert.AreEqual(3, cache.Accounts.Single().AccountId);
-                Assert.AreEqual("Web bookmark", cache.DataSets.Single().Name);
-                Assert.AreEqual("Adele", cache.Parties.Single(p => p.PartyId == cache.SystemUsers.FirstOrDefault().PartyId).Name);
+                Assert.AreEqual(1, cache.EdsSettings.Count(s => s.EdsConfigurationId == 100), "the cache was deleted");
+                Assert.AreEqual(7, cache.Accounts.Single().AccountId);
+                var alice = cache.Parties.Single(p => p.PartyId == cache.SystemUsers.FirstOrDefault().PartyId);
+                Assert.AreEqual("Alice Archer", alice.Name);
+                Assert.AreEqual(500, cache.Parties.Single(p => p.PartyTypeId == 101).PartyId);
+                Assert.AreEqual("Example", cache.DataElementInstances.Single(e => e.DataSetInstanceId == 1001 && e.DataElementId == 100).Value);
+                int personKey = (int)data["Users"][0]["PersonKeyDataSetInstanceId"];
+                Assert.AreEqual(2, cache.DataSetInstanceRoles.Count(r => r.DataSetInstanceId == personKey), "the owner's and the organisation's roles on the person key");
                 Assert.IsNotNull(cache.LastUpdate);
             }
         }
