@@ -243,6 +243,7 @@ namespace System.DirectoryServices.Protocols
         private readonly AsyncCallback _callback;
         private readonly ManualResetEvent _done = new ManualResetEvent(false);
         private readonly List<SearchResultEntry> _entries = new List<SearchResultEntry>();
+        private readonly Dictionary<string, SearchResultEntry> _seen = new Dictionary<string, SearchResultEntry>(); // by entryUUID, for deletions
         private N.LdapConnection _connection;
         private N.LdapSearchQueue _queue;
         private volatile bool _stopped;
@@ -303,11 +304,12 @@ namespace System.DirectoryServices.Protocols
                         break;
                     if (message is N.LdapSearchResult result)
                     {
+                        SearchResultEntry entry = SearchRequest.Entry(result, _seen); // kept from the refresh phase on
                         if (!persisting)
                             continue;
                         lock (_entries)
                         {
-                            _entries.Add(SearchRequest.Entry(result));
+                            _entries.Add(entry);
                         }
                         _callback?.Invoke(this);
                     }

@@ -2,10 +2,13 @@
 // DirectoryNotificationControl, PartialResultProcessing and PartialResultsCollection, over Novell.Directory.Ldap.
 // AD's change notification (a search with DirectoryNotificationControl, OID 1.2.840.113556.1.4.528, sent with BeginSendRequest) is mapped
 // to what slapd offers: a syncrepl refreshAndPersist search (RFC 4533, the syncprov overlay, which stubs/ad-slapd loads). The entries of
-// its refresh phase are passed over, so, as from AD, only objects added, changed or deleted afterwards arrive, each with all its attributes
-// (a deleted one with its DN and isDeleted TRUE). Entries' attribute values are byte[], as .NET receives them.
+// its refresh phase are passed over, so, as from AD, only objects added, changed or deleted afterwards arrive, each with all its attributes.
+// syncrepl gives a deleted one by its entryUUID and DN only; from the attributes last seen of that entryUUID (refresh phase or later
+// changes) it is given as AD gives it: objectClass, objectGUID, objectSid, isDeleted TRUE, its RDN attribute and name renamed
+// "<name>\nDEL:<guid>" and uSNChanged above the last. Entries' attribute values are byte[], as .NET receives them.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using N = Novell.Directory.Ldap;
 
 namespace System.DirectoryServices.Protocols
@@ -116,9 +119,10 @@ namespace System.DirectoryServices.Protocols
         }
 
         /// <summary>
-        /// A found entry as .NET gives it; a deletion that syncrepl reports (Sync State delete(3)) has its DN and isDeleted TRUE
+        /// A found entry as .NET gives it, kept in seen by its entryUUID; a deletion that syncrepl reports (Sync State delete(3)) is given
+        /// in AD's shape from the entry seen last (see Deleted), or, if none was seen, with its DN and isDeleted TRUE
         /// </summary>
-        internal static SearchResultEntry Entry(N.LdapSearchResult result)
+        internal static SearchResultEntry Entry(N.LdapSearchResult result, Dictionary<string, SearchResultEntry> seen)
         {
             N.LdapEntry found = result.Entry;
             var entry = new SearchResultEntry(Ldap.Dn(found));
@@ -138,10 +142,41 @@ namespace System.DirectoryServices.Protocols
                 if (value == null || value.Length < 5)
                     continue;
                 int at = 2 + ((value[1] & 0x80) != 0 ? value[1] & 0x7F : 0);
-                if (value[at] == 0x0A && value[at + 2] == 3 && !entry.Attributes.Contains("isdeleted"))
+                string uuid = BitConverter.ToString(value, at + 5, value[at + 4]); // entryUUID, the OCTET STRING after the state
+                if (value[at] != 0x0A || value[at + 2] != 3)
+                    seen[uuid] = entry;
+                else if (seen.TryGetValue(uuid, out SearchResultEntry last))
+                    return Deleted(last);
+                else if (!entry.Attributes.Contains("isdeleted"))
                     entry.Attributes.Add(new DirectoryAttribute("isDeleted", new object[] { Text.Encoding.UTF8.GetBytes("TRUE") }));
             }
             return entry;
+        }
+
+        /// <summary>
+        /// A deleted entry as AD's change notification gives it, from its attributes last seen: its objectClass, objectGUID, objectSid and
+        /// uSNCreated, isDeleted TRUE, its RDN attribute (cn, ou) and name with the one value "&lt;name&gt;\nDEL:&lt;guid&gt;", and uSNChanged above
+        /// its last uSNCreated and uSNChanged
+        /// </summary>
+        private static SearchResultEntry Deleted(SearchResultEntry last)
+        {
+            var kept = last.Attributes.Values.Cast<DirectoryAttribute>().ToDictionary(a => a.Name, StringComparer.OrdinalIgnoreCase);
+            string First(string name) => kept.TryGetValue(name, out DirectoryAttribute a) ? Text.Encoding.UTF8.GetString((byte[])a.Cast<object>().First()) : null;
+            object[] Value(string text) => new object[] { Text.Encoding.UTF8.GetBytes(text) };
+
+            var deleted = new SearchResultEntry(last.DistinguishedName);
+            foreach (string name in new[] { "objectClass", "objectGUID", "objectSid", "uSNCreated" })
+                if (kept.TryGetValue(name, out DirectoryAttribute attribute))
+                    deleted.Attributes.Add(attribute);
+            string rdn = last.DistinguishedName.Substring(0, last.DistinguishedName.IndexOf('=')).Trim();
+            string guid = kept.TryGetValue("objectGUID", out DirectoryAttribute objectGuid) ? new Guid((byte[])objectGuid.Cast<object>().First()).ToString() : "";
+            string rdnName = kept.TryGetValue(rdn, out DirectoryAttribute named) ? named.Name : rdn.ToLowerInvariant();
+            deleted.Attributes.Add(new DirectoryAttribute(rdnName, Value($"{First(rdn)}\nDEL:{guid}")));
+            deleted.Attributes.Add(new DirectoryAttribute("name", Value($"{First("name") ?? First(rdn)}\nDEL:{guid}")));
+            long usn = Math.Max(long.Parse(First("uSNCreated") ?? "0"), long.Parse(First("uSNChanged") ?? "0"));
+            deleted.Attributes.Add(new DirectoryAttribute("uSNChanged", Value((usn + 1).ToString())));
+            deleted.Attributes.Add(new DirectoryAttribute("isDeleted", Value("TRUE")));
+            return deleted;
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
                 CloudStandIn.Wait(() => Uploaded("AdUserObjects").Any(u => (string)u["UPN"] == "erin@" + Domain), 30, "Erin's addition");
 
                 Ldap("ldapdelete", erin + "\n");
-                // the notification names a deleted entry by its DN only (here as slapd spells it: cn=…,ou=…)
+                // the notification gives a deleted entry as AD does (its DN, objectGUID, renamed cn and isDeleted), from its attributes last seen
                 Func<JToken, bool> isErin = d => string.Equals((string)d["DistinguishedName"], erin, StringComparison.OrdinalIgnoreCase);
                 CloudStandIn.Wait(() => Uploaded("AdDeletedObjects").Any(isErin), 30, "Erin's deletion");
                 Assert.IsTrue((bool)Uploaded("AdDeletedObjects").Single(isErin)["IsDeleted"]);

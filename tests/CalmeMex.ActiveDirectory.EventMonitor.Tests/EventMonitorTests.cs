@@ -186,6 +186,54 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         }
 
         [Test]
+        public void InterpreterTurnsDeletedObjectsIntoTheirDeletedEvents()
+        {
+            string name = "Gone " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string ouDn = $"OU={name},{Root}", groupDn = $"CN={name} Team,{ouDn}", userDn = $"CN={name} User,{ouDn}";
+            Guid ouGuid = Guid.NewGuid(), groupGuid = Guid.NewGuid();
+            string sid = _seed[StaffAllDn]["objectSid"];
+            Write(c =>
+            {
+                c.Add(new N.LdapEntry(ouDn, Attributes(("objectClass", new object[] { "top", "organizationalUnit", "adObject" }), ("ou", name),
+                    ("distinguishedName", ouDn), ("name", name), ("objectGUID", ouGuid.ToByteArray()), ("objectCategory", "organizationalUnit"),
+                    ("uSNCreated", "3200"), ("uSNChanged", "3200"))));
+                c.Add(new N.LdapEntry(groupDn, Attributes(("objectClass", new object[] { "top", "group", "adObject" }), ("cn", name + " Team"),
+                    ("sAMAccountName", name + " Team"), ("groupType", "-2147483646"), ("sAMAccountType", "268435456"), ("distinguishedName", groupDn),
+                    ("name", name + " Team"), ("objectGUID", groupGuid.ToByteArray()), ("objectSid", Sid(sid, 5100)), ("objectCategory", "group"),
+                    ("uSNCreated", "3201"), ("uSNChanged", "3201"))));
+                c.Add(new N.LdapEntry(userDn, Attributes(("objectClass", new object[] { "top", "person", "organizationalPerson", "inetOrgPerson", "user", "adObject" }),
+                    ("cn", name + " User"), ("sn", "User"), ("sAMAccountName", "gone"), ("userPrincipalName", "gone@" + Domain), ("sAMAccountType", "805306368"),
+                    ("userAccountControl", "512"), ("distinguishedName", userDn), ("name", name + " User"), ("objectGUID", Guid.NewGuid().ToByteArray()),
+                    ("objectSid", Sid(sid, 5101)), ("objectCategory", "person"), ("uSNCreated", "3202"), ("uSNChanged", "3202"))));
+            });
+            new ActiveDirectoryService(_settings).FetchDirectoryStructure(_settings, out _); // the monitor's database holds them
+
+            var ous = new BlockingCollection<OrganizationalUnit>();
+            var groups = new BlockingCollection<Workgroup>();
+            var users = new BlockingCollection<UserDeletedEventArgs>();
+            using (var watch = new Watch(_settings, this))
+            {
+                EventInterpreterService interpreter = Interpreter(watch);
+                interpreter.OrganizationalUnitDeletedEvent += (s, e) => ous.Add(e.DeletedOrganizationalUnit);
+                interpreter.WorkgroupDeletedEvent += (s, e) => groups.Add(e.WorkgroupThatWasDeleted);
+                interpreter.UserDeletedEvent += (s, e) => users.Add(e);
+
+                // as AD notifies them, the stand-in gives each deletion renamed "<name>\nDEL:<guid>" with its objectClass, objectGUID and objectSid
+                Write(c =>
+                {
+                    c.Delete(userDn);
+                    c.Delete(groupDn);
+                    c.Delete(ouDn);
+                });
+
+                Assert.AreEqual(groupGuid, Next(groups, w => true, watch).Guid);
+                Assert.AreEqual(ouGuid, Next(ous, o => true, watch).Guid); // the last deletion: the user's was interpreted before it
+                CollectionAssert.IsEmpty(users); // HasUserBeenDeleted tests an empty name, so a deleted user raises nothing
+                watch.AssertNoErrors();
+            }
+        }
+
+        [Test]
         public void ValidateActiveDirectoryQueryCountsTheFiltersHits()
         {
             int users = _seed.Values.Count(e => e["objectClass"].Split(',').Contains("user"));

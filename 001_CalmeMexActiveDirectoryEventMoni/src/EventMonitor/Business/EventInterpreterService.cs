@@ -130,7 +130,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                 _logger.Trace($"OU Created {organizationalUnit.DistinguishedName}");
                 OnOrganizationalUnitAddedEvent(new OrganizationalUnitAddedEventArgs(organizationalUnit));
             }
-            else if (searchResultEntryFacade["ou"].DecodedValue.Contains("DEL") && searchResultEntryFacade["ou"].DecodedValue.Contains(searchResultEntryFacade["objectGUID"].DecodedValue[0]))
+            else if (searchResultEntryFacade["ou"].DecodedValue[0].Contains("DEL") && searchResultEntryFacade["ou"].DecodedValue[0].Contains(searchResultEntryFacade["objectGUID"].DecodedValue[0]))
             {
                 var organizationalUnit = _organizationalUnitService.GetOrganizationalUnitByGuid(new Guid(searchResultEntryFacade["objectGUID"].DecodedValue[0]));
                 _logger.Trace($"OU Deleted {organizationalUnit.DistinguishedName}");
