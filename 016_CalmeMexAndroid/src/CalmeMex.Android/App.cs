@@ -103,7 +103,7 @@ namespace CalmeMex.Android
                 await HubConnection.DisposeAsync();
             }
 
-            var url = "https://msg.example/UserMessagingHub";
+            var url = Session.MessagingHubUri.ToString().TrimEnd('/') + "/UserMessagingHub";
             var builder = new UriBuilder(url);
             builder.Query = UserMessagingHubParameters.GenerateQueryString(Session.SessionIdentifier, Session.SystemUserIdentifier, Session.UserSessionId, CryptoUtils.GenerateSignalRAuthenticationSignature);
             var uri = builder.Uri;
@@ -111,6 +111,7 @@ namespace CalmeMex.Android
             HubConnection = new HubConnectionBuilder()
                 .WithUrl(uri)
                 .Build();
+            UpdateEvents.SetProxy(HubConnection);
 
             HubConnection.Closed += async (error) =>
             {

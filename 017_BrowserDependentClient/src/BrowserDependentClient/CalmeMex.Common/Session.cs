@@ -18,6 +18,11 @@ namespace CalmeMex.Common
         public static Uri ServiceUri { get; set; } = new Uri("https://app.vault.example/");
 
         /// <summary>
+        /// The cloud's messaging hubs (016's App appends UserMessagingHub, as 002 and 024 do)
+        /// </summary>
+        public static Uri MessagingHubUri { get; set; } = new Uri("https://msg.example/");
+
+        /// <summary>
         /// How long a call to the web API may take (as 017's ContentScriptSiteExceptionDictionary waits)
         /// </summary>
         public static TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(15);
