@@ -2,6 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
 using CalmeMex.IE.SsoBho.Background;
 using CalmeMex.IE.SsoBho.Background.Properties;
 using CalmeMex.Logging;
@@ -49,11 +52,14 @@ namespace CalmeMex.IE.SsoBho.Tests
                         typeof(BhoBackground).GetProperty(nameof(BhoBackground.LoginResult)).SetValue(background,
                             new LoginResult3 { Successful = true, UserName = "alice@corp.calmemex.test", SystemUserIdentifier = "user-7", SessionIdentifier = "session-1" });
 
-                        // Until the agent has started (and, should another test's hub answer first, until ours does)
+                        // Until the agent's hub listens; then each try finds a hub at once (and, should another test's hub answer first, until ours does)
+                        for (var until = DateTime.UtcNow + Wait; !HubListens(home) && DateTime.UtcNow < until; )
+                            Thread.Sleep(500);
                         Uri call = null;
                         for (var until = DateTime.UtcNow + Wait; call == null && DateTime.UtcNow < until; )
                         {
                             background.LogInDesktopAgent();
+                            Assert.That(() => background.DesktopAgentHubConnection, Is.Not.Null.After(5000, 100), "no hub connected within 5 s");
                             cloudCalls.TryTake(out call, TimeSpan.FromSeconds(10));
                         }
 
@@ -70,6 +76,21 @@ namespace CalmeMex.IE.SsoBho.Tests
                     agent.WaitForExit(10000);
                     Directory.Delete(home, true);
                 }
+            }
+        }
+
+        /// <summary>Whether the agent's hub accepts connections at the port it keeps in HKCU\Software\CalmeMex\SignalRPort (under Mono, a file in its HOME)</summary>
+        private static bool HubListens(string home)
+        {
+            try
+            {
+                var values = File.ReadAllText(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "calmemex", "values.xml"));
+                using (new TcpClient("127.0.0.1", int.Parse(Regex.Match(values, "\"SignalRPort\"\\s+type=\"int\">(\\d+)<").Groups[1].Value)))
+                    return true;
+            }
+            catch (Exception e) when (e is IOException || e is FormatException || e is SocketException)
+            {
+                return false;
             }
         }
 

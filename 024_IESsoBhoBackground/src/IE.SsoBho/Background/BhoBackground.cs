@@ -1732,7 +1732,7 @@ namespace CalmeMex.IE.SsoBho.Background
                             {
                                 connection.DisposeAsync();
                             }
-                        }, port, tokenSource.Token);
+                        }, port, tokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
 
                         tasks.Add(task);
                     }
