@@ -1,5 +1,8 @@
 // Stand-in for Microsoft.Owin.Hosting's WebApp and the Microsoft.Owin.Host.HttpListener server (neither is served): runs a startup class's middleware over an HttpListener.
+// Mono's HttpListener does only Basic authentication and takes any password; a Basic user is checked with the domain, as Windows' integrated
+// authentication checks it: an LDAP bind as the user through the System.DirectoryServices stand-in (its DIRECTORYSERVICES_* settings).
 using System;
+using System.DirectoryServices;
 using System.Net;
 using System.Threading.Tasks;
 using Microsoft.Owin;
@@ -66,7 +69,13 @@ namespace Microsoft.Owin.Hosting
         {
             try
             {
-                await _app.Invoke(new OwinContext(context, _basePath)).ConfigureAwait(false);
+                if (context.User?.Identity is HttpListenerBasicIdentity basic && !Authenticates(basic))
+                {
+                    context.Response.StatusCode = 401;
+                    context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"\"");
+                }
+                else
+                    await _app.Invoke(new OwinContext(context, _basePath)).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -89,6 +98,25 @@ namespace Microsoft.Owin.Hosting
                 {
                     // the client went away
                 }
+            }
+        }
+
+        /// <summary>
+        /// Whether the domain knows the user (Mono's listener gives DOMAIN\name as \name; or a UPN) with that password: reading the domain's root
+        /// binds as the user, and the stand-in binds a name that is no DN as the DN of the account with that UPN or sAMAccountName
+        /// </summary>
+        private static bool Authenticates(HttpListenerBasicIdentity user)
+        {
+            if (string.IsNullOrEmpty(user.Password))
+                return false; // a bind without a password is anonymous
+            try
+            {
+                using (var root = new DirectoryEntry("LDAP://", user.Name, user.Password))
+                    return root.Name.Length > 0;
+            }
+            catch (DirectoryServicesCOMException)
+            {
+                return false;
             }
         }
 

@@ -5,6 +5,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using CalmeMex.ActiveDirectory.Connector.Host.Controllers;
 using CalmeMex.Logging;
+using CalmeMex.Tests.Shared;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -12,17 +13,20 @@ using NUnit.Framework;
 namespace CalmeMex.ActiveDirectory.Connector.Host.Tests
 {
     /// <summary>
-    /// The ADC web host as 005 starts it: WebApp.Start&lt;StartupWebServicesHost&gt; on 127.0.0.1, local cache off
+    /// The ADC web host as 005 starts it: WebApp.Start&lt;StartupWebServicesHost&gt; on 127.0.0.1, local cache off; its Basic users are
+    /// checked with the AD stand-in (stubs/ad-slapd, started here on a free port)
     /// </summary>
     [NonParallelizable]
     public class WebServicesHostTests
     {
+        private readonly AdStandIn _adStandIn = new AdStandIn();
         private IDisposable _host;
         private HttpClient _client;
 
         [OneTimeSetUp]
         public void StartHost()
         {
+            _adStandIn.Start();
             var webApp = new Uri("http://127.0.0.1:9/");
             AbstractConfiguredController.SetUp("account-identifier", "api-key-value", "DC=corp,DC=example", "corp.example", "(objectClass=user)",
                 Convert.ToBase64String(new byte[48]), 7, null, webApp, null, false, webApp, new NullLogger());
@@ -39,6 +43,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Tests
         {
             _client?.Dispose();
             _host?.Dispose();
+            _adStandIn.Stop();
         }
 
         [TearDown]
@@ -92,10 +97,13 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Tests
         }
 
         [Test]
-        public void AuthorizedRouteAcceptsTheListenersUser()
+        public void AuthorizedRouteAcceptsADomainUserWithHerPasswordOnly()
         {
-            var basic = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("CORP\\alice:secret")));
+            var wrong = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("CORP\\alice:secret")));
+            using (HttpResponseMessage response = Send("FETCH", "api/PersonKey/RequestLocalPersonKeyEncryptionKey", "{}", wrong))
+                Assert.AreEqual(HttpStatusCode.Unauthorized, response.StatusCode);
 
+            var basic = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("CORP\\alice:Alice-Pass1")));
             using (HttpResponseMessage response = Send("FETCH", "api/PersonKey/RequestLocalPersonKeyEncryptionKey", "{}", basic))
             {
                 Assert.AreEqual(HttpStatusCode.OK, response.StatusCode);
