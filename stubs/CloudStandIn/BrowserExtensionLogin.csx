@@ -16,7 +16,9 @@ var user = data["Users"].First(u => (int)u["SystemUserId"] == (int)session["Syst
 var web = new System.Net.WebClient();
 web.Headers["Content-Type"] = "application/json";
 var request = new JObject { ["SessionIdentifier"] = session["SessionIdentifier"], ["UserSessionId"] = session["UserSessionId"], ["SystemUserIdentifier"] = user["SystemUserIdentifier"] };
-var login = (JObject)JObject.Parse(web.UploadString(new Uri(new Uri(Environment.GetEnvironmentVariable("CLOUD") ?? "http://127.0.0.1:5999/"), "api/v3/account/GetLoginResultFromSession"), "FETCH", request.ToString()))["Payload"];
+var answer = JObject.Parse(web.UploadString(new Uri(new Uri(Environment.GetEnvironmentVariable("CLOUD") ?? "http://127.0.0.1:5999/"), "api/v3/account/GetLoginResultFromSession"), "FETCH", request.ToString()));
+if ((bool?)answer["Successful"] != true) { print($"The cloud stand-in refused the session {session["SessionIdentifier"]}: {answer["Result"]}"); Environment.Exit(1); }
+var login = (JObject)answer["Payload"];
 login["ClearPersonKeyKey"] = user["PersonKeyKey"];
 var port = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\CalmeMex").GetValue("SignalRPort");
 var hub = new HubConnectionBuilder().WithUrl($"http://127.0.0.1:{port}/signalr").Build();

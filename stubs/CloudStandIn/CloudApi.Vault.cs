@@ -34,7 +34,13 @@ namespace CloudStandIn
                 _vaults[(int)user["SystemUserId"]] = VaultOf(user);
 
             On("/api/v3/Service/GetPermittedBHODomains", call => Account["PermittedBHODomains"]);
-            On("/api/Dictionary/", call => Data["SecureCache"]?[call.Route.Split('/').Last()] is JValue value ? new JRaw(value.ToString(Formatting.None)) : (JToken)Refused("No such entry"));
+            On("/api/Dictionary/", call =>
+            {
+                if (Data["SecureCache"]?[call.Route.Split('/').Last()] is JValue value)
+                    return new JRaw(value.ToString(Formatting.None));
+                call.Status = 404; // 024's ApiClient gives null for it, which AuthenticatePlugin expects of an unknown entry
+                return Refused("No such entry");
+            });
             On("/api/v3/account/FetchAccountFromCode", call => new JObject { ["ShortCode"] = Account["ShortCode"], ["BusinessName"] = Account["BusinessName"], ["WhitelabelDomain"] = Account["WhitelabelDomain"] });
             On("/api/v3/account/GetLoginResultFromSession", call => Session(call, LoginResult));
             On("/api/v3/SystemUser/GetLoggedInSystemUserIdentity", call => Session(call, (v, s) => v.Identity));
@@ -173,7 +179,9 @@ namespace CloudStandIn
         /// <summary>
         /// The user's vault from the data file's plain text: the person key (data set 96, element 98) encrypted with the person key's key,
         /// that key with the passphrase; the party's RSA key pair (made here) with the person key; web bookmarks (99: 100 title, 101 URL,
-        /// 102 username and 103 password encrypted with the instance's key, 124 script) and SAML apps (95), each key encrypted with the person key
+        /// 102 username and 103 password encrypted with the instance's key, 124 script), desktop bookmarks (100: 110 title, 112 username and
+        /// 113 password encrypted with the instance's key, 124 script, 131 path, 132 arguments, 133 allow OS launch) and SAML apps (95),
+        /// each key encrypted with the person key
         /// </summary>
         private Vault VaultOf(JObject user)
         {
@@ -222,6 +230,13 @@ namespace CloudStandIn
                 vault.Instances.Add(Instance(99, (int)bookmark["DataSetInstanceId"], Encrypt((string)bookmark["Key"], personKey),
                     (100, (string)bookmark["Title"]), (101, (string)bookmark["URL"]), (102, Encrypt((string)bookmark["Username"], key)),
                     (103, Encrypt((string)bookmark["Password"], key)), (124, (string)bookmark["Script"])));
+            }
+            foreach (JObject bookmark in user["DesktopBookmarks"] ?? new JArray())
+            {
+                byte[] key = Convert.FromBase64String((string)bookmark["Key"]);
+                vault.Instances.Add(Instance(100, (int)bookmark["DataSetInstanceId"], Encrypt((string)bookmark["Key"], personKey),
+                    (110, (string)bookmark["Title"]), (112, Encrypt((string)bookmark["Username"], key)), (113, Encrypt((string)bookmark["Password"], key)),
+                    (124, (string)bookmark["Script"]), (131, (string)bookmark["Path"]), (132, (string)bookmark["Arguments"]), (133, (string)bookmark["AllowOsLaunch"])));
             }
             foreach (JObject app in user["SamlApps"] ?? new JArray())
                 vault.Instances.Add(Instance(95, (int)app["DataSetInstanceId"], Encrypt((string)app["Key"], personKey), (95, (string)app["Title"]), (96, (string)app["URL"])));

@@ -59,6 +59,8 @@ namespace CloudStandIn
             public WebHeaderCollection Headers;
             /// <summary>What the answer was, in short, for the output</summary>
             public string Result;
+            /// <summary>The answer's HTTP status, which a handler may set</summary>
+            public int Status = 200;
         }
 
         public List<Call> Calls
@@ -182,6 +184,7 @@ namespace CloudStandIn
                 try
                 {
                     answer = _routes[route](call);
+                    status = call.Status;
                     if (!(answer is Reply) && !(answer is JRaw))
                         answer = Ok(answer);
                 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalmeMex.IE.SsoBho.Background;
@@ -13,11 +14,12 @@ namespace CalmeMex.IE.SsoBho.Tests
     public class CloudLoginTests
     {
         [Test]
-        public void AManualLoginFindsTheDataFilesWebBookmarkForItsUrl()
+        public void AManualLoginFindsTheDataFilesWebBookmarkForItsUrlAfterAnUnknownSecureCacheEntryGaveNoLogin()
         {
             using (var cloud = new CloudStandInProcess())
             using (var background = new BhoBackground((name, argument) => { }, (page, foreground) => { }, null))
             {
+                Assert.That(background.HandleMessage("bho-1", "AuthenticatePlugin", cloud.Page(Guid.NewGuid().ToString())).Item2, Is.Null);
                 cloud.LogIn(background);
 
                 string found = background.HandleMessage("bho-1", "RefreshBookmarks", (string)cloud.Bookmark["URL"]).Item2.SerializedData;

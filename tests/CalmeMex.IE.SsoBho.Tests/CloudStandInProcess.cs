@@ -61,14 +61,17 @@ namespace CalmeMex.IE.SsoBho.Tests
             return line;
         }
 
+        /// <summary>What the web app's page sends with AuthenticatePlugin: the data file's first session and a secure cache entry</summary>
+        public string Page(string secureCacheUuid) => new JObject
+        {
+            ["SessionIdentifier"] = Session["SessionIdentifier"], ["UserSessionId"] = Session["UserSessionId"], ["SystemUserIdentifier"] = User["SystemUserIdentifier"],
+            ["SecureCacheUuid"] = secureCacheUuid, ["AuthenticationUrl"] = Url + "/Login"
+        }.ToString();
+
         public void LogIn(BhoBackground background)
         {
-            var page = new JObject
-            {
-                ["SessionIdentifier"] = Session["SessionIdentifier"], ["UserSessionId"] = Session["UserSessionId"], ["SystemUserIdentifier"] = User["SystemUserIdentifier"],
-                ["SecureCacheUuid"] = ((JObject)Data["SecureCache"]).Properties().First().Name, ["AuthenticationUrl"] = Url + "/Login"
-            };
-            Assert.That(background.HandleMessage("bho-1", "AuthenticatePlugin", page.ToString()).Item2, Is.Not.Null, "no authentication data");
+            string page = Page(((JObject)Data["SecureCache"]).Properties().First().Name);
+            Assert.That(background.HandleMessage("bho-1", "AuthenticatePlugin", page).Item2, Is.Not.Null, "no authentication data");
             background.HandleMessage("bho-1", "PersonKeyReady", (string)User["PersonKeyKey"]);
             Assert.That(background.LoggedIn, "not logged in");
         }
