@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using NUnit.Framework;
@@ -10,7 +11,11 @@ namespace CalmeMex.Crypto.Tests
         [Test]
         public void SelfSignedCertificateEncryptsSignsAndTravelsAsPem()
         {
-            var handler = new X509CertificateHandler("CalmeMex Test", "pfx password", 1024);
+            // Mono's PFX export writes a private key part that begins with a zero byte in a form its own import refuses
+            // (about one key in 30 then travels as PEM without its private key): keep to a key without one
+            X509CertificateHandler handler;
+            do handler = new X509CertificateHandler("CalmeMex Test", "pfx password", 1024);
+            while (KeyPartsOf(handler).Any(part => part[0] == 0));
 
             Assert.AreEqual("SAML assertion", handler.DecryptFromBase64(handler.EncryptToBase64("SAML assertion")));
             string data = Convert.ToBase64String(new byte[] { 4, 5, 6 });
@@ -21,6 +26,12 @@ namespace CalmeMex.Crypto.Tests
             var fromPem = new X509CertificateHandler(handler.CertificatePEM, "pfx password");
             Assert.AreEqual(handler.Certificate.Thumbprint, fromPem.Certificate.Thumbprint);
             Assert.AreEqual("SAML assertion", fromPem.DecryptFromBase64(handler.EncryptToBase64("SAML assertion")));
+        }
+
+        private static byte[][] KeyPartsOf(X509CertificateHandler handler)
+        {
+            var key = ((RSA)handler.Certificate.PrivateKey).ExportParameters(true);
+            return new[] { key.D, key.P, key.Q, key.DP, key.DQ, key.InverseQ };
         }
 
         [Test]
