@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -16,8 +15,6 @@ using CalmeMex.Tests.Shared;
 using Microsoft.Owin.Hosting;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
-using Quartz;
-using Quartz.Impl;
 using static CalmeMex.ActiveDirectory.Connector.WindowsService.Tests.ServiceFixture;
 
 namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
@@ -55,12 +52,12 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
                 try
                 {
                     identifier = ServiceLocalCache.GetAdcIdentitifer(new EnhancedDesktopLogger());
-                    RunJob(cloud, 1);
+                    LocalCacheJob.RunOnce<LocalCacheUpdateJob>(cloud, 1);
                     // a share the connector initialised: the bookmark's key encrypted with the user's public RSA key (2048 bits), awaiting her
                     using (var web = new WebClient())
                         web.UploadString(cloud.Url + "/api/v3/DataSharing/BulkInitialiseShare", "PUT",
                             new JObject { ["Payload"] = new JArray(new JObject { ["DataSetInstanceRoleId"] = 11001, ["KeyValue"] = Convert.ToBase64String(new byte[256]) }) }.ToString());
-                    RunJob(cloud, 2); // an update of the filled cache
+                    LocalCacheJob.RunOnce<LocalCacheUpdateJob>(cloud, 2); // an update of the filled cache
                 }
                 finally
                 {
@@ -93,18 +90,6 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
                     Assert.AreEqual("Intranet", (string)template["TemplateElementInstances"].Single()["Value"]);
                 }
             }
-        }
-
-        /// <summary>Runs LocalCacheUpdateJob once, as the service schedules it, and checks its audit (the run-th) says it succeeded</summary>
-        private static void RunJob(global::CloudStandIn.CloudApi cloud, int run)
-        {
-            var scheduler = new StdSchedulerFactory(new NameValueCollection { ["quartz.scheduler.instanceName"] = "LocalCacheTests" }).GetScheduler().Result;
-            scheduler.ScheduleJob(JobBuilder.Create<LocalCacheUpdateJob>().Build(), TriggerBuilder.Create().StartNow().Build()).Wait();
-            scheduler.Start().Wait();
-            cloud.WaitFor("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", run);
-            scheduler.Shutdown(true).Wait();
-            var audit = cloud.CallsTo("/api/v3/AdcSeeding/CreateBookmarkCacheAudit").Last().Body["Payload"];
-            Assert.AreEqual(true, (bool)audit["Successful"], string.Join("\n", cloud.Calls.Select(c => c.Route + " " + c.Result)));
         }
 
         private static JToken Fetch(HttpClient client, string route, JObject request = null)

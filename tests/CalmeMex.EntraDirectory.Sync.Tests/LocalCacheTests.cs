@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using CalmeMex.EntraDirectory.Sync.Host.PersistentData;
@@ -8,8 +7,6 @@ using CalmeMex.EntraDirectory.Sync.WindowsService.Jobs;
 using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
-using Quartz;
-using Quartz.Impl;
 using static CalmeMex.EntraDirectory.Sync.Tests.ServiceFixture;
 
 namespace CalmeMex.EntraDirectory.Sync.Tests
@@ -45,15 +42,7 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
                 try
                 {
                     for (int run = 1; run <= 2; run++) // a fill, then an update of the filled cache
-                    {
-                        var scheduler = new StdSchedulerFactory(new NameValueCollection { ["quartz.scheduler.instanceName"] = "LocalCacheTests" }).GetScheduler().Result;
-                        scheduler.ScheduleJob(JobBuilder.Create<LocalCacheUpdateJob>().Build(), TriggerBuilder.Create().StartNow().Build()).Wait();
-                        scheduler.Start().Wait();
-                        cloud.WaitFor("/api/v3/AdcSeeding/CreateBookmarkCacheAudit", run);
-                        scheduler.Shutdown(true).Wait();
-                        var audit = cloud.CallsTo("/api/v3/AdcSeeding/CreateBookmarkCacheAudit").Last().Body["Payload"];
-                        Assert.AreEqual(true, (bool)audit["Successful"], string.Join("\n", cloud.Calls.Select(c => c.Route + " " + c.Result)));
-                    }
+                        LocalCacheJob.RunOnce<LocalCacheUpdateJob>(cloud, run);
                 }
                 finally
                 {
