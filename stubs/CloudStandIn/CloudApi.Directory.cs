@@ -224,19 +224,20 @@ namespace CloudStandIn
                     case "FetchDataSetInstancesSince":
                         return new JArray(vaults.SelectMany(v => v.Instances).Select(i => { var instance = (JObject)i.DeepClone(); instance.Remove("DataSetInstanceRole"); return instance; }));
                     case "FetchDataSetInstanceRolesSince":
-                        return new JArray(roles.Select(r =>
+                        using (var rsa = new RSACryptoServiceProvider { PersistKeyInCsp = false })
                         {
-                            if (publicKeyPem != null && !string.IsNullOrEmpty((string)r["EncryptionKey"]) && (int?)r["KeyStatusId"] != 102)
-                                using (var rsa = new RSACryptoServiceProvider { PersistKeyInCsp = false })
-                                {
-                                    rsa.LoadPublicKeyPEM(publicKeyPem);
+                            if (publicKeyPem != null)
+                                rsa.LoadPublicKeyPEM(publicKeyPem);
+                            return new JArray(roles.Select(r =>
+                            {
+                                if (publicKeyPem != null && !string.IsNullOrEmpty((string)r["EncryptionKey"]) && (int?)r["KeyStatusId"] != 102)
                                     r["EncryptionKey"] = Convert.ToBase64String(rsa.Encrypt(Convert.FromBase64String((string)r["EncryptionKey"]), true));
-                                }
-                            var instance = vaults.SelectMany(v => v.Instances).First(i => (int)i["DataSetInstanceId"] == (int)r["DataSetInstanceId"]);
-                            r["FromPartyId"] = r["FromPartyId"] ?? instance["EncryptingPartyId"];
-                            r["ToPartyId"] = r["ToPartyId"] ?? instance["EncryptingPartyId"];
-                            return r;
-                        }));
+                                var instance = vaults.SelectMany(v => v.Instances).First(i => (int)i["DataSetInstanceId"] == (int)r["DataSetInstanceId"]);
+                                r["FromPartyId"] = r["FromPartyId"] ?? instance["EncryptingPartyId"];
+                                r["ToPartyId"] = r["ToPartyId"] ?? instance["EncryptingPartyId"];
+                                return r;
+                            }));
+                        }
                 }
                 return new JArray();
             }
