@@ -5,8 +5,8 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
     /// </summary>
     public sealed class CloudStandIn : global::CloudStandIn.CloudApi
     {
-        public new const string Metadata = "/api/v3/CloudDirectory/R_EdsMetadata";
-        public const string Start = "/api/v3/CloudDirectory/FullSyncStart";
+        public const string Metadata = "/api/v3/CloudDirectory/R_EdsMetadata";
+        public new const string Start = "/api/v3/CloudDirectory/FullSyncStart";
         public const string Upload = "/api/v3/CloudDirectory/CUD_CloudUsers";
         public const string End = "/api/v3/CloudDirectory/FullSyncEnd";
     }
