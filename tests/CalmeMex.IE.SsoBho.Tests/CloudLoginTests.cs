@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalmeMex.IE.SsoBho.Background;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json;
 using NUnit.Framework;
 

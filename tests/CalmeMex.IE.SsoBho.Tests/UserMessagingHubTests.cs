@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using CalmeMex.BookmarksList;
 using CalmeMex.IE.SsoBho.Background;
+using CalmeMex.Tests.Shared;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
