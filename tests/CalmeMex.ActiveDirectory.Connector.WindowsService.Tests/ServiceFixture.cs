@@ -6,6 +6,7 @@ using System.Net;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Properties;
+using CalmeMex.ActiveDirectoryService;
 using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -32,6 +33,14 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
         public static int AdPort { get; private set; }
         public static int AgentPort { get; private set; }
         public static List<Dictionary<string, string>> Seed { get; private set; }
+
+        /// <summary>The service, started and stopped as the service control manager does it</summary>
+        public class Service : ActiveDirectoryConnectorService
+        {
+            public void Start() => OnStart(new string[0]);
+
+            public new void Stop() => OnStop();
+        }
 
         public static IEnumerable<Dictionary<string, string>> Seeded(string objectClass) =>
             Seed.Where(o => o["objectClass"].Split(',').Contains(objectClass));

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Http;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs;
-using CalmeMex.ActiveDirectoryService;
 using NUnit.Framework;
 using Quartz;
 using Quartz.Impl;
@@ -18,13 +17,6 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
     [NonParallelizable]
     public class ServiceTests
     {
-        private class Service : ActiveDirectoryConnectorService
-        {
-            public void Start() => OnStart(new string[0]);
-
-            public void Stop() => OnStop();
-        }
-
         [Test]
         public void ServiceValidatesItsSettingsSchedulesItsFourJobsAndStopsThem()
         {

@@ -6,7 +6,6 @@ using CalmeMex.ActiveDirectory.Comet.EitherEnd;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs;
 using CalmeMex.ActiveDirectory.Connector.WindowsService.Properties;
-using CalmeMex.ActiveDirectoryService;
 using CalmeMex.Crypto;
 using CloudStandIn.Hubs;
 using NUnit.Framework;
@@ -21,13 +20,6 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Tests
     [NonParallelizable]
     public class WebAppHubTests
     {
-        private class Service : ActiveDirectoryConnectorService
-        {
-            public void Start() => OnStart(new string[0]);
-
-            public void Stop() => OnStop();
-        }
-
         private readonly Service _service = new Service();
 
         [OneTimeSetUp]
