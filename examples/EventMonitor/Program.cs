@@ -44,6 +44,7 @@ namespace EventMonitorExample
             interpreter.UserCreatedOrUpdatedEvent += (s, e) => Print("UserCreatedOrUpdated", e.NewUser.DistinguishedName, $"UPN {e.NewUser.UPN}, enabled {e.NewUser.Enabled}");
             interpreter.WorkgroupModifiedEvent += (s, e) => Print("WorkgroupModified", e.Workgroup.DistinguishedName,
                 $"{e.Workgroup.UserMemberGuids.Count} users, {e.Workgroup.GroupMemberGuids.Count} groups");
+            interpreter.UserDeletedEvent += (s, e) => Print("UserDeleted", e.UserThatWasDeleted.DistinguishedName, $"UPN {e.UserThatWasDeleted.UPN}");
             interpreter.WorkgroupDeletedEvent += (s, e) => Print("WorkgroupDeleted", e.WorkgroupThatWasDeleted.DistinguishedName, "");
             interpreter.OrganizationalUnitAddedEvent += (s, e) => Print("OrganizationalUnitAdded", e.AddedOrganizationalUnit.DistinguishedName,
                 "in " + (e.AddedOrganizationalUnit.Owner?.Name ?? "the domain"));

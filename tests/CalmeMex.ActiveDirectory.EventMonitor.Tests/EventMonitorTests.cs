@@ -190,7 +190,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
         {
             string name = "Gone " + Guid.NewGuid().ToString("N").Substring(0, 8);
             string ouDn = $"OU={name},{Root}", groupDn = $"CN={name} Team,{ouDn}", userDn = $"CN={name} User,{ouDn}";
-            Guid ouGuid = Guid.NewGuid(), groupGuid = Guid.NewGuid();
+            Guid ouGuid = Guid.NewGuid(), groupGuid = Guid.NewGuid(), userGuid = Guid.NewGuid();
             string sid = _seed[StaffAllDn]["objectSid"];
             Write(c =>
             {
@@ -203,7 +203,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
                     ("uSNCreated", "3201"), ("uSNChanged", "3201"))));
                 c.Add(new N.LdapEntry(userDn, Attributes(("objectClass", new object[] { "top", "person", "organizationalPerson", "inetOrgPerson", "user", "adObject" }),
                     ("cn", name + " User"), ("sn", "User"), ("sAMAccountName", "gone"), ("userPrincipalName", "gone@" + Domain), ("sAMAccountType", "805306368"),
-                    ("userAccountControl", "512"), ("distinguishedName", userDn), ("name", name + " User"), ("objectGUID", Guid.NewGuid().ToByteArray()),
+                    ("userAccountControl", "512"), ("distinguishedName", userDn), ("name", name + " User"), ("objectGUID", userGuid.ToByteArray()),
                     ("objectSid", Sid(sid, 5101)), ("objectCategory", "person"), ("uSNCreated", "3202"), ("uSNChanged", "3202"))));
             });
             new ActiveDirectoryService(_settings).FetchDirectoryStructure(_settings, out _); // the monitor's database holds them
@@ -228,7 +228,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Tests
 
                 Assert.AreEqual(groupGuid, Next(groups, w => true, watch).Guid);
                 Assert.AreEqual(ouGuid, Next(ous, o => true, watch).Guid); // the last deletion: the user's was interpreted before it
-                CollectionAssert.IsEmpty(users); // HasUserBeenDeleted tests an empty name, so a deleted user raises nothing
+                Assert.AreEqual(userGuid, users.Single().UserThatWasDeleted.Guid);
                 watch.AssertNoErrors();
             }
         }

@@ -159,7 +159,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
         }
         private void HasUserBeenDeleted(SearchResultEntryFacade searchResultEntryFacade, User user)
         {
-            var newCommonName = "";
+            var newCommonName = searchResultEntryFacade["cn"].DecodedValue[0];
             if (newCommonName.Contains("DEL"))
             {
                 if (newCommonName.Contains(user.Guid.ToString()))
