@@ -216,6 +216,7 @@ namespace CalmeMex.Model.Common.WebClient
                     Successful = false,
                     ResultStatus = -1,
                     Result = ResponseStatusCode.ToString(),
+                    HttpStatusCode = ResponseStatusCode,
                     Comments = comments
                 };
 
