@@ -64,6 +64,7 @@ namespace AndroidExample
                 result.User.PartyId, result.UserName, result.SessionIdentifier, result.SystemUserIdentifier, result.UserSessionId), passphrase);
             Console.WriteLine($"Bookmarks ready {ready}{(ready ? string.Empty : $" ({app.Bookmarks.ReadinessReason})")}:");
             PrintRows(app, activity);
+            TapFirstPasswordRow(app, activity);
 
             var changed = new TaskCompletionSource<bool>();
             app.Bookmarks.CollectionChanged += (s, e) => changed.TrySetResult(true);
@@ -89,6 +90,21 @@ namespace AndroidExample
             app.Session.UserSessionId = result.UserSessionId;
             app.Session.AccountId = result.User.AccountId;
             app.Session.SystemUserId = result.SystemUserId;
+        }
+
+        /// <summary>
+        /// A tap on the first row whose bookmark has a password to copy (a SAML app's has none), as Android raises the row's click:
+        /// BookmarksActivity.UseBookmark copies it and audits the use (the stand-in prints the audit entry); then the clipboard's text
+        /// </summary>
+        private static void TapFirstPasswordRow(App app, BookmarksActivity activity)
+        {
+            var adapter = new BookmarksAdapter(activity, app.Bookmarks.ToList());
+            int position = Enumerable.Range(0, adapter.Count).Where(p => !adapter[p].IsSaml).DefaultIfEmpty(-1).First();
+            if (position < 0)
+                return;
+            adapter.GetView(position, null, null).PerformClick();
+            var clipboard = (ClipboardManager)activity.GetSystemService(Context.ClipboardService);
+            Console.WriteLine($"Tapped {adapter[position].DisplayName}: the clipboard holds {clipboard.PrimaryClip.GetItemAt(0).Text}");
         }
 
         /// <summary>Each row of the list screen as BookmarksAdapter fills it: title, username, badge</summary>

@@ -1,6 +1,6 @@
-// Stand-in for Xamarin.Android's Android.App and Android.Content (Mono.Android): Application, Activity, Context, Intent.
+// Stand-in for Xamarin.Android's Android.App and Android.Content (Mono.Android): Application, Activity, Context, Intent, the clipboard.
 // There is no Android runtime: no activity is started (StartActivity is virtual, as in Xamarin, for a host to see the intent),
-// and RunOnUiThread runs its action at once on the calling thread.
+// RunOnUiThread runs its action at once on the calling thread, and the clipboard is the process's own.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -10,8 +10,44 @@ namespace Android.Content
 {
     public abstract class Context
     {
+        public const string ClipboardService = "clipboard";
+
+        private static readonly ClipboardManager Clipboard = new ClipboardManager();
+
         public virtual void StartActivity(Intent intent)
         {
+        }
+
+        /// <summary>The system service of that name; of the services, only the clipboard is here</summary>
+        public Java.Lang.Object GetSystemService(string name) => name == ClipboardService ? Clipboard : null;
+    }
+
+    public class ClipboardManager : Java.Lang.Object
+    {
+        public ClipData PrimaryClip { get; set; }
+    }
+
+    public class ClipData : Java.Lang.Object
+    {
+        private readonly Item _item;
+
+        private ClipData(Item item)
+        {
+            _item = item;
+        }
+
+        public static ClipData NewPlainText(string label, string text) => new ClipData(new Item(text));
+
+        public Item GetItemAt(int index) => index == 0 ? _item : throw new IndexOutOfRangeException();
+
+        public class Item : Java.Lang.Object
+        {
+            public Item(string text)
+            {
+                Text = text;
+            }
+
+            public string Text { get; }
         }
     }
 
@@ -66,12 +102,18 @@ namespace Android.App
     {
         public Application(IntPtr javaReference, JniHandleOwnership transfer)
         {
+            Current = this;
         }
+
+        /// <summary>The process's one Application, which Android creates before its activities</summary>
+        internal static Application Current { get; private set; }
     }
 
     public class Activity : Context
     {
         private LayoutInflater _layoutInflater;
+
+        public Application Application => Application.Current;
 
         public virtual LayoutInflater LayoutInflater => _layoutInflater ?? (_layoutInflater = new LayoutInflater());
 

@@ -59,7 +59,12 @@ namespace CloudStandIn
             On("/api/v3/account/GetAccountSettings", call => Account["SettingTypeAreas"] ?? new JArray());
             On("/api/v3/AccountSettings/GetUserAccountSettingTypeAreas", call => Account["SettingTypeAreas"] ?? new JArray());
             On("/api/v3/PartyPreferences/R_Caller", call => Session(call, (v, s) => new JObject { ["Settings"] = v.User["PartySettings"] ?? new JArray() }));
-            On("/api/v3/Audit/CreateAuditEntry", call => Store("AuditEntries", call.Body["Payload"]));
+            On("/api/v3/Audit/CreateAuditEntry", call =>
+            {
+                JToken entry = call.Body["Payload"];
+                call.Result = $"ok: audit entry {entry["AuditEntryTypeId"]} ({entry["OutcomeLabel"]}) on {entry["TargetRootTable"]} {entry["TargetRootId"]}";
+                return Store("AuditEntries", entry);
+            });
             On("/api/v3/DataSetInstanceTemplate/CreateShadowITDiscoveryAlert", call => Store("ShadowITDiscoveryAlerts", call.Body["Payload"]));
             On("/api/v3/PartyPreferences/CU_Caller", call => Session(call, (v, s) =>
             {

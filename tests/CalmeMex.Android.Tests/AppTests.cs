@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
-using Android.App;
 using Android.Content;
 using Android.Runtime;
 using CalmeMex.Android.Activities;
 using CalmeMex.Common;
+using CalmeMex.Common.Models;
+using CalmeMex.Model.Common.Enumerations;
 using NUnit.Framework;
 
 namespace CalmeMex.Android.Tests
@@ -18,7 +20,7 @@ namespace CalmeMex.Android.Tests
         /// <summary>
         /// An activity that keeps the intents it is asked to start
         /// </summary>
-        private sealed class RecordingActivity : Activity
+        private sealed class RecordingActivity : BookmarksActivity
         {
             public List<Intent> Started { get; } = new List<Intent>();
 
@@ -88,6 +90,18 @@ namespace CalmeMex.Android.Tests
             Assert.That(_activity.Started, Has.Count.EqualTo(1));
             Assert.That(_activity.Started[0].Component.ClassName, Is.EqualTo(typeof(IntermediateActivity).FullName));
             Assert.That(_activity.Started[0].Flags, Is.EqualTo(ActivityFlags.NewTask | ActivityFlags.ClearTask));
+        }
+
+        [Test]
+        public async Task AUseOfABookmarkThatTheCloudRefusesChecksTheSession()
+        {
+            _app.Session.SessionIdentifier = "S-expired";
+
+            await Within(_activity.UseBookmark(new Bookmark { DataSetInstanceId = 1001, Title = "Example" }, AuditAction.INFO_RETRIEVED));
+
+            Assert.That(_server.Requests, Is.EqualTo(new[] { "POST api/v3/Audit/CreateAuditEntry S-expired", $"FETCH {SessionServer.SessionCheck} S-expired" }));
+            Assert.That(_app.Session.SessionIdentifier, Is.Null);
+            Assert.That(_activity.Started.Single().Component.ClassName, Is.EqualTo(typeof(IntermediateActivity).FullName));
         }
 
         [Test]

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CalmeMex.Android.Activities;
 using CalmeMex.Common.Models;
 using CalmeMex.Model.Common.Bookmarks;
-using CalmeMex.Model.Common.Enumerations;
+using CalmeMex.Tests.Shared;
+using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 
 namespace CalmeMex.Android.Tests
@@ -87,22 +90,26 @@ namespace CalmeMex.Android.Tests
         }
 
         [Test]
-        public void ClickingARowCopiesItsPasswordAndItsInfoButtonRetrievesItsInfo()
+        public async Task ClickingARowCopiesItsPasswordAndItsInfoButtonAuditsItsUse()
         {
-            View row = _adapter.GetView(3, null, null);
-            Assert.That(row.PerformClick(), Is.True);
-            Assert.That(row.FindViewById<Button>(Resource.Id.InfoButton).PerformClick(), Is.True);
-
-            // the row's view reused for another position uses that position's bookmark
-            _adapter.GetView(5, row, null);
-            row.PerformClick();
-
-            Assert.That(_activity.UsedBookmarks.Select(o => (o.Bookmark.Title, o.Action)), Is.EqualTo(new[]
+            using (var cloud = new CloudStandInProcess())
             {
-                ("Mail", AuditAction.PASSWORD_COPIED),
-                ("Mail", AuditAction.INFO_RETRIEVED),
-                ("Zoo", AuditAction.PASSWORD_COPIED),
-            }));
+                JToken bookmark = cloud.User["Bookmarks"][0];
+                App app = await cloud.LogIn();
+                var adapter = new BookmarksAdapter(_activity, app.Bookmarks.ToList());
+                int position = adapter.Items.IndexOf(adapter.Items.Single(o => o.DataSetInstanceId == (int)bookmark["DataSetInstanceId"]));
+                int other = adapter.Items.IndexOf(adapter.Items.First(o => o.DataSetInstanceId != (int)bookmark["DataSetInstanceId"]));
+                // another position's row reused for the bookmark
+                View row = adapter.GetView(position, adapter.GetView(other, null, null), null);
+
+                Assert.That(row.PerformClick(), Is.True);
+                StringAssert.EndsWith($"ok: audit entry 117 (PASSWORD_COPIED) on DataSetInstance {bookmark["DataSetInstanceId"]}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
+                var clipboard = (ClipboardManager)_activity.GetSystemService(Context.ClipboardService);
+                Assert.That(clipboard.PrimaryClip.GetItemAt(0).Text, Is.EqualTo((string)bookmark["Password"]));
+
+                Assert.That(row.FindViewById<Button>(Resource.Id.InfoButton).PerformClick(), Is.True);
+                StringAssert.EndsWith($"ok: audit entry 118 (INFO_RETRIEVED) on DataSetInstance {bookmark["DataSetInstanceId"]}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
+            }
         }
 
         [Test]

@@ -8,7 +8,8 @@ namespace CalmeMex.Android.Tests
 {
     /// <summary>
     /// The web API's session check on a LoopbackServer (an HttpListener on 127.0.0.1, a free port): FETCH /api/v3/SystemUser/GetLoggedInSystemUserIdentity
-    /// answers 200 with the user's identity for a session it knows, and 401 (as 003's ResponseMessageWrapper.WrapUnauthorized) for any other.
+    /// answers 200 with the user's identity for a session it knows; any call with another session (SessionIdentifier, or the HMAC signing key a
+    /// unified call carries) gets 401, as 003's ResponseMessageWrapper.WrapUnauthorized.
     /// </summary>
     public sealed class SessionServer : IDisposable
     {
@@ -34,25 +35,26 @@ namespace CalmeMex.Android.Tests
         private (int status, string body) Answer(HttpListenerRequest request, string body)
         {
             string path = request.Url.AbsolutePath.TrimStart('/');
-            string sessionIdentifier = (string)JsonConvert.DeserializeObject<dynamic>(body)?.SessionIdentifier;
+            dynamic message = JsonConvert.DeserializeObject<dynamic>(body);
+            string sessionIdentifier = (string)message?.SessionIdentifier ?? (string)message?.HmacSigningKey;
             Requests.Enqueue($"{request.HttpMethod} {path} {sessionIdentifier}");
 
             int status;
             object answer;
-            if (!string.Equals(path, SessionCheck, StringComparison.OrdinalIgnoreCase))
+            if (sessionIdentifier != ValidSessionIdentifier)
+            {
+                status = 401;
+                answer = new { Successful = false, Result = "Unauthorized" };
+            }
+            else if (!string.Equals(path, SessionCheck, StringComparison.OrdinalIgnoreCase))
             {
                 status = 404;
                 answer = new { Successful = false, Result = "NotFound" };
             }
-            else if (sessionIdentifier == ValidSessionIdentifier)
+            else
             {
                 status = 200;
                 answer = new { Successful = true, Payload = new { Username = "alice", AccountId = 3, SystemUserId = 12 } };
-            }
-            else
-            {
-                status = 401;
-                answer = new { Successful = false, Result = "Unauthorized" };
             }
 
             return (status, JsonConvert.SerializeObject(answer));

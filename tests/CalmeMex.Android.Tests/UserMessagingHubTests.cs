@@ -1,9 +1,5 @@
-using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Runtime;
-using CalmeMex.BookmarksList;
-using CalmeMex.Common;
 using CalmeMex.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
@@ -18,36 +14,25 @@ namespace CalmeMex.Android.Tests
     public class UserMessagingHubTests
     {
         private CloudStandInProcess _cloud;
-        private Uri _serviceUri, _messagingHubUri;
 
         [SetUp]
         public void SetUp()
         {
-            (_serviceUri, _messagingHubUri) = (Session.ServiceUri, Session.MessagingHubUri);
-            _cloud = new CloudStandInProcess($"http://127.0.0.1:{LoopbackServer.FreePort()}", $"http://127.0.0.1:{LoopbackServer.FreePort()}");
-            Session.ServiceUri = new Uri(_cloud.Url + "/");
-            Session.MessagingHubUri = new Uri(_cloud.HubUrl + "/");
+            _cloud = new CloudStandInProcess();
         }
 
         [TearDown]
         public void TearDown()
         {
-            (Session.ServiceUri, Session.MessagingHubUri) = (_serviceUri, _messagingHubUri);
             _cloud.Dispose();
         }
 
         [Test]
         public async Task ABookmarkDeletedOnTheHubLeavesTheAppsBookmarks()
         {
-            JToken user = _cloud.User, session = _cloud.Session, account = _cloud.Data["Account"];
+            JToken user = _cloud.User, session = _cloud.Session;
             int bookmark = (int)user["Bookmarks"][0]["DataSetInstanceId"];
-            var app = new App(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            app.Session.SessionIdentifier = (string)session["SessionIdentifier"];
-            app.Session.SystemUserIdentifier = (string)user["SystemUserIdentifier"];
-            app.Session.UserSessionId = (int)session["UserSessionId"];
-            Assert.That(await app.Bookmarks.Initialise(new IdentificationBundle((int)account["AccountId"], null, 3, (int)account["OrganisationPartyId"], null, null,
-                (int)user["PartyId"], (string)user["UserName"], app.Session.SessionIdentifier, app.Session.SystemUserIdentifier, app.Session.UserSessionId),
-                Convert.FromBase64String((string)user["PersonKeyKey"])), "the vault was not decrypted");
+            App app = await _cloud.LogIn();
             Assert.That(app.Bookmarks.Select(o => o.DataSetInstanceId), Does.Contain(bookmark));
 
             await app.StartSignalR();

@@ -56,6 +56,10 @@ namespace CalmeMex.Tests.Shared
         {
             _process.Kill();
             _process.Dispose();
+            Disposed();
         }
+
+        /// <summary>What a test project's part puts back once the stand-in is gone</summary>
+        partial void Disposed();
     }
 }
