@@ -95,20 +95,21 @@ namespace CalmeMex.Android.Tests
             using (var cloud = new CloudStandInProcess())
             {
                 JToken bookmark = cloud.User["Bookmarks"][0];
+                int id = (int)bookmark["DataSetInstanceId"];
                 App app = await cloud.LogIn();
                 var adapter = new BookmarksAdapter(_activity, app.Bookmarks.ToList());
-                int position = adapter.Items.IndexOf(adapter.Items.Single(o => o.DataSetInstanceId == (int)bookmark["DataSetInstanceId"]));
-                int other = adapter.Items.IndexOf(adapter.Items.First(o => o.DataSetInstanceId != (int)bookmark["DataSetInstanceId"]));
+                int position = adapter.Items.IndexOf(adapter.Items.Single(o => o.DataSetInstanceId == id));
+                int other = adapter.Items.IndexOf(adapter.Items.First(o => o.DataSetInstanceId != id));
                 // another position's row reused for the bookmark
                 View row = adapter.GetView(position, adapter.GetView(other, null, null), null);
 
                 Assert.That(row.PerformClick(), Is.True);
-                StringAssert.EndsWith($"ok: audit entry 117 (PASSWORD_COPIED) on DataSetInstance {bookmark["DataSetInstanceId"]}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
+                StringAssert.EndsWith($"ok: audit entry 117 (PASSWORD_COPIED) on DataSetInstance {id}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
                 var clipboard = (ClipboardManager)_activity.GetSystemService(Context.ClipboardService);
                 Assert.That(clipboard.PrimaryClip.GetItemAt(0).Text, Is.EqualTo((string)bookmark["Password"]));
 
                 Assert.That(row.FindViewById<Button>(Resource.Id.InfoButton).PerformClick(), Is.True);
-                StringAssert.EndsWith($"ok: audit entry 118 (INFO_RETRIEVED) on DataSetInstance {bookmark["DataSetInstanceId"]}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
+                StringAssert.EndsWith($"ok: audit entry 118 (INFO_RETRIEVED) on DataSetInstance {id}", cloud.WaitFor("/api/v3/Audit/CreateAuditEntry"));
             }
         }
 
