@@ -121,8 +121,9 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
             {
                 using (EventMonitorContext ctx = new EventMonitorContext())
                 {
+                    Guid guid = new Guid(guidString);
                     OrganizationalUnit ou =
-                        ctx.OrganizationalUnits.FirstOrDefault(x => x.Guid == new Guid(guidString));
+                        ctx.OrganizationalUnits.FirstOrDefault(x => x.Guid == guid);
 
                     if (ou != null)
                     {
