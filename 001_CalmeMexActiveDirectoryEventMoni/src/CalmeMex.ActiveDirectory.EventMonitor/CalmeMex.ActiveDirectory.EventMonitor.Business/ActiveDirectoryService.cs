@@ -191,7 +191,9 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                                                 if (!string.IsNullOrEmpty(childGroup.DistinguishedName))
                                                 {
                                                     var childWorkgroup =
-                                                        result.Workgroups.First(x => x.Guid == parentPrincipal.Guid);
+                                                        result.Workgroups.FirstOrDefault(x => x.Guid == parentPrincipal.Guid);
+                                                    if (childWorkgroup == null)
+                                                        continue;
 
                                                     parentWorkgroup.Workgroups.Add(childWorkgroup);
                                                     childWorkgroup.ParentWorkgroups.Add(parentWorkgroup);
@@ -342,7 +344,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
         public List<SearchResult> PerformActiveDirectoryQuery(string query, string baseDn, DomainConnectionSettings connectionSettings)
         {
             var result = new List<SearchResult>();
-            using (var searchRoot = new DirectoryEntry($"{connectionSettings.Protocol}://{connectionSettings.Domain}/{connectionSettings.GetDomainDn()}" + "/" + baseDn,
+            using (var searchRoot = new DirectoryEntry($"{connectionSettings.Protocol}://{connectionSettings.Domain}/" + baseDn + "," + connectionSettings.GetDomainDn(),
                 connectionSettings.Username, connectionSettings.Password))
             {
                 var search = new DirectorySearcher(searchRoot)
@@ -422,6 +424,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
             catch (Exception ex)
             {
                 _logger.Error(ex, "Error while clearing data");
+                throw;
             }
         }
 
@@ -444,7 +447,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                         var groupGuids = workgroupsInScope.Select(s => s.Guid).ToList();
                         var includedByWorkgroupUsers = db.Users
                                                           .Include("Workgroups")
-                                                          .Where(p => p.Workgroups.Any(w => groupGuids.Contains(w.Guid)))
+                                                          .Where(p => !p.Deleted && p.Workgroups.Any(w => groupGuids.Contains(w.Guid)))
                                                           .ToList();
 
                         var includedByParentOU = db.Users.Include("Workgroups")
@@ -726,8 +729,9 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
             if (parts.FirstOrDefault(x => x.StartsWith("OU")) != null)
             {
                 var ouName = parts[1].Replace("OU=", "");
+                var parentDn = string.Join(",", parts.Skip(1));
                 result = organizationalUnits
-                    .FirstOrDefault(x => x.Name == ouName);
+                    .FirstOrDefault(x => x.Name == ouName && string.Equals(x.DistinguishedName, parentDn, StringComparison.OrdinalIgnoreCase));
             }
 
             return result;
