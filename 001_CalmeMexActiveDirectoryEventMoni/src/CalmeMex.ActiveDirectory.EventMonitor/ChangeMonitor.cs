@@ -129,6 +129,7 @@ namespace CalmeMex.ActiveDirectory.EventMonitor
 
         public void Dispose()
         {
+            _reconnectTimer.Dispose();
 
             TerminateOpenMonitorRequests();
 
