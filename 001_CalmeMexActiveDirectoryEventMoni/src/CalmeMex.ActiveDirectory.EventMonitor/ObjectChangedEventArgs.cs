@@ -3,7 +3,7 @@ using System.DirectoryServices.Protocols;
 
 namespace CalmeMex.ActiveDirectory.EventMonitor
 {
-    public class ObjectChangedEventArgs : EventArgs
+    public class ObjectChangedEventArgs : System.EventArgs
     {
         public ObjectChangedEventArgs(SearchResultEntry entry)
         {
