@@ -123,7 +123,9 @@ namespace CalmeMex.ActiveDirectory.EventMonitor.Business
                 dbUser.Email = adUser.Email;
                 dbUser.FirstName = adUser.FirstName;
                 dbUser.LastName = adUser.LastName;
-                dbUser.Owner = adUser.Owner;
+                dbUser.Owner = adUser.Owner == null
+                    ? null
+                    : ctx.OrganizationalUnits.FirstOrDefault(x => x.Guid == adUser.Owner.Guid) ?? adUser.Owner;
                 dbUser.UPN = adUser.UPN;
                 ctx.SaveChanges();
                 return dbUser;
