@@ -12,7 +12,7 @@ using Microsoft.Win32;
 namespace CalmeMex.DesktopAgent.SystrayApp.SystemMonitor
 {
     /// <summary>
-    /// Serves BrowserExtensionHub to the browser extension at http://127.0.0.1:PORT/signalr (ASP.NET Core SignalR on Kestrel, any origin).
+    /// Serves BrowserExtensionHub to the browser extension at http://127.0.0.1:PORT/signalr (ASP.NET Core SignalR on Kestrel, browser extension origins only).
     /// The port is kept in HKCU\Software\CalmeMex\SignalRPort, where the native messaging host learns it (GetPort): the stored port
     /// when it is free, else the first free one from 49153 on.
     /// </summary>
@@ -56,7 +56,15 @@ namespace CalmeMex.DesktopAgent.SystrayApp.SystemMonitor
                         })
                         .Configure(app =>
                         {
-                            app.UseCors(policy => policy.SetIsOriginAllowed(origin => true).AllowAnyHeader().AllowAnyMethod().AllowCredentials());
+                            app.Use((context, next) =>
+                            {
+                                string origin = context.Request.Headers["Origin"];
+                                if (string.IsNullOrEmpty(origin) || IsExtensionOrigin(origin))
+                                    return next();
+                                context.Response.StatusCode = (int)HttpStatusCode.Forbidden;
+                                return Task.CompletedTask;
+                            });
+                            app.UseCors(policy => policy.SetIsOriginAllowed(IsExtensionOrigin).AllowAnyHeader().AllowAnyMethod().AllowCredentials());
                             app.UseSignalR(routes => routes.MapHub<BrowserExtensionHub>(HubPath));
                         })
                         .Build();
@@ -151,6 +159,13 @@ namespace CalmeMex.DesktopAgent.SystrayApp.SystemMonitor
                     return false;
                 }
             }
+        }
+
+        private static bool IsExtensionOrigin(string origin)
+        {
+            return Uri.TryCreate(origin, UriKind.Absolute, out Uri uri)
+                   && (uri.Scheme == "chrome-extension" || uri.Scheme == "moz-extension"
+                       || uri.Scheme == "extension" || uri.Scheme == "safari-web-extension");
         }
 
         private static System.Collections.Generic.IEnumerable<int> CandidatePorts(int storedPort)
