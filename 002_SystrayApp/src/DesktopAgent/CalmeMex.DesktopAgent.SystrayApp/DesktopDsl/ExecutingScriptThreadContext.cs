@@ -15,6 +15,8 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
         private ManualResetEventSlim _scriptThreadStartSlim;
         private volatile bool _eventLoopRunning = false;
         private volatile bool _enableEventLoop = false;
+        private volatile bool _stopRequested = false;
+        private readonly object _stopLock = new object();
         private static EnhancedDesktopLogger _logger = new EnhancedDesktopLogger();
 
         public event EventHandler<TerminateEventArgs> Terminating;
@@ -33,7 +35,11 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
 
             _logger.Trace("DSL Event Loop Exiting");
 
-            _enableEventLoop = false;
+            lock (_stopLock)
+            {
+                _stopRequested = true;
+                _enableEventLoop = false;
+            }
 
             Stopwatch timeout = new Stopwatch();
             timeout.Start();
@@ -65,7 +71,10 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
         {
             _logger.Trace($"DSL event loop started Vault: {ExecutingDslScript.ExecutionContext.LaunchedFromVault} Bookmark: {ExecutingDslScript.ExecutionContext.CurrentBookmarkModel?.DataSetInstanceId} Hash: {ExecutingDslScript.ExecutionContext.GetHashCode()}");
 
-            _enableEventLoop = true;
+            lock (_stopLock)
+            {
+                _enableEventLoop = !_stopRequested;
+            }
 
             _eventLoopRunning = true;
             
