@@ -65,9 +65,14 @@ namespace CalmeMex.DesktopAgent.SystrayApp
                 foreach (var bookmark in e.UnlockedItems)
                 {
                     TaskCompletionSource<DesktopBookmarkModel?> tcs;
-                    if (_unlockTaskCompletionSources.TryGetValue(bookmark.DataSetInstanceId, out tcs))
+                    bool found;
+                    lock (_unlockTaskCompletionSources)
                     {
-                        _unlockTaskCompletionSources.Remove(bookmark.DataSetInstanceId);
+                        found = _unlockTaskCompletionSources.TryGetValue(bookmark.DataSetInstanceId, out tcs!);
+                        if (found) _unlockTaskCompletionSources.Remove(bookmark.DataSetInstanceId);
+                    }
+                    if (found)
+                    {
                         tcs.SetResult(bookmark as DesktopBookmarkModel);
                         _logger.Trace($"{(String.IsNullOrWhiteSpace(bookmark.Title) ? $"Bookmark/app {bookmark.DataSetInstanceId}" : $"\"{bookmark.Title}\"")} was unlocked.");
                     }
@@ -93,24 +98,34 @@ namespace CalmeMex.DesktopAgent.SystrayApp
         {
             var tcs = new TaskCompletionSource<DesktopBookmarkModel?>();
 
-            _unlockTaskCompletionSources.Add(bookmark.DataSetInstanceId, tcs);
+            lock (_unlockTaskCompletionSources)
+            {
+                if (_unlockTaskCompletionSources.TryGetValue(bookmark.DataSetInstanceId, out var existing)) return existing.Task;
+                _unlockTaskCompletionSources.Add(bookmark.DataSetInstanceId, tcs);
+            }
 
             return tcs.Task;
         }
 
         public static bool WaitingUntilBookmarkUnlocked(DesktopBookmarkModel bookmark)
         {
-            return _unlockTaskCompletionSources.ContainsKey(bookmark.DataSetInstanceId);
+            lock (_unlockTaskCompletionSources)
+            {
+                return _unlockTaskCompletionSources.ContainsKey(bookmark.DataSetInstanceId);
+            }
         }
 
         public static void ForgetBookmarkUnlocked(DesktopBookmarkModel bookmark)
         {
             TaskCompletionSource<DesktopBookmarkModel?> tcs;
 
-            if (_unlockTaskCompletionSources.TryGetValue(bookmark.DataSetInstanceId, out tcs))
+            lock (_unlockTaskCompletionSources)
             {
-                _unlockTaskCompletionSources.Remove(bookmark.DataSetInstanceId);
-                tcs.TrySetCanceled();
+                if (_unlockTaskCompletionSources.TryGetValue(bookmark.DataSetInstanceId, out tcs))
+                {
+                    _unlockTaskCompletionSources.Remove(bookmark.DataSetInstanceId);
+                    tcs.TrySetCanceled();
+                }
             }
         }
 
