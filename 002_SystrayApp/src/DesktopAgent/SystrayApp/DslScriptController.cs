@@ -133,7 +133,8 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl {
             }
             if (!waitSucceed) {
                 var nullProcessRunningScripts = GlobalState.Instance.ExecutingScriptThreadContexts.Keys
-                    .Where(p => p.ExecutingDslScript.ExecutionContext?.ScriptProcess == null).ToList();
+                    .Where(p => p.ExecutingDslScript.ExecutionContext?.ScriptProcess == null
+                        && p.ExecutingDslScript.ExecutionContext?.ProcessHasMorphed != true).ToList();
                 foreach (var runningScript in nullProcessRunningScripts) {
                     _logger.Debug("Null process detected in running script '" + runningScript?.ExecutingDslScript.ExecutionContext.CurrentBookmarkModel.Title + "'");
                     if (runningScript != null) {
