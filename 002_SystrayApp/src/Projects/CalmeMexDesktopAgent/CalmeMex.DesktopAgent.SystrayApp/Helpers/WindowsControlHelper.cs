@@ -46,7 +46,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.Helpers
                     if (realClassName == controlSelectOptions.CustomControlClass)
                     {
                         supportedClassType = WindowControlClass.Custom;
-                        controlIndexListForClassInstances[controlSelectOptions.CustomControlClass]++;
+                        controlIndexListForClassInstances[supportedClassType.ToString()]++;
                     }
                 }
                 else controlIndexListForClassInstances[supportedClassType.ToString()]++;
