@@ -83,8 +83,8 @@ public class LoginUserJob : IJob
             {
                 // Calculate next fire time
                 DateTime previousScheduledTime = context.ScheduledFireTimeUtc.HasValue 
-                    ? context.ScheduledFireTimeUtc.Value.DateTime 
-                    : DateTime.Now;
+                    ? context.ScheduledFireTimeUtc.Value.UtcDateTime 
+                    : DateTime.UtcNow;
                     
                 ITrigger jobTrigger = TriggerBuilder.Create()
                     .WithIdentity(trigger.Key)
