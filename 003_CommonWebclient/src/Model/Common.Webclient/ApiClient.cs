@@ -67,7 +67,7 @@ namespace CalmeMex.Model.Common.WebClient
 
             try
             {
-                var response = client.GetAsync(apiCall).Result;
+                var response = client.GetAsync(apiCall).GetAwaiter().GetResult();
                 response.EnsureSuccessStatusCode();
 
                 return response.Content.ReadAsAsync<T>().Result;
