@@ -79,10 +79,10 @@ namespace CalmeMex.Model.Common.WebClient
 
             try
             {
-                var response = client.GetAsync(apiCall).Result;
+                var response = client.GetAsync(apiCall).GetAwaiter().GetResult();
                 response.EnsureSuccessStatusCode();
 
-                return response.Content.ReadAsAsync<TReturn>().Result;
+                return response.Content.ReadAsAsync<TReturn>().GetAwaiter().GetResult();
             }
             catch (HttpRequestException ex)
             {
