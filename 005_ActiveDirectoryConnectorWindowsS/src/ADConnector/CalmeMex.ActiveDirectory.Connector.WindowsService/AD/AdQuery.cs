@@ -52,10 +52,13 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.AD
 
             
 
+            var started = false;
+
             try
             {
 
                 var ok = await SendStartBatchMessageAsync().ConfigureAwait(true);
+                started = ok;
 
                 if (! ok)
                 {
@@ -103,7 +106,10 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.AD
 
                 _logger.Trace("All batches complete.");
 
-                await SendFinishedBatchMessageAsync().ConfigureAwait(true);
+                if (started)
+                {
+                    await SendFinishedBatchMessageAsync().ConfigureAwait(true);
+                }
 
             }
 
