@@ -64,6 +64,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
         private void MessageQueueListenerMain()
         {
             _logger.Trace($"Message queue listener thread started");
+            bool signalled = false;
             try
             {
                 //create the message queue listener
@@ -71,6 +72,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
 
                 //signal to the starting thread that the listener has been allocated
                 _messageListenerStart.Set();
+                signalled = true;
                 //run the dispatch loop on this thread
                 ServiceContext.Current.MessageQueueListenerWorkItem.StartListening();
             }
@@ -78,6 +80,10 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
             catch (Exception e)
             {
                 _logger.Error(e, "Unexpected error in MessageQueueListener");
+                if (!signalled)
+                {
+                    _messageListenerStart.Set();
+                }
             }
             _logger.Trace($"Message queue listener thread exiting");
         }
@@ -107,6 +113,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
         private void DomainListenerMain()
         {
             _logger.Trace($"Domain listener thread started");
+            bool signalled = false;
             try
             {
                 //create the domain listener
@@ -114,6 +121,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
 
                 //signal to the starting thread that the listener has been allocated
                 _domainListenerStart.Set();
+                signalled = true;
                 //run the dispatch loop on this thread
                 ServiceContext.Current.DomainListener.StartListening();
             }
@@ -121,6 +129,10 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
             catch (Exception e)
             {
                 _logger.Error(e, "Unexpected error in DomainListener");
+                if (!signalled)
+                {
+                    _domainListenerStart.Set();
+                }
             }
             _logger.Trace($"Domain listener thread exiting");
         }
