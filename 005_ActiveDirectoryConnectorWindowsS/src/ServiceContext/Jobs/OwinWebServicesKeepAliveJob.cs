@@ -66,6 +66,7 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
                 {
                     FacePlate.StopListening();
                     FacePlate.Dispose();
+                    FacePlate = null;
                     _logger.Info("Stopped SignalR Faceplate.");
                 }
                 return (true);
