@@ -129,7 +129,7 @@ public class Authentication
                 if (result.PersonKeyDsiId != 0)
                 {
                     var pemProvider = new RsaPemProvider();
-                    pemProvider.GenerateNewKeys(1024);
+                    pemProvider.GenerateNewKeys(2048);
                     var personKeyParameters = new RequestMessageBaseParameters<PersonKeyRequestModel>
                     {
                         Payload = new PersonKeyRequestModel
@@ -276,7 +276,7 @@ public class Authentication
     public async Task<bool> RequestPersonKeyEncryptionKey(LoginResult3 result, IApiClient2 adcClient)
     {
         var pemProvider = new RsaPemProvider();
-        pemProvider.GenerateNewKeys(1024);
+        pemProvider.GenerateNewKeys(2048);
 
         var personKeyParameters = new RequestMessageBaseParameters<PersonKeyRequestModel>
         {
@@ -302,7 +302,7 @@ public class Authentication
     public async Task<LoginResult3> LogInViaLocalCache(IApiClient2 apiClient2)
     {
         var pemProvider = new RsaPemProvider();
-        pemProvider.GenerateNewKeys(1024);
+        pemProvider.GenerateNewKeys(2048);
 
         var loginParameters = new RequestMessageBaseParameters<PersonKeyRequestModel>
         {
