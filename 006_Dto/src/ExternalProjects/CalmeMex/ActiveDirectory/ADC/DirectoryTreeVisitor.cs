@@ -35,6 +35,7 @@ namespace CalmeMex.ActiveDirectory.ADC
                 _visitedOus.Clear();
                 _visitedGroups.Clear();
                 VisitedUsers.Clear();
+                _domainUsersProcessed = false;
 
                 foreach (string filterdn in filterDns)
                 {
