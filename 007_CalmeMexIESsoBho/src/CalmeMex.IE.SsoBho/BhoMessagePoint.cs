@@ -40,6 +40,7 @@ namespace CalmeMex.IE.SsoBho
 
         public void AddMessageResponse(string? targetFrameUuid, string jsonEventArgs)
         {
+            targetFrameUuid = targetFrameUuid ?? string.Empty;
             if (MessageResponses.TryGetValue(targetFrameUuid, out List<string> messages))
             {
                 messages.Add(jsonEventArgs);
@@ -71,7 +72,7 @@ namespace CalmeMex.IE.SsoBho
 
         public List<string> PollMessageResponseFromBho(string? sendingFrameUuid)
         {
-            if (MessageResponses.TryGetValue(sendingFrameUuid, out List<string> messages))
+            if (MessageResponses.TryGetValue(sendingFrameUuid ?? string.Empty, out List<string> messages))
             {
                 return messages;
             }
