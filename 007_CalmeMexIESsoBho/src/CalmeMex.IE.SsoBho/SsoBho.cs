@@ -40,6 +40,8 @@ namespace CalmeMex.IE.SsoBho
                     {
                         var thread = new Thread(() =>
                         {
+                            try
+                            {
                             _clientSide.Log(LogLevel.Info, "BHO " + BhoId + " received message \"" + message.MessageName + "\".");
                             var responseData = _clientSide.Invoke<HandleMessageArgument, HandleMessageArgument>(nameof(ServerSide.HandleMessage), new HandleMessageArgument(BhoId, message.MessageName, message.Data, false)).Result;
                             if (!responseData.RedirectMessageToContentScript)
@@ -55,6 +57,8 @@ namespace CalmeMex.IE.SsoBho
                                 }
                             }
                             HandleMessage(message);
+                            }
+                            catch { }
                         });
                         thread.SetApartmentState(ApartmentState.STA);
                         thread.Start();
@@ -516,10 +520,10 @@ namespace CalmeMex.IE.SsoBho
                 webAppDomains = "calmemex.com";
             }
 
-            webAppDomains = webAppDomains.Replace(',', '|');
-            var sb = new StringBuilder("(^(https|http):\\/\\/.*\\.");
+            webAppDomains = string.Join("|", webAppDomains.Split(',').Select(d => Regex.Escape(d)));
+            var sb = new StringBuilder("^(https|http):\\/\\/([^\\/?#@]*\\.)?(");
             sb.Append(webAppDomains);
-            sb.Append(".*)");
+            sb.Append(")(:\\d+)?([\\/?#]|$)");
 
             var webAppDomainRegEx = new Regex(sb.ToString());
             if (webAppDomainRegEx.Match(locationUrl).Success)
