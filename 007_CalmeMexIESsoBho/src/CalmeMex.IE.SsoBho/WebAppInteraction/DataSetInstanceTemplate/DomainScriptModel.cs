@@ -60,6 +60,11 @@ namespace CalmeMex.IE.SsoBho.WebAppInteraction.DataSetInstanceTemplate
             PushChildrenScripts(tcam, dsitm);
         }
 
+        [JsonConstructor]
+        private DomainScriptModel()
+        {
+        }
+
         public DomainScriptModel(DomainScriptModel model)
         {
             Scripts = model.Scripts;
