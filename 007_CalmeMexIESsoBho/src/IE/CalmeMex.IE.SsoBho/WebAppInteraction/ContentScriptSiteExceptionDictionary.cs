@@ -56,7 +56,7 @@ namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction
     public DomainScriptCollectionModel GetSiteException(string url)
     {
       Uri uri;
-      if (Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out uri))
+      if (Uri.TryCreate(url, UriKind.Absolute, out uri))
       {
         DomainScriptCollectionModel domainScriptCollectionModel;
         if (TryGetValue(uri.Authority, out domainScriptCollectionModel) ||
