@@ -50,7 +50,7 @@ namespace CalmeMex.IE.SsoBho.WebAppInteraction
       var dict = new Dictionary<string, DomainAccountListingRuleModel>();
       foreach (var rule in DomainAccountListingRules.Where(x => x.DomainRuleTypeId == 102))
       {
-        dict.Add(rule.DomainName, rule);
+        dict[rule.DomainName] = rule;
       }
       return dict;
     }
