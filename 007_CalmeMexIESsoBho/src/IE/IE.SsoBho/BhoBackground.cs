@@ -952,7 +952,7 @@ namespace CalmeMex.IE.SsoBho
 				ValidatedBookmarks.Add(bookmarkData);
 
 				// Empty RequireUserValidation attribute can lead to a double save, so this is a simple fix.
-				ValidateCapturedCredentials(bho, data, uuid);
+				ValidateCapturedCredentials(bho, JsonConvert.SerializeObject(bookmarkData), uuid);
 			}
 			bho.HandleMessage("CredentialsCaptured", JsonConvert.SerializeObject(bookmarkData), uuid);
 		}
@@ -1305,7 +1305,7 @@ namespace CalmeMex.IE.SsoBho
 		[BhoBackgroundHandler]
 		public void StashBookmarkUpdate(SsoBho bho, string data, string uuid)
 		{
-			BookmarkUpdateStash.Add(bho.BhoId, JsonConvert.DeserializeObject<BookmarkDataModel>(data));
+			BookmarkUpdateStash[bho.BhoId] = JsonConvert.DeserializeObject<BookmarkDataModel>(data);
 		}
 
 		[BhoBackgroundHandler]
