@@ -991,10 +991,12 @@ namespace CalmeMex.IE.SsoBho.WebAppInteraction
                             url = element.Value;
                             break;
                         case 102:
-                            username = _encryptionMethods.Decrypt(Convert.FromBase64String(element.Value), decryptionKey);
+                            if (element.Value != null)
+                                username = _encryptionMethods.Decrypt(Convert.FromBase64String(element.Value), decryptionKey);
                             break;
                         case 103:
-                            password = _encryptionMethods.Decrypt(Convert.FromBase64String(element.Value), decryptionKey);
+                            if (element.Value != null)
+                                password = _encryptionMethods.Decrypt(Convert.FromBase64String(element.Value), decryptionKey);
                             break;
                         case 104:
                             notes = _encryptionMethods.Decrypt(Convert.FromBase64String(element.Value), decryptionKey);
@@ -1210,6 +1212,7 @@ namespace CalmeMex.IE.SsoBho.WebAppInteraction
                 catch
                 {
                     Logger.Error(string.Format("Unable to post a new data set instance with title {0} for URL {1}.", item.Title, item.URL));
+                    dataSetInstance = null;
                 }
 
                 if (dataSetInstance != null)
