@@ -43,7 +43,7 @@ namespace CalmeMex.Crypto
                 // we passed in a cert use that
                 if (_certificatePassedIn && _rawCertificateBytes != null)
                 {
-                    return new X509Certificate2(_rawCertificateBytes, _password);
+                    return new X509Certificate2(_rawCertificateBytes, _password, X509KeyStorageFlags.Exportable);
                 }
                 // otherwise try to fetch it
                 FindCertificate();
@@ -68,7 +68,7 @@ namespace CalmeMex.Crypto
             get
             {
                 if (Certificate == null) return null;
-                using (var rsaPublicKey = (RSACryptoServiceProvider)Certificate.PrivateKey)
+                using (var rsaPublicKey = (RSACryptoServiceProvider)Certificate.PublicKey.Key)
                     return rsaPublicKey.ExportPublicKeyToPEM();
             }
         }
@@ -256,7 +256,7 @@ namespace CalmeMex.Crypto
             var plainTextString = plainText ?? string.Empty;
 
 
-            using (var rsaPrivateKey = (RSACryptoServiceProvider)Certificate.PrivateKey)
+            using (var rsaPrivateKey = (RSACryptoServiceProvider)Certificate.PublicKey.Key)
             {
                 // rsa does not encrypt with private key, throws exception
                 // so we need to get the parameters and
