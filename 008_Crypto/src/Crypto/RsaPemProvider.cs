@@ -35,7 +35,13 @@ namespace CalmeMex.Crypto
                 RsaPemExtensions.LoadPrivateKeyPEM(_rsa, pem, password);
             else if (label.EndsWith("PUBLIC KEY"))
                 _rsa.LoadPublicKeyPEM(pem);
-            else if (label != "CERTIFICATE")
+            else if (label == "CERTIFICATE")
+            {
+                using (var cert = Certificate)
+                using (var certRsa = cert.GetRSAPublicKey())
+                    _rsa.ImportParameters(certRsa.ExportParameters(false));
+            }
+            else
                 throw new ArgumentException("PEM is not an RSA private key, public key or certificate", nameof(pem));
         }
 
