@@ -98,7 +98,8 @@ namespace CalmeMex.BookmarksList.Events
             _hubSubscriptions.Add(Proxy.On("NotifyAccountAppAccessPolicyUnlocked",
                 (int accountAppAccessPolicyId) =>
                 {
-                    AccountAppAccessPolicyUnlocked?.Invoke(this, new AccountAppAccessPolicyEventArgs(accountAppAccessPolicyId));
+                    if (!_ignoreUnlock)
+                        AccountAppAccessPolicyUnlocked?.Invoke(this, new AccountAppAccessPolicyEventArgs(accountAppAccessPolicyId));
                 }));
 
             _hubSubscriptions.Add(Proxy.On("NotifyAttemptDataSetInstanceRoleInitialisation",
