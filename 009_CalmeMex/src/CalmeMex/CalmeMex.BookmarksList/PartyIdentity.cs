@@ -146,7 +146,11 @@ namespace CalmeMex.BookmarksList
                         UserSessionId = _identificationBundle.UserSessionId
                     };
 
-                    await _apiClient2.PutAsync<RequestMessageBaseParametersV3T<UpdatePartyModel>, ApiBaseResponse>("/api/v3/Party/UpdatePartyEncryptionVersion", updatePartyModelParams);
+                    var updateSaltResult = await _apiClient2.PutAsync<RequestMessageBaseParametersV3T<UpdatePartyModel>, ApiBaseResponse>("/api/v3/Party/UpdatePartyEncryptionVersion", updatePartyModelParams);
+                    if (updateSaltResult == null || !updateSaltResult.Successful)
+                    {
+                        return false;
+                    }
                 }
 
                 // then get our credentials for encryption
