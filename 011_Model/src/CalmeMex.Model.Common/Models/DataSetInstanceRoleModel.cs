@@ -29,6 +29,13 @@ namespace CalmeMex.Model.Common.Models {
 			DataSetInstanceRoleName = from.DataSetInstanceRoleName;
 			ToPartyTypeId = from.ToPartyTypeId;
 			DataSetId = from.DataSetId;
+			FromPartyExternalIdentifier = from.FromPartyExternalIdentifier;
+			ToPartyExternalIdentifier = from.ToPartyExternalIdentifier;
+			IsDirect = from.IsDirect;
+			DataSetName = from.DataSetName;
+			LockedByTemporalAvailabilities = from.LockedByTemporalAvailabilities;
+			AccountAppAccessPolicy = from.AccountAppAccessPolicy;
+			AccountAppAccessPolicyId = from.AccountAppAccessPolicyId;
 
 			if (from.TemporalAvailabilities != null) {
 				TemporalAvailabilities = new List<TemporalAvailabilityModel>();
