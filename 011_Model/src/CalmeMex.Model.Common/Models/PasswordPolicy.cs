@@ -87,9 +87,10 @@ namespace CalmeMex.Model.Common.Models
                 + (RequireLowercaseAlphabetic ? "\r\nAt least one lower case letter" : "")
                 + (RequireUppercaseAlphabetic ? "\r\nAt least one upper case letter" : "")
                 + (RequireNumeric ? "\r\nAt least one number" : "")
-                + (RequireSpecial ? "\r\nAt least one of '" + PermittedSpecialCharacters + "'" : "")
+                + (RequireSpecial ? "\r\nAt least one of '{2}'" : "")
                 , MinimumNumberCharacters
-                , MaximumNumberCharacters);
+                , MaximumNumberCharacters
+                , PermittedSpecialCharacters);
         }
 
         public PasswordPolicy(PasswordPolicy copyFrom)
