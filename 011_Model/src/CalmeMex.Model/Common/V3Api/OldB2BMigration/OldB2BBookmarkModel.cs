@@ -23,7 +23,7 @@ namespace CalmeMex.Model.Common.V3Api.OldB2BMigration
         {
             get
             {
-                if (!tags_array.Any()) return null;
+                if (tags_array == null || !tags_array.Any()) return null;
                 return string.Join(" ", tags_array);
             }
         }
