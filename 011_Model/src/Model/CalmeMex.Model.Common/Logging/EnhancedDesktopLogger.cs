@@ -204,7 +204,7 @@ namespace CalmeMex.Logging
 					fs.Seek(0, System.IO.SeekOrigin.End);
 
 					var bytes = new Byte[BYTES_TO_READ];
-					while (lineCount < numberOfLines)
+					while (lineCount < numberOfLines && fs.Position > 0)
 					{
 						fs.Seek(-1, System.IO.SeekOrigin.Current);
 						if (fs.Read(bytes, 0, 1) > 0 && bytes[0] == '\n')
@@ -212,7 +212,8 @@ namespace CalmeMex.Logging
 						fs.Seek(-1, System.IO.SeekOrigin.Current);
 					}
 
-					fs.Seek(1, System.IO.SeekOrigin.Current);
+					if (lineCount >= numberOfLines)
+						fs.Seek(1, System.IO.SeekOrigin.Current);
 					string tail;
 					using (var sr = new System.IO.StreamReader(fs))
 					{
