@@ -61,7 +61,7 @@ namespace CalmeMex.Logging
         private static TextWriterTraceListener FileTraceListener;
         
         private readonly String _context;
-        private readonly Object _ROLLOVER_LOCK_OBJECT = new Object();
+        private static readonly Object _ROLLOVER_LOCK_OBJECT = new Object();
 
         public ProtectedModeLogger(String context)
         {
@@ -104,8 +104,14 @@ namespace CalmeMex.Logging
                         FileTraceListener.Close();
                         FileTraceListener.Dispose();
                         System.Diagnostics.Trace.Listeners.Clear();
-                        File.Move(FullLogFilename, rolloverFilename);
-                        SetupFileTraceListener(_logFile);
+                        try
+                        {
+                            File.Move(FullLogFilename, rolloverFilename);
+                        }
+                        finally
+                        {
+                            SetupFileTraceListener(_logFile);
+                        }
                     }
                 }
                 catch (Exception ex)
