@@ -26,7 +26,7 @@ namespace CalmeMex.Model.Common.Models
 
         public SinceRequestModel GetNextRequest()
         {
-            if (this.Changed.Count < this.Pagination.Take && this.Deleted.Count < this.Pagination.Take)
+            if (this.Pagination == null || (this.Changed.Count < this.Pagination.Take && this.Deleted.Count < this.Pagination.Take))
                 return null;
 
             return new SinceRequestModel(
