@@ -140,9 +140,9 @@ namespace CalmeMex.Model.Common.DesktopClient
             {
                 PasswordPolicy.CopyFrom(copyFrom.PasswordPolicy);
             }
-            else if (copyFrom.PasswordPolicy != null)
+            else
             {
-                PasswordPolicy = new PasswordPolicy(copyFrom.PasswordPolicy);
+                PasswordPolicy = copyFrom.PasswordPolicy == null ? null : new PasswordPolicy(copyFrom.PasswordPolicy);
             }
             ChildActions.Clear();
             foreach (ApplicationChildAction child in copyFrom.ChildActions)
