@@ -454,21 +454,31 @@ namespace CalmeMex.Model.Common.DesktopClient
 
         public int CompareTo(DesktopBookmark other)
         {
-            return (Title != other.Title) ||
-                (PathToApp != other.PathToApp) ||
-                (LaunchDelay != other.LaunchDelay) ||
-                (PageDelay != other.PageDelay) ||
-                (WaitDelay != other.WaitDelay) ||
-                (Permissions != other.Permissions) ||
-                (EncryptedAutoTypeExpression != other.EncryptedAutoTypeExpression) ||
-                (EncryptedBookmarkKey != other.EncryptedBookmarkKey) ||
-                (EncryptedCommandLineArgs != other.EncryptedCommandLineArgs) ||
-                (EncryptedExtraEncrypted1 != other.EncryptedExtraEncrypted1) ||
-                (EncryptedExtraEncrypted2 != other.EncryptedExtraEncrypted2) ||
-                (EncryptedPassword != other.EncryptedPassword) ||
-                (EncryptedSecureNotes != other.EncryptedSecureNotes) ||
-                (EncryptedUserName != other.EncryptedUserName) ||
-                (!(ApplicationTemplate?.DataSetInstanceTemplateId == other.ApplicationTemplate?.DataSetInstanceTemplateId)) ? -1 : 0;
+            return FirstNonZero(string.CompareOrdinal(Title, other.Title),
+                string.CompareOrdinal(PathToApp, other.PathToApp),
+                LaunchDelay.CompareTo(other.LaunchDelay),
+                PageDelay.CompareTo(other.PageDelay),
+                WaitDelay.CompareTo(other.WaitDelay),
+                Permissions.CompareTo(other.Permissions),
+                string.CompareOrdinal(EncryptedAutoTypeExpression, other.EncryptedAutoTypeExpression),
+                string.CompareOrdinal(EncryptedBookmarkKey, other.EncryptedBookmarkKey),
+                string.CompareOrdinal(EncryptedCommandLineArgs, other.EncryptedCommandLineArgs),
+                string.CompareOrdinal(EncryptedExtraEncrypted1, other.EncryptedExtraEncrypted1),
+                string.CompareOrdinal(EncryptedExtraEncrypted2, other.EncryptedExtraEncrypted2),
+                string.CompareOrdinal(EncryptedPassword, other.EncryptedPassword),
+                string.CompareOrdinal(EncryptedSecureNotes, other.EncryptedSecureNotes),
+                string.CompareOrdinal(EncryptedUserName, other.EncryptedUserName),
+                Nullable.Compare(ApplicationTemplate?.DataSetInstanceTemplateId, other.ApplicationTemplate?.DataSetInstanceTemplateId));
+        }
+
+        private static int FirstNonZero(params int[] results)
+        {
+            foreach (var result in results)
+            {
+                if (result != 0)
+                    return result;
+            }
+            return 0;
         }
 
         public override int GetHashCode()
