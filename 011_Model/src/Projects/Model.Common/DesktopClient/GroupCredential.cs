@@ -40,7 +40,8 @@ namespace CalmeMex.Model.Common.DesktopClient
 
         public int CompareTo(GroupCredential other)
         {
-            return ((Name != other.Name) || (Description != other.Description)) ? -1 : 0;
+            int result = string.CompareOrdinal(Name, other.Name);
+            return result != 0 ? result : string.CompareOrdinal(Description, other.Description);
         }
 
         public override bool Equals(object compareTo)
