@@ -9,6 +9,10 @@ namespace CalmeMex.Model.Common.Searching
     {
         public UserAuditSearchResponseWrapper(UserAuditSearchRequestParameters parameters)
         {
+            AccountId = parameters.AccountId ?? 0;
+            PartyId = parameters.PartyId;
+            StartIndex = parameters.StartIndex;
+            EndIndex = parameters.EndIndex;
 
         }
 
