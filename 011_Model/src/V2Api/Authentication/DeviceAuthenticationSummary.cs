@@ -85,9 +85,9 @@ namespace CalmeMex.Model.Common.V2Api
             }
         }
 
-        public byte[] PassPhraseSaltByteArray => LoginResult == null || LoginResult.User == null ? 
-            Convert.FromBase64String(_passPhraseSaltBase64) : 
-            Convert.FromBase64String(LoginResult.User.PassPhraseSaltBase64);
+        public byte[] PassPhraseSaltByteArray => PassPhraseSaltBase64 == null ? 
+            null : 
+            Convert.FromBase64String(this.PassPhraseSaltBase64);
 
         private string _passPhraseSaltBase64;
 
