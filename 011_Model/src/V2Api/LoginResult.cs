@@ -49,6 +49,9 @@ namespace CalmeMex.Model.Common.V2Api
         {
             SessionIdentifier = copyFrom.SessionIdentifier;
             SystemUserIdentifier = copyFrom.SystemUserIdentifier;
+            SystemUserId = copyFrom.SystemUserId;
+            OrganisationPartyId = copyFrom.OrganisationPartyId;
+            OrganisationPublicRsaKey = copyFrom.OrganisationPublicRsaKey;
             User = copyFrom.User;
             UserName = copyFrom.UserName;
             HasWebConnectivity = copyFrom.HasWebConnectivity;
