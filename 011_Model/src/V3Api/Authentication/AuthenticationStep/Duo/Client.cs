@@ -44,7 +44,8 @@ namespace CalmeMex.Model.Common.V3Api.Authentication.AuthenticationStep.Duo
         {
             // prepare the authorisation request.
             var parameterString = parameters.ToString();
-            var uri = new UriBuilder(authApiUri.Scheme, authApiUri.Host, authApiUri.Port, parameters.Path, parameterString);
+            var uri = new UriBuilder(authApiUri.Scheme, authApiUri.Host, authApiUri.Port, parameters.Path,
+                string.IsNullOrEmpty(parameterString) ? string.Empty : "?" + parameterString);
 
             // write the request.
             using (var httpClient = new HttpClient())
@@ -76,7 +77,8 @@ namespace CalmeMex.Model.Common.V3Api.Authentication.AuthenticationStep.Duo
         {
             // prepare the authorisation request.
             var parameterString = parameters.ToString();
-            var uri = new UriBuilder(authApiUri.Scheme, authApiUri.Host, authApiUri.Port, parameters.Path, parameterString.ToString());
+            var uri = new UriBuilder(authApiUri.Scheme, authApiUri.Host, authApiUri.Port, parameters.Path,
+                string.IsNullOrEmpty(parameterString) ? string.Empty : "?" + parameterString);
 
             // write the request.
             using (var httpClient = new HttpClient())
