@@ -123,7 +123,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 				return true;
 			}
 
-			var time = when.ToLocalTime();
+			var time = when.ToUniversalTime();
 
 			// Slot
 			LogonHoursSlot slot;
@@ -276,7 +276,6 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 					    else
 					    {
 						    _logger.Trace($"User {username} found, trying to change.");
-						    var tryUnlock = false;
                             try
                             {
                                 adUser.ChangePassword(currentPassword, newPassword);
@@ -299,22 +298,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 						    }
 						    catch (Exception exc)
 						    {
-							    tryUnlock = (adUser.IsAccountLockedOut() && exc.InnerException != null && exc.InnerException.HResult == -2147023545);
-						    }
-						    if (tryUnlock)
-						    {
-							    try
+							    if (adUser.IsAccountLockedOut() && exc.InnerException != null && exc.InnerException.HResult == -2147023545)
 							    {
-								    adUser.UnlockAccount();
-								    adUser.ChangePassword(currentPassword, newPassword);
-								    result = ChangePasswordResult.OK;
-
-								    _logger.Trace($"User {username} changed and unlocked.");
-							    }
-							    catch
-							    {
-								    _logger.Trace($"User {username} password change failed.");
-								    // nope
+								    _logger.Trace($"User {username}'s account is locked out.");
 							    }
 						    }
 					    }
