@@ -17,6 +17,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
         {
             Task.Run(async () =>
             {
+                try
+                {
                 // UDP Service on `broadcastPort`
                 using (System.Net.Sockets.UdpClient udpClient = new System.Net.Sockets.UdpClient(broadcastPort))
                 {
@@ -26,7 +28,15 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 					while (true)
                     {
                         var remoteEp = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
-                        var data = udpClient.Receive(ref remoteEp); // blocks
+                        byte[] data;
+                        try
+                        {
+                            data = udpClient.Receive(ref remoteEp); // blocks
+                        }
+                        catch (System.Net.Sockets.SocketException ex) when (ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionReset)
+                        {
+                            continue; // the last answer's receiver had gone
+                        }
 
                         var request = System.Text.Encoding.ASCII.GetString(data);
                         // get the host name and port from here
@@ -44,6 +54,11 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 	                    }
 					}
 				}
+                }
+                catch (System.Exception ex)
+                {
+                    _logger.Error(ex, $"ADC UDP Discovery Service on port {broadcastPort} stopped.");
+                }
             });
         }
 
