@@ -82,6 +82,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
                         throw new ArgumentException($"Key status ID of {keyStatusId} is not supported.");
                 }
 
+                if (string.IsNullOrEmpty(decryptedKeyValue))
+                    throw new CryptographicException("Decryption of the key returned no value.");
+
                 var rsaProvider = new RsaPemProvider(userRsaPublicPem);
                 return rsaProvider.EncryptToBase64(decryptedKeyValue);
             }
@@ -192,7 +195,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
                             KeyValue = ConvertAdminShareToUserShare(rsaPublicPem, role.AdminDataSetInstanceRole.EncryptionKey, role.AdminDataSetInstanceRole.KeyStatusId),
                             DataSetInstanceRoleId = role.DataSetInstanceRoleId
                         };
-                        metadata.Add(data);
+                        if (!string.IsNullOrEmpty(data.KeyValue))
+                            metadata.Add(data);
                     }
 
                     var package = new UnifiedRequestMessageBaseParametersT<List<DataSetInstanceSharingUpdateMetadata>>
