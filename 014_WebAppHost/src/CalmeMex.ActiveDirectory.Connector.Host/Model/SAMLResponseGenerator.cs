@@ -16,7 +16,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Model
         {
             // Create a success SAML response.
             SAMLResponse samlResponse = new SAMLResponse();
-            samlResponse.Destination = apiServer + "/Business/SAML/AssertionConsumerService?hashId" + apiKey;
+            samlResponse.Destination = apiServer + "/Business/SAML/AssertionConsumerService?hashId=" + apiKey;
             Issuer issuer = new Issuer("https://idp-proxy.calmemex.com/" + apiKey);
             samlResponse.Issuer = issuer;
             samlResponse.Status = new Status("urn:oasis:names:tc:SAML:2.0:status:Success", null);
@@ -28,7 +28,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Model
             Subject subject = new Subject(new NameID(username, null, null, emailId, null));
             SubjectConfirmation subjectConfirmation = new SubjectConfirmation("urn:oasis:names:tc:SAML:2.0:cm:bearer");
             SubjectConfirmationData subjectConfirmationData = new SubjectConfirmationData();
-            subjectConfirmationData.Recipient = apiServer + "/Business/SAML/AssertionConsumerService?hashId" + apiKey;
+            subjectConfirmationData.Recipient = apiServer + "/Business/SAML/AssertionConsumerService?hashId=" + apiKey;
             subjectConfirmation.SubjectConfirmationData = subjectConfirmationData;
             subject.SubjectConfirmations.Add(subjectConfirmation);
             samlAssertion.Subject = subject;
