@@ -48,7 +48,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
 
                 var listener = (HttpListener)appBuilder.Properties[typeof(HttpListener).FullName];
                 listener.AuthenticationSchemes = AuthenticationSchemes;
-                listener.UnsafeConnectionNtlmAuthentication = true;
+                listener.UnsafeConnectionNtlmAuthentication = false;
 
                 var config = new HttpConfiguration();
                 config.MapHttpAttributeRoutes();
