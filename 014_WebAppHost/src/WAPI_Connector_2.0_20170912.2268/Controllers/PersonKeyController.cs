@@ -29,11 +29,14 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 
             DataSetInstanceRoleModel dataSetInstanceRole = null;
 
-            if (LocalCacheEnabled)
+            if (LocalCacheEnabled && RequestContext.Principal?.Identity?.IsAuthenticated == true)
             {
 				using (var local = new LocalCache())
 				{
-					var adminRole = local.DataSetInstanceRoles.FirstOrDefault(o => o.DataSetInstanceId == parameters.Payload.DataSetInstanceId && o.DataSetInstanceRoleTypeId == DataSetInstanceRoleType.PersonKeyAdministrator);
+					UserFromIIdentity invokingUser = new UserFromIIdentity(RequestContext.Principal.Identity);
+					Party invokingUserParty = local.Parties.FirstOrDefault(o => o.ExternalGUID == invokingUser.Guid);
+					bool isMember = invokingUserParty != null && local.DataSetInstanceRoles.Any(o => o.UserSecureAuthenticationId != null && o.FromPartyId == invokingUserParty.PartyId && o.DataSetInstanceRoleTypeId == DataSetInstanceRoleType.PartyDataSetInstanceRole && o.DataSetInstanceId == parameters.Payload.DataSetInstanceId);
+					var adminRole = !isMember ? null : local.DataSetInstanceRoles.FirstOrDefault(o => o.DataSetInstanceId == parameters.Payload.DataSetInstanceId && o.DataSetInstanceRoleTypeId == DataSetInstanceRoleType.PersonKeyAdministrator);
 					if (adminRole != null && local.CanDecrypt) dataSetInstanceRole = new DataSetInstanceRoleModel
 					{
 						DataSetId = (int)DataSet.Directory,
