@@ -113,9 +113,18 @@ namespace CalmeMex.Android
                 .Build();
             UpdateEvents.SetProxy(HubConnection);
 
+            var connection = HubConnection;
             HubConnection.Closed += async (error) =>
             {
-                await HubConnection.StartAsync();
+                if (error == null || connection != HubConnection)
+                    return;
+                try
+                {
+                    await connection.StartAsync();
+                }
+                catch
+                {
+                }
             };
 
             await HubConnection.StartAsync();
