@@ -9,7 +9,7 @@ namespace CalmeMex.Common.Utilities
 	{
 		public static string JavaScriptStringEscape(string s)
 		{
-			return s.Replace("\\", "\\\\").Replace("'", "\\'");
+			return s.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
 		}
 
         public static string Prepare(string sourceScript, IBookmarkModel bookmark, ContentScriptSiteExceptionDictionary siteExceptions, System.Uri location)
