@@ -358,7 +358,7 @@ namespace CalmeMex.BookmarksList
 
                 if (itemToReplace.AccountTemplateGroupCredentialId != null)
 				{
-                    itemsToUpdate = Items.Where(o => o.AccountTemplateGroupCredentialId == itemToReplace.AccountTemplateGroupCredentialId && o.Username == item.Username);
+                    itemsToUpdate = Items.Where(o => o.AccountTemplateGroupCredentialId == itemToReplace.AccountTemplateGroupCredentialId && o.Username == item.Username).ToList();
                 }
                 else
 				{
