@@ -97,9 +97,12 @@ namespace CalmeMex.BookmarksList
                         {
                             workgroupKeyDsi = workgroup.PartyKey;
 
-                            foreach (var dataSetInstances in workgroup.GroupedDataSetInstances.Values)
+                            if (workgroup.GroupedDataSetInstances != null)
                             {
-                                wgDsisToUpdate.AddRange(dataSetInstances.Where(o => o.DataSetId != DataSetId.WorkgroupKey));
+                                foreach (var dataSetInstances in workgroup.GroupedDataSetInstances.Values)
+                                {
+                                    wgDsisToUpdate.AddRange(dataSetInstances.Where(o => o.DataSetId != DataSetId.WorkgroupKey));
+                                }
                             }
                         }
 
@@ -126,14 +129,20 @@ namespace CalmeMex.BookmarksList
                                 }
                             }
 
-                            workgroupKeyDsi.EnforcedAccountAppAccessPolicyId = decryptedDataSetInstance.EnforcedAccountAppAccessPolicyId;
-                            Lock(workgroupKeyDsi, BookmarkLockMethod.AccessPolicy);
+                            if (workgroupKeyDsi != null)
+                            {
+                                workgroupKeyDsi.EnforcedAccountAppAccessPolicyId = decryptedDataSetInstance.EnforcedAccountAppAccessPolicyId;
+                                Lock(workgroupKeyDsi, BookmarkLockMethod.AccessPolicy);
+                            }
                         }
                         else if (dataSetInstanceToUpdate.EnforcedAccountAppAccessPolicyId.HasValue &&
                                  !decryptedDataSetInstance.EnforcedAccountAppAccessPolicyId.HasValue)
                         {
-                            await Unlock(workgroupKeyDsi, BookmarkLockMethod.AccessPolicy);
-                            workgroupKeyDsi.EnforcedAccountAppAccessPolicyId = null;
+                            if (workgroupKeyDsi != null)
+                            {
+                                await Unlock(workgroupKeyDsi, BookmarkLockMethod.AccessPolicy);
+                                workgroupKeyDsi.EnforcedAccountAppAccessPolicyId = null;
+                            }
 
                             foreach (var wgDsiToUpdate in wgDsisToUpdate)
                             {
