@@ -179,7 +179,12 @@ namespace CalmeMex.Data
                                 UserSessionId = this._identificationBundle.UserSessionId
                             };
 
-                    await _apiClient2.PutAsync<RequestMessageBaseParametersV3T<UpdatePartyModel>, ApiBaseResponse>("/api/v3/Party/UpdatePartyEncryptionVersion", updatePartyParameters);
+                    ApiBaseResponse updatePartyResult = await _apiClient2.PutAsync<RequestMessageBaseParametersV3T<UpdatePartyModel>, ApiBaseResponse>("/api/v3/Party/UpdatePartyEncryptionVersion", updatePartyParameters);
+                    if (updatePartyResult == null || !updatePartyResult.Successful)
+                    {
+                        this.SystemUserIdentity.PartySalt = null;
+                        return false;
+                    }
                 }
 
                 ApiBaseResponse<UserSecureAuthenticationModel>
