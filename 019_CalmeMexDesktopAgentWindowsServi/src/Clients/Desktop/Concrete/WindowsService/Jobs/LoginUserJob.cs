@@ -52,7 +52,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.Jobs
 
                         if (currentInterval != replacementInterval)
                         {
-                            var lastFireTime = context.ScheduledFireTimeUtc.HasValue ? context.ScheduledFireTimeUtc.Value.DateTime : DateTime.Now;
+                            var lastFireTime = context.ScheduledFireTimeUtc.HasValue ? context.ScheduledFireTimeUtc.Value.UtcDateTime : DateTime.UtcNow;
 
                             var nextTimeToFire = lastFireTime + TimeSpan.FromSeconds(replacementInterval);
 
