@@ -77,8 +77,8 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
                 var osStartedCount = _osStartedProcesses.Count;
                 var scriptStartedCount = _scriptStartedProcesses.Count;
                 DslScriptController.Current.NotifyProcessExited(process);
-                var foundAgentStartedProcesses = _scriptStartedProcesses.TakeWhile(p => p.Process == process);
-                var foundOsStartedProcesses = _osStartedProcesses.TakeWhile(p => p.Process == process);
+                _scriptStartedProcesses = new ConcurrentBag<CachedProcess>(_scriptStartedProcesses.Where(p => p.Process != process));
+                _osStartedProcesses = new ConcurrentBag<CachedProcess>(_osStartedProcesses.Where(p => p.Process != process));
                 GlobalState.Instance.RemoveProcessDetailsFromCache(process.Id);
                 _logger.Info(string.Format("Process ID {0} exited, # Script Started ({1}/{2}), # OS Started ({3}/{4})", process.Id, scriptStartedCount, _scriptStartedProcesses.Count, osStartedCount, _osStartedProcesses.Count));
             }
