@@ -237,8 +237,11 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
             }
             set
             {
-                if (value != null)
-                    _scriptProcess = value;
+                if (value == null || ReferenceEquals(value, _scriptProcess))
+                    return;
+                if (_scriptProcess != null)
+                    _scriptProcess.Exited -= ScriptProcess_Exited;
+                _scriptProcess = value;
                 if (null != _scriptProcess)
                 {
                     _scriptProcess.EnableRaisingEvents = true; // Event will not fire without this!
