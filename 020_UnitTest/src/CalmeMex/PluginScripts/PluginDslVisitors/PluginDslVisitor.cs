@@ -74,7 +74,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
 
             PluginDslBridge.CompiledJavascript += elementName + " = ";
 
-            Visit(context.expression());
+            AppendStringParameter(Visit(context.expression()));
 
             return null;
         }
@@ -275,7 +275,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             var valueSelector = "value" + RandomNumberGenerator.Next(100, 100000000);
 
             PluginDslBridge.CompiledJavascript += "var " + valueSelector + " = ";
-            Visit(context.stringParameter());
+            AppendStringParameter(Visit(context.stringParameter()));
             PluginDslBridge.CompiledJavascript += ";\r\n";
 
             PluginDslBridge.CompiledJavascript += "try{";
@@ -290,7 +290,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             var valueSelector = "value" + RandomNumberGenerator.Next(100, 100000000);
 
             PluginDslBridge.CompiledJavascript += "var " + valueSelector + " = ";
-            Visit(context.stringParameter(2));
+            AppendStringParameter(Visit(context.stringParameter(2)));
             PluginDslBridge.CompiledJavascript += ";\r\n";
 
             PluginDslBridge.CompiledJavascript += JavascriptSandboxNamespace + "BookmarksManager.ScriptTargetBookmark.fillPasswordCharacterSelectionInput(" + context.stringParameter(0).GetText();
@@ -304,7 +304,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             var element = context.element().GetText();
 
             PluginDslBridge.CompiledJavascript += "$(" + element + ").val(";
-            Visit(context.stringParameter());
+            AppendStringParameter(Visit(context.stringParameter()));
             PluginDslBridge.CompiledJavascript += ");";
 
             return null;
@@ -315,7 +315,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             var element = context.element().GetText();
 
             PluginDslBridge.CompiledJavascript += "$(" + element + ").text(";
-            Visit(context.stringParameter());
+            AppendStringParameter(Visit(context.stringParameter()));
             PluginDslBridge.CompiledJavascript += ");\n";
 
             return null;
@@ -516,6 +516,14 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
             PluginDslBridge.CompiledJavascript += "$(" + context.element().GetText() + ").submit(); \n";
 
             return null;
+        }
+
+        private void AppendStringParameter(object value)
+        {
+            if (value is string literal)
+            {
+                PluginDslBridge.CompiledJavascript += "\"" + literal + "\"";
+            }
         }
 
         public override object VisitOnError(PluginScriptParser.OnErrorContext context)
