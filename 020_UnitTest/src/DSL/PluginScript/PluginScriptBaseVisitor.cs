@@ -1,6 +1,7 @@
 namespace CalmeMex.DomainSpecificLanguages.PluginScript;
 using System.Diagnostics.CodeAnalysis;
 using Antlr4.Runtime.Misc;
+using NotNullAttribute = Antlr4.Runtime.Misc.NotNullAttribute;
 using Antlr4.Runtime.Tree;
 using IToken = Antlr4.Runtime.IToken;
 /// <summary>
