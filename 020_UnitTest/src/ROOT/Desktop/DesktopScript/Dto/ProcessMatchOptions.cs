@@ -86,10 +86,10 @@ public class ProcessMatchOptions : StringMatchOptions
                 isMatch = controlText.ToLower(CultureInfo.InvariantCulture).Contains(TextToMatch.ToLower(CultureInfo.InvariantCulture));
                 break;
             case StringMatch.EndsWith:
-                regexPattern = $"{TextToMatch}\\s*$";
+                regexPattern = $"{Regex.Escape(TextToMatch)}\\s*$";
                 break;
             case StringMatch.StartsWith:
-                regexPattern = $"^\\s*{TextToMatch}";
+                regexPattern = $"^\\s*{Regex.Escape(TextToMatch)}";
                 break;
             case StringMatch.Regex:
                 regexPattern = TextToMatch;
