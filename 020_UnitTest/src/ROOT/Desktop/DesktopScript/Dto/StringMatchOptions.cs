@@ -21,10 +21,10 @@ public class StringMatchOptions
                 isRegexMatch = false;
                 break;
             case StringMatch.EndsWith:
-                regexPattern = $"{ControlContentPattern}\\s*$";
+                regexPattern = $"{Regex.Escape(ControlContentPattern)}\\s*$";
                 break;
             case StringMatch.StartsWith:
-                regexPattern = $"^\\s*{ControlContentPattern}";
+                regexPattern = $"^\\s*{Regex.Escape(ControlContentPattern)}";
                 break;
             case StringMatch.Regex:
                 regexPattern = ControlContentPattern;
