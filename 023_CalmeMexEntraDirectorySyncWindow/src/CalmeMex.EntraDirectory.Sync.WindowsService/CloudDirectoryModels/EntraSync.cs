@@ -352,7 +352,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.CloudDirectoryModels
             if (string.IsNullOrEmpty(groupId))
             {
                 logger.Warn($"Could not find group ID for: {name}");
-                return;
+                throw new EntraSyncException($"Could not find group ID for: {name}");
             }
 
             var entraGroup = await GraphHelper.GetGroupById(settings, logger, groupId);
