@@ -54,15 +54,19 @@ public class ThreadManagementJob : IJob, IDisposable
     {
         _logger.Trace("Message queue listener thread started");
 
+        var startSignalled = false;
         try
         {
             ServiceContext.Current.MessageQueueListenerWorkItem = new BatchQueueProcessor();
+            startSignalled = true;
             _messageListenerStart.Set();
             ServiceContext.Current.MessageQueueListenerWorkItem.StartListening();
         }
         catch (Exception ex)
         {
             _logger.Error(ex, "Unexpected error in MessageQueueListener");
+            if (!startSignalled)
+                _messageListenerStart.Set();
         }
 
         _logger.Trace("Message queue listener thread exiting");
