@@ -62,6 +62,11 @@ namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction.DataSetInstanceTemplat
             PushChildrenScripts(tcam, dsitm);
         }
 
+        [JsonConstructor]
+        private DomainScriptModel()
+        {
+        }
+
         public DomainScriptModel(DomainScriptModel model)
         {
             Scripts = model.Scripts;
