@@ -41,7 +41,7 @@ namespace CalmeMex.IE.SsoBho.Background
 
 		public static bool CompareStringHostOrDomain(string hostOrDomain, string url)
 		{
-			return Uri.TryCreate(url, UriKind.Absolute, out Uri wesUrlUri) && (wesUrlUri.Host.Contains(hostOrDomain) || hostOrDomain == wesUrlUri.Authority);
+			return Uri.TryCreate(url, UriKind.Absolute, out Uri wesUrlUri) && (wesUrlUri.Host == hostOrDomain || wesUrlUri.Host.EndsWith("." + hostOrDomain) || hostOrDomain == wesUrlUri.Authority);
 		}
 
 		public static string GetAuthority(string url)
