@@ -338,7 +338,7 @@ namespace CalmeMex.IE.SsoBho.Background
                         else if (bookmarkData.FormSubType == "MultiStepLoginPasswordPart" &&
                             string.IsNullOrWhiteSpace(bookmarkData.Username))
                         {
-                            var bookmarkToValidateWaitingForPasswordCapture = this.BookmarksToValidate.FirstOrDefault(x =>
+                            var bookmarkToValidateWaitingForPasswordCapture = this.BookmarksWaitingForPasswordCapture.FirstOrDefault(x =>
                                 CompareAuthority(location, x.URL) && x.TargetTabId == bookmarkData.TargetTabId);
 
                             if (bookmarkToValidateWaitingForPasswordCapture != null)
@@ -386,7 +386,7 @@ namespace CalmeMex.IE.SsoBho.Background
 
                                 }
 
-                                this.BookmarksToValidate.Remove(bookmarkToValidateWaitingForPasswordCapture);
+                                this.BookmarksWaitingForPasswordCapture.Remove(bookmarkToValidateWaitingForPasswordCapture);
                             }
                             // If there is no corresponding bookmark already in memory to associate this password
                             // part of the multi-step bookmark with, then return without doing anything else, we'll
@@ -448,7 +448,7 @@ namespace CalmeMex.IE.SsoBho.Background
 
                         if (bhoBookmarkToWaitingForSave != null)
                         {
-                            BookmarksToValidate.Remove(bhoBookmarkToWaitingForSave);
+                            BookmarksWaitingForPasswordCapture.Remove(bhoBookmarkToWaitingForSave);
                         }
                     }
                     else if (bookmarkData.FormSubType == "MultiStepLoginPasswordPart" &&
@@ -895,14 +895,14 @@ namespace CalmeMex.IE.SsoBho.Background
         [BhoBackgroundHandler]
         public BackgroundMessageResponse AuthenticatePlugin(string bhoId, string data)
         {
+            if (LoggedIn)
+            {
+                Logger.Trace("Authenticating a manual login while already logged in, so checking the session.");
+                CheckSession().Wait();
+            }
+
             lock (_lock)
             {
-                if (LoggedIn)
-                {
-                    Logger.Trace("Authenticating a manual login while already logged in, so checking the session.");
-                    CheckSession().Wait();
-                }
-
                 if (!LoggedIn)
                 {
                     Logger.Trace("Attempting to get authentication data for a manual login.");
@@ -1342,7 +1342,7 @@ namespace CalmeMex.IE.SsoBho.Background
         [BhoBackgroundHandler]
         public BackgroundMessageResponse StashBookmarkUpdate(string bhoId, string data)
         {
-            BookmarkUpdateStash.Add(bhoId, JsonConvert.DeserializeObject<BookmarkDataModel>(data));
+            BookmarkUpdateStash[bhoId] = JsonConvert.DeserializeObject<BookmarkDataModel>(data);
             return null;
         }
 
@@ -1991,8 +1991,8 @@ namespace CalmeMex.IE.SsoBho.Background
             {
                 var activeDirectoryRequest = await _apiClient2.FetchAsync<RequestMessageBaseParametersV3T<string>, ApiBaseResponse<AdDirectoryModel>>("/api/v3/SystemUser/GetUserAgentFromExternalIdentifier", new RequestMessageBaseParametersV3T<string> { Payload = Guid, UseHMAC = false }).ConfigureAwait(false);
 
-                whitelabel = activeDirectoryRequest.Payload?.AccountWhitelabelDomain;
-                CalmeMexApiOnline = activeDirectoryRequest.Successful;
+                whitelabel = activeDirectoryRequest?.Payload?.AccountWhitelabelDomain;
+                CalmeMexApiOnline = activeDirectoryRequest != null && activeDirectoryRequest.Successful;
 
                 Logger.Debug($"CalmeMex API appears to be {(CalmeMexApiOnline ? "" : "un")}reachable.");
             }
@@ -2041,6 +2041,7 @@ namespace CalmeMex.IE.SsoBho.Background
             catch (Exception e)
             {
                 Logger.Error(e, "Error in converting the clear person key key or encrypted private key.");
+                LoggedIn = false;
                 return false;
             }
 
@@ -2175,6 +2176,12 @@ namespace CalmeMex.IE.SsoBho.Background
                         "/api/v3/SystemUser/GetLoggedInSystemUserIdentity", request)
                     .ConfigureAwait(false);
 
+            if (response == null)
+            {
+                Logger.Warn($"Unable to check the session.");
+                return;
+            }
+
             if (response.Successful)
             {
                 Logger.Trace($"The session is still current.");
@@ -2288,8 +2295,8 @@ namespace CalmeMex.IE.SsoBho.Background
         {
             var apiResponse = await _apiClient2.FetchAsync<RequestMessageBaseParameters, ApiBaseResponse<string>>("/api/v3/Service/GetPermittedBHODomains", new RequestMessageBaseParameters());
 
-            Logger.Debug($"The permitted domains are: {apiResponse.Payload}");
-            return apiResponse.Payload;
+            Logger.Debug($"The permitted domains are: {apiResponse?.Payload}");
+            return apiResponse?.Payload;
         }
 
         public void Dispose()
