@@ -45,7 +45,7 @@ namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction
             var tmp = new Dictionary<string, DomainAccountListingRuleModel>();
             foreach (var item in this.Where(x => x.DomainRuleTypeId == 102))
             {
-                tmp.Add(item.DomainName, item);
+                tmp[item.DomainName] = item;
             }
             return tmp;
         }
