@@ -54,7 +54,7 @@ namespace CalmeMex.IE.SsoBho.Background.WebAppInteraction.PasswordPolicy
         public PasswordPolicyModel GetPolicyForUrl(string url)
         {
             PasswordPolicyModel policy = null;
-            if (Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out Uri uri))
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
             {
                 policy = Policies.FirstOrDefault(x => x.Template != null && x.Template.DomainName == uri.Authority);
             }
