@@ -175,7 +175,8 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
                 log.Debug(string.Format("Calling {0}{1}", _logonService.UserContext.ServiceUri, path));
                 requestParams.UseHMAC = true;
                 var loginResult = await client.PostAsync(path, requestParams).ConfigureAwait(true);
-                userContext.LoginResult3.ActiveUsaId = loginResult.Payload.UsaId;
+                if (loginResult.Payload != null)
+                    userContext.LoginResult3.ActiveUsaId = loginResult.Payload.UsaId;
                 log.Debug(string.Format("Result: {0}\tUsaId: {1}", loginResult.Successful, userContext.LoginResult3.ActiveUsaId));
                 result = new ApiBaseResponse(loginResult);
             }
