@@ -252,6 +252,7 @@ namespace CalmeMex.Desktop.Service
             catch (Exception ex)
             {
                 log.ErrorFormat("Unable to write data to webservice", ex);
+                lock (_bookmarkEncryptionLockObject) UserDataCache.IsDisabled = false;
                 return new ApiBaseResponse(false) {Result = "Unable to save data to the web service."};
             }
             finally
@@ -336,7 +337,7 @@ namespace CalmeMex.Desktop.Service
                 }
             }
 
-            if (!_userDataCache.IsOfflineCache)
+            if (!_userDataCache.IsOfflineCache && _userDataCache.IsValid)
             {
                 WriteUserDataCacheToDisk();
             }
@@ -493,7 +494,6 @@ namespace CalmeMex.Desktop.Service
                     if (template == null)
                     {
                         log.ErrorFormat("Could not find template with Id {0}", bm.DataSetInstanceTemplateId);
-                        return false;
                     }
                     bm.ApplicationTemplate = template;
                 }
