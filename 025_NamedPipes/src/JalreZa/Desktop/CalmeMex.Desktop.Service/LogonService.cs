@@ -209,6 +209,10 @@ namespace CalmeMex.Desktop.Service
 
             // Let's get the AES Salt, PP and PartySalt from the roaming cache
             this.PrepareContextForEncryptionUpgradeFromV2ToV3();
+            if (!this.UserContext.EncryptionUpgradePossible)
+            {
+                return;
+            }
             
             var response = await this.CreatePersonKeyForUserAsync().ConfigureAwait(false);
             if (response.Successful)
