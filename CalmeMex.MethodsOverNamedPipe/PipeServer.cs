@@ -173,10 +173,10 @@ namespace CalmeMex.MethodsOverNamedPipe
                         PipeMessage.Write(_stream, message);
                     }
                 }
-                catch (System.Runtime.Serialization.SerializationException e) when (message.Kind == PipeMessageKind.Response && message.Exception == null)
+                catch (System.Runtime.Serialization.SerializationException e) when (message.Kind == PipeMessageKind.Response && !(message.Exception is System.Runtime.Serialization.SerializationException))
                 {
                     // Nothing was written: the caller gets why instead of the result
-                    Send(new PipeMessage { Kind = PipeMessageKind.Response, Id = message.Id, Name = message.Name, Exception = e });
+                    Send(new PipeMessage { Kind = PipeMessageKind.Response, Id = message.Id, Name = message.Name, Exception = new System.Runtime.Serialization.SerializationException(e.Message) });
                 }
                 catch (Exception e) when (!(e is System.Runtime.Serialization.SerializationException))
                 {
