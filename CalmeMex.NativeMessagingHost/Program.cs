@@ -21,7 +21,10 @@ namespace CalmeMex.NativeMessagingHost
 
             while (ReadFully(input, length) && ReadFully(input, new byte[BitConverter.ToInt32(length, 0)]))
             {
-                var answer = Encoding.UTF8.GetBytes("{\"port\":" + GetPort() + "}");
+                int port = GetPort();
+                if (port == 0)
+                    return; // no agent answered within a second
+                var answer = Encoding.UTF8.GetBytes("{\"port\":" + port + "}");
                 output.Write(BitConverter.GetBytes(answer.Length), 0, 4);
                 output.Write(answer, 0, answer.Length);
                 output.Flush();
@@ -30,14 +33,30 @@ namespace CalmeMex.NativeMessagingHost
 
         private static int GetPort()
         {
-            using (var pipe = new NamedPipeClientStream(".", PipeName(), PipeDirection.InOut))
+            try
             {
-                pipe.Connect(1000);
-                var request = Encoding.UTF8.GetBytes("GetPort");
-                pipe.Write(request, 0, request.Length);
-                var port = new byte[4];
-                ReadFully(pipe, port);
-                return BitConverter.ToInt32(port, 0);
+                using (var pipe = new NamedPipeClientStream(".", PipeName(), PipeDirection.InOut))
+                {
+                    pipe.Connect(1000);
+                    var request = Encoding.UTF8.GetBytes("GetPort");
+                    pipe.Write(request, 0, request.Length);
+                    var port = new byte[4];
+                    if (!ReadFully(pipe, port))
+                        return 0;
+                    return BitConverter.ToInt32(port, 0);
+                }
+            }
+            catch (TimeoutException)
+            {
+                return 0;
+            }
+            catch (IOException)
+            {
+                return 0;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return 0;
             }
         }
 
