@@ -58,6 +58,8 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
         ///     Signal to event loop that it is to stop
         /// </summary>
         private volatile bool _enableEventLoop;
+        private volatile bool _stopRequested;
+        private readonly object _stopLock = new object();
 
         /// <summary>
         ///     The executing process.
@@ -118,7 +120,11 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
             _logger.Trace("DSL Event Loop Exiting");
 
             // Turn off the event loop.
-            _enableEventLoop = false;
+            lock (_stopLock)
+            {
+                _stopRequested = true;
+                _enableEventLoop = false;
+            }
 
             var stopWatch = new Stopwatch();
             stopWatch.Start();
@@ -160,7 +166,10 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
                 $"DSL event loop started Vault: {ExecutingDslScript.ExecutionContext.LaunchedFromVault} Bookmark: {ExecutingDslScript.ExecutionContext.CurrentBookmarkModel?.DataSetInstanceId} Hash: {ExecutingDslScript.ExecutionContext.GetHashCode()}");
 
             // Turn on the event loop.
-            _enableEventLoop = true;
+            lock (_stopLock)
+            {
+                _enableEventLoop = !_stopRequested;
+            }
             _eventLoopRunning = true;
 
             // Set initial caption
