@@ -37,7 +37,7 @@ namespace CalmeMex.Desktop.Service.Helpers
 					if (realClassName == controlSelectOptions.CustomControlClass)
 					{
 						controlClass = WindowControlClass.Custom;
-						classCounts[controlSelectOptions.CustomControlClass]++;
+						classCounts[controlClass.ToString()]++;
 					}
 				}
 				else
