@@ -197,7 +197,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
             }
             if (!waitComplete)
             {
-                foreach (var nullModel in GlobalState.Instance.ExecutingScriptThreadContexts.Keys.Where(p => null == p.ExecutingDslScript.ExecutionContext?.ScriptProcess).ToList())
+                foreach (var nullModel in GlobalState.Instance.ExecutingScriptThreadContexts.Keys.Where(p => null == p.ExecutingDslScript.ExecutionContext?.ScriptProcess && p.ExecutingDslScript.ExecutionContext?.ProcessHasMorphed != true).ToList())
                 {
                     _logger.Debug(String.Format("Null process detected in running script '{0}'", nullModel?.ExecutingDslScript.ExecutionContext.CurrentBookmarkModel.Title));
                     nullModel.StopEventLoop();
