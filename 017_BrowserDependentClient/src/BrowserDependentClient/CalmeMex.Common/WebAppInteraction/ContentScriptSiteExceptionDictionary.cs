@@ -80,7 +80,7 @@ namespace CalmeMex.Common.WebAppInteraction
 
 		public DomainScriptCollectionModel GetSiteException(string url)
 		{
-			if (Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out Uri uri))
+			if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
 			{
 				if (TryGetValue(uri.Authority, out DomainScriptCollectionModel exceptions) || TryGetValue(uri.Host, out exceptions))
 				{
