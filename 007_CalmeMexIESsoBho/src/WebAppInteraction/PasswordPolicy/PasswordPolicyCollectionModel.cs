@@ -61,7 +61,7 @@ namespace CalmeMex.IE.SsoBho.WebAppInteraction.PasswordPolicy
         public PasswordPolicyModel GetPolicyForUrl(string url)
         {
             Uri uri;
-            if (Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out uri))
+            if (Uri.TryCreate(url, UriKind.Absolute, out uri))
             {
                 return
                     Policies.FirstOrDefault(x => x.Template != null && x.Template.DomainName == uri.Authority);
