@@ -47,7 +47,7 @@ namespace CalmeMex.IE.SsoBho
     public static bool CompareStringHostOrDomain(string hostOrDomain, string url)
     {
       Uri uri;
-      return Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Host.Contains(hostOrDomain) || hostOrDomain == uri.Authority);
+      return Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Host == hostOrDomain || uri.Host.EndsWith("." + hostOrDomain) || hostOrDomain == uri.Authority);
     }
     public static bool CompareAuthority(Uri wanted, string compare)
     {
