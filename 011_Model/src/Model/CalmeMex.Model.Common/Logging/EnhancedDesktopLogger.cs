@@ -155,7 +155,7 @@ namespace CalmeMex.Logging
             }
         }
 
-        private readonly object _EVENT_LOG_LOCK_OBJECT = new object();
+        private static readonly object _EVENT_LOG_LOCK_OBJECT = new object();
         
         private void CreateFileLogger()
         {
