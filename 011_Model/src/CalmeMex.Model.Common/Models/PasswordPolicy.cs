@@ -116,17 +116,16 @@ namespace CalmeMex.Model.Common.Models
 
         public int CompareTo(PasswordPolicy other)
         {
-            return MaximumNumberCharacters == other.MaximumNumberCharacters &&
-            MinimumNumberCharacters == other.MinimumNumberCharacters &&
-            PermittedSpecialCharacters == other.PermittedSpecialCharacters &&
-            RequireLowercaseAlphabetic == other.RequireLowercaseAlphabetic &&
-            RequireNumeric == other.RequireNumeric &&
-            RequireSpecial == other.RequireSpecial &&
-            RequireUppercaseAlphabetic == other.RequireUppercaseAlphabetic &&
-            ExpiryPeriodyDays == other.ExpiryPeriodyDays &&
-            HasExpiry == other.HasExpiry
-                ? 0
-                : -1;
+            int result = MaximumNumberCharacters.CompareTo(other.MaximumNumberCharacters);
+            if (result == 0) result = MinimumNumberCharacters.CompareTo(other.MinimumNumberCharacters);
+            if (result == 0) result = string.CompareOrdinal(PermittedSpecialCharacters, other.PermittedSpecialCharacters);
+            if (result == 0) result = RequireLowercaseAlphabetic.CompareTo(other.RequireLowercaseAlphabetic);
+            if (result == 0) result = RequireNumeric.CompareTo(other.RequireNumeric);
+            if (result == 0) result = RequireSpecial.CompareTo(other.RequireSpecial);
+            if (result == 0) result = RequireUppercaseAlphabetic.CompareTo(other.RequireUppercaseAlphabetic);
+            if (result == 0) result = ExpiryPeriodyDays.CompareTo(other.ExpiryPeriodyDays);
+            if (result == 0) result = HasExpiry.CompareTo(other.HasExpiry);
+            return result;
         }
     }
 }
