@@ -47,6 +47,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Jobs
                 {
                     FacePlate.StopListening();
                     FacePlate.Dispose();
+                    FacePlate = null;
                     _logger.Info("Stopped SignalR Faceplate.");
                 }
 
