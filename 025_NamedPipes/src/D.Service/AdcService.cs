@@ -58,7 +58,7 @@ namespace CalmeMex.Desktop.Service
         public static async Task<ApiBaseResponse<string>> CompleteLoginAsync(LoginResult3 loginResult, string nonce)
         {
             var rsaProvider = new RsaPemProvider();
-            rsaProvider.GenerateNewKeys(1024);
+            rsaProvider.GenerateNewKeys(2048);
 
             var requestParameters = new RequestMessageBaseParameters<CompleteLoginRequestParameters>();
             requestParameters.Payload = new CompleteLoginRequestParameters

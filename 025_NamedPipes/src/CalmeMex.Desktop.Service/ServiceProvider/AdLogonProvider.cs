@@ -250,7 +250,7 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
         public async Task GetUsersPersonKeyBookmarkKeyAsync()
         {
             var pemProvider = new RsaPemProvider();
-            pemProvider.GenerateNewKeys(1024);
+            pemProvider.GenerateNewKeys(2048);
 
             var requestParams = new RequestMessageBaseParameters<PersonKeyRequestModel> 
             {

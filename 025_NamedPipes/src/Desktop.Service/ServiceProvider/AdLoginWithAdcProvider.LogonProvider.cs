@@ -96,7 +96,7 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
         {
             // The server returns the PersonKeyKey encrypted with a one-off public key of ours
             var pemProvider = new RsaPemProvider();
-            pemProvider.GenerateNewKeys(1024);
+            pemProvider.GenerateNewKeys(2048);
 
             var requestParams = new RequestMessageBaseParameters<PersonKeyRequestModel>
             {
