@@ -28,6 +28,19 @@ namespace CalmeMex.Crypto.Tests
             Assert.AreEqual("SAML assertion", fromPem.DecryptFromBase64(handler.EncryptToBase64("SAML assertion")));
         }
 
+        [Test]
+        public void CertificateWithoutItsPrivateKeyGivesThePublicKeyAndEncrypts()
+        {
+            X509CertificateHandler handler;
+            do handler = new X509CertificateHandler("CalmeMex Test", "pfx password", 1024);
+            while (KeyPartsOf(handler).Any(part => part[0] == 0));
+            var publicOnly = new X509CertificateHandler(handler.Certificate.Export(X509ContentType.Cert));
+
+            Assert.IsFalse(publicOnly.Certificate.HasPrivateKey);
+            Assert.AreEqual(handler.PublicKeyPEM, publicOnly.PublicKeyPEM);
+            Assert.AreEqual("SAML assertion", handler.DecryptFromBase64(publicOnly.EncryptToBase64("SAML assertion")));
+        }
+
         private static byte[][] KeyPartsOf(X509CertificateHandler handler)
         {
             var key = ((RSA)handler.Certificate.PrivateKey).ExportParameters(true);
