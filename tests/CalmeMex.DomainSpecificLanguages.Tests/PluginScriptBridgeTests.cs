@@ -37,6 +37,15 @@ EndWhen;");
         }
 
         [Test]
+        public void SetValue_With_A_Literal_Compiles_The_Quoted_Literal()
+        {
+            var js = CompilerTestHelper.ShouldCompile(@"user := FindById(""user"");
+SetValue(user, ""alice"");");
+
+            StringAssert.IsMatch(@"var value\d+ = ""alice"";", js);
+        }
+
+        [Test]
         public void ExecuteScript_Raises_Events_In_Order()
         {
             var calls = new List<string>();
