@@ -107,6 +107,19 @@ namespace CalmeMex.IE.SsoBho.Tests
         }
 
         [Test]
+        public void APageNamingTheWebAppOnlyAfterItsHostGetsTheCombinedScript()
+        {
+            using (var tab = new Tab())
+            {
+                tab.Browser.Load("https://www.example.com/login?next=https://app." + WebApiStandIn.PermittedBHODomains + "/");
+
+                var script = tab.Next("script ");
+                Assert.That(script, Does.Contain(tab.PlugIn.CombinedScript));
+                Assert.That(script, Does.Not.Contain(tab.PlugIn.WebAppScript));
+            }
+        }
+
+        [Test]
         public void APageLoadAsksWhetherTheUrlIsBlacklistedAndTakesTheBookmarkWaitingForItsAuthority()
         {
             var waiting = new BookmarkDataModel { DataSetInstanceId = 7, URL = "https://www.example.com/" };
