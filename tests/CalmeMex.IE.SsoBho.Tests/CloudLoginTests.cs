@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using CalmeMex.IE.SsoBho.Background;
 using CalmeMex.Tests.Shared;
 using Newtonsoft.Json;
@@ -27,6 +28,27 @@ namespace CalmeMex.IE.SsoBho.Tests
                 var bookmarks = JsonConvert.DeserializeObject<List<BookmarkDataModel>>(found);
                 Assert.That(bookmarks.Select(b => (b.DataSetInstanceId, b.Title, b.Username, b.Password)),
                     Is.EqualTo(new[] { ((int)cloud.Bookmark["DataSetInstanceId"], (string)cloud.Bookmark["Title"], (string)cloud.Bookmark["Username"], (string)cloud.Bookmark["Password"]) }));
+            }
+        }
+
+        [Test]
+        public void AManualLoginWhileLoggedInOnceTheCloudIsGoneLogsOutAndReturns()
+        {
+            BhoBackground background;
+            string manualLogin;
+            using (var cloud = new CloudStandInProcess())
+            {
+                background = new BhoBackground((name, argument) => { }, (page, foreground) => { }, null);
+                cloud.LogIn(background);
+                manualLogin = cloud.Page(Guid.NewGuid().ToString());
+            }
+
+            using (background)
+            {
+                var authenticating = Task.Run(() => background.HandleMessage("bho-1", "AuthenticatePlugin", manualLogin));
+
+                Assert.That(Task.WhenAny(authenticating, Task.Delay(TimeSpan.FromSeconds(30))).Result, Is.SameAs(authenticating), "AuthenticatePlugin did not return");
+                Assert.That(background.LoggedIn, Is.False);
             }
         }
     }
