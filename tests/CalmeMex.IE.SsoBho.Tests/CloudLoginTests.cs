@@ -32,6 +32,27 @@ namespace CalmeMex.IE.SsoBho.Tests
         }
 
         [Test]
+        public void AMultiStepLoginOnANewSiteOffersABookmarkWithTheUsernameStepsUsername()
+        {
+            using (var cloud = new CloudStandInProcess())
+            using (var background = new BhoBackground((name, argument) => { }, (page, foreground) => { }, null))
+            {
+                cloud.LogIn(background);
+                background.Settings.SsoPwdVault = 1;
+                background.Settings.EnableFormFinder = 1;
+
+                var usernameStep = new BookmarkDataModel { URL = "https://shop.example.org/login", Username = "bob", FormType = "Login", FormSubType = "MultiStepLoginUsernamePart" };
+                var passwordStep = new BookmarkDataModel { URL = "https://shop.example.org/password", Password = "Shop-Pass1", FormType = "Login", FormSubType = "MultiStepLoginPasswordPart" };
+                Assert.That(background.HandleMessage("bho-1", "CredentialsCaptured", JsonConvert.SerializeObject(usernameStep)).Item2, Is.Null);
+                var offered = background.HandleMessage("bho-1", "CredentialsCaptured", JsonConvert.SerializeObject(passwordStep)).Item2;
+
+                Assert.That(offered, Is.Not.Null, "no bookmark offered");
+                var bookmark = JsonConvert.DeserializeObject<BookmarkDataModel>(offered.SerializedData);
+                Assert.That((bookmark.Action, bookmark.Username, bookmark.Password), Is.EqualTo(("Create", "bob", "Shop-Pass1")));
+            }
+        }
+
+        [Test]
         public void AManualLoginWhileLoggedInOnceTheCloudIsGoneLogsOutAndReturns()
         {
             BhoBackground background;
