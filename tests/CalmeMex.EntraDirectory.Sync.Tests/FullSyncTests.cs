@@ -131,5 +131,29 @@ namespace CalmeMex.EntraDirectory.Sync.Tests
             Assert.AreEqual(CloudStandIn.End, Cloud.Calls.Last().Route);
             CollectionAssert.IsEmpty(Cloud.CallsTo(CloudStandIn.End)[0].Body["Payload"]["CloudDeletedObjects"]);
         }
+
+        [Test]
+        public void SyncWhoseFilterNamesAGroupTheUnitLacksIsAbandonedWithoutDeleting()
+        {
+            Cloud.ExistingGuids = new List<string> { UserId("Alice"), UserId("Dave"), IdOf("Engineering") };
+            ServiceContext.Current.EdsSettings.QueryFilter = "(AU=Sales,Group=Nowhere)";
+            StartBatchProcessor(1);
+            SystemClock.SleepAsync = (wait, cancellationToken) => Task.CompletedTask;
+            try
+            {
+                ServiceContext.Current.DoFullSyncNow();
+                Cloud.WaitFor(CloudStandIn.End);
+                CloudStandIn.Wait(() => !ServiceContext.Current.PerformingFullCloudDirectorySync, 10, "the abandoned sync to release its lock");
+                CloudStandIn.Wait(() => ServiceContext.Current.Batch.BatchesAreComplete, 10, "the batch processor to empty its queue");
+            }
+            finally
+            {
+                SystemClock.Reset();
+            }
+
+            Assert.AreEqual(1, Cloud.CallsTo(CloudStandIn.End).Count);
+            CollectionAssert.IsEmpty(Cloud.CallsTo(CloudStandIn.End)[0].Body["Payload"]["CloudDeletedObjects"]);
+            Assert.AreEqual(4, Cloud.CallsTo(CloudStandIn.Start).Count);
+        }
     }
 }
