@@ -59,12 +59,7 @@ namespace CalmeMex.Desktop.Service.Tests
             var online = NewUserContext(online: true);
             await new BookmarkService(online, "TestBookmarkProvider", true).LoadUserDataAsync(online, true);
 
-            var offline = NewUserContext(online: false);
-            offline.PassPhraseText = online.PassPhraseText;
-            offline.PassPhraseSaltBase64 = online.PassPhraseSaltBase64;
-            offline.PartySaltBase64 = online.PartySaltBase64;
-            var service = new BookmarkService(offline, "TestBookmarkProvider", true);
-            await service.LoadUserDataAsync(offline, true);
+            var service = await LoadOfflineAsync(online);
 
             Assert.IsTrue(service.UserDataCache.IsValid);
             Assert.IsTrue(service.UserDataCache.IsOfflineCache);
@@ -101,6 +96,35 @@ namespace CalmeMex.Desktop.Service.Tests
 
             Assert.AreEqual(8, service.AllBookmarks.Count);
             Assert.IsFalse(service.AllBookmarks.Any(b => b.DataSetInstanceId == 102));
+        }
+
+        [Test]
+        public async Task FailedLoadWithoutThePassPhraseKeepsTheOfflineCache()
+        {
+            var online = NewUserContext(online: true);
+            await new BookmarkService(online, "TestBookmarkProvider", true).LoadUserDataAsync(online, true);
+
+            var withoutPassPhrase = NewUserContext(online: true);
+            withoutPassPhrase.PassPhraseText = null;
+            var failed = new BookmarkService(withoutPassPhrase, "TestBookmarkProvider", true);
+            await failed.LoadUserDataAsync(withoutPassPhrase, true);
+            Assert.IsFalse(failed.UserDataCache.IsValid);
+
+            var service = await LoadOfflineAsync(online);
+
+            Assert.IsTrue(service.UserDataCache.IsOfflineCache);
+            Assert.AreEqual(9, service.AllBookmarks.Count);
+        }
+
+        private async Task<BookmarkService> LoadOfflineAsync(DesktopUserContext online)
+        {
+            var offline = NewUserContext(online: false);
+            offline.PassPhraseText = online.PassPhraseText;
+            offline.PassPhraseSaltBase64 = online.PassPhraseSaltBase64;
+            offline.PartySaltBase64 = online.PartySaltBase64;
+            var service = new BookmarkService(offline, "TestBookmarkProvider", true);
+            await service.LoadUserDataAsync(offline, true);
+            return service;
         }
 
         private DesktopUserContext NewUserContext(bool online)
