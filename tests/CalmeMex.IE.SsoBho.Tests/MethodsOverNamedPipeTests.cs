@@ -49,6 +49,33 @@ namespace CalmeMex.IE.SsoBho.Tests
             }
         }
 
+        private class UnserializableException : Exception
+        {
+        }
+
+        [Test]
+        public void AClientIsToldWhenAMethodThrowsAnExceptionThatCannotCrossThePipe()
+        {
+            var pipeName = UniquePipeName();
+            using (var server = new PipeServer(pipeName))
+            {
+                server.Register<object, bool>("Fail", o => throw new UnserializableException());
+                server.Start();
+
+                var client = new ClientSide(pipeName, 1000);
+                try
+                {
+                    Assert.That(client.WaitUntilReady(Wait), Is.True);
+                    var failed = Assert.Throws<AggregateException>(() => client.Invoke<object, bool>("Fail", null).Wait(Wait));
+                    Assert.That(failed.InnerException, Is.InstanceOf<System.Runtime.Serialization.SerializationException>());
+                }
+                finally
+                {
+                    client.Stop();
+                }
+            }
+        }
+
         [Test]
         public void AClientIsToldWhenTheServerGoes()
         {
