@@ -87,9 +87,10 @@ namespace CalmeMex.Model.Common.Models
                 + (RequireLowercaseAlphabetic ? "\r\nAt least one lower case letter" : "")
                 + (RequireUppercaseAlphabetic ? "\r\nAt least one upper case letter" : "")
                 + (RequireNumeric ? "\r\nAt least one number" : "")
-                + (RequireSpecial ? "\r\nAt least one of '" + PermittedSpecialCharacters + "'" : "")
+                + (RequireSpecial ? "\r\nAt least one of '{2}'" : "")
                 , MinimumNumberCharacters
-                , MaximumNumberCharacters);
+                , MaximumNumberCharacters
+                , PermittedSpecialCharacters);
         }
 
         public PasswordPolicy(PasswordPolicy copyFrom)
@@ -115,17 +116,16 @@ namespace CalmeMex.Model.Common.Models
 
         public int CompareTo(PasswordPolicy other)
         {
-            return MaximumNumberCharacters == other.MaximumNumberCharacters &&
-            MinimumNumberCharacters == other.MinimumNumberCharacters &&
-            PermittedSpecialCharacters == other.PermittedSpecialCharacters &&
-            RequireLowercaseAlphabetic == other.RequireLowercaseAlphabetic &&
-            RequireNumeric == other.RequireNumeric &&
-            RequireSpecial == other.RequireSpecial &&
-            RequireUppercaseAlphabetic == other.RequireUppercaseAlphabetic &&
-            ExpiryPeriodyDays == other.ExpiryPeriodyDays &&
-            HasExpiry == other.HasExpiry
-                ? 0
-                : -1;
+            int result = MaximumNumberCharacters.CompareTo(other.MaximumNumberCharacters);
+            if (result == 0) result = MinimumNumberCharacters.CompareTo(other.MinimumNumberCharacters);
+            if (result == 0) result = string.CompareOrdinal(PermittedSpecialCharacters, other.PermittedSpecialCharacters);
+            if (result == 0) result = RequireLowercaseAlphabetic.CompareTo(other.RequireLowercaseAlphabetic);
+            if (result == 0) result = RequireNumeric.CompareTo(other.RequireNumeric);
+            if (result == 0) result = RequireSpecial.CompareTo(other.RequireSpecial);
+            if (result == 0) result = RequireUppercaseAlphabetic.CompareTo(other.RequireUppercaseAlphabetic);
+            if (result == 0) result = ExpiryPeriodyDays.CompareTo(other.ExpiryPeriodyDays);
+            if (result == 0) result = HasExpiry.CompareTo(other.HasExpiry);
+            return result;
         }
     }
 }
