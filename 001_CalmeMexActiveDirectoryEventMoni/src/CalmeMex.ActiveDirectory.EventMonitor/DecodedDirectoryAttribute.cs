@@ -1,68 +1,71 @@
-#region using
-
-using System;
-using System.Collections.Generic;
-using System.DirectoryServices.Protocols;
-using System.Linq;
-using System.Text;
-using CalmeMex.ActiveDirectory.EventMonitor.Business;
-
-#endregion
-
 namespace CalmeMex.ActiveDirectory.EventMonitor
 {
-    public class DecodedDirectoryAttributeX
-    {
-        public string Name { get; private set; }
-        public string DecodedValue { get; private set; }
-        
-        public object EncodedValue { get; set; }
+    using Business;
+    using System;
+    using System.Collections.Generic;
+    using System.DirectoryServices.Protocols;
+    using System.Text;
 
-        public DecodedDirectoryAttributeX(DirectoryAttribute attribute)
+    /// <summary>
+    /// This class returns the value it was assigned in various converted decoded formats.
+    /// </summary>
+    public class DecodedDirectoryAttribute
+    {
+        public DecodedDirectoryAttribute(DirectoryAttribute attribute)
         {
             Name = attribute.Name;
-            var decodedValues = new List<String>();
-            var utF8Encoding = new UTF8Encoding(false, true);
-            foreach (var value in attribute)
+            List<string> returnValues = new List<string>();
+
+            var utf8Encoding = new UTF8Encoding(false, true);
+
+            // Let's not assume that the number of encoded values is limited to one.
+            foreach (object item in attribute)
             {
-                EncodedValue = value;
-                switch (Name)
+                EncodedValue = item;
+
+                if (Name == "objectSid")
                 {
-                    case "objectSid":
-                        decodedValues.Add(value.ConvertSidByteArrayToString());
-                        break;
-                    case "objectGUID":
-                        decodedValues.Add((new Guid((byte[])value).ToString()));
-                        break;
-                    default:
-                        {
-                            if (value is string || value is Uri)
-                            {
-                                decodedValues.Add(value.ToString());
-                            }
-                            else
-                            {
-                                if (Name != "userCertificate")
-                                {
-                                    var byteArray = value as byte[];
-                                    if (byteArray != null)
-                                    {
-                                        try
-                                        {
-                                            decodedValues.Add(utF8Encoding.GetString(byteArray));
-                                        }
-                                        catch (ArgumentException)
-                                        {
-                                            Console.Error.WriteLine("value is hex string");
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                        break;
+                    returnValues.Add(item.ConvertSidByteArrayToString());
+                    continue;
+                }
+                if (Name == "objectGUID")
+                {
+                    returnValues.Add(new Guid((byte[])item).ToString());
+                    continue;
+                }
+                if (item is string || item is System.Uri)
+                {
+                    returnValues.Add(item.ToString());
+                    continue;
+                }
+                var byteValues = item as byte[];
+                if (byteValues != null)
+                {
+                    try
+                    {
+                        returnValues.Add(utf8Encoding.GetString(byteValues));
+                    }
+                    catch (ArgumentException)
+                    {
+                        Console.Error.WriteLine("value is hex string");
+                    }
                 }
             }
-                DecodedValue = string.Join(";", decodedValues);
+            DecodedValue = returnValues;
         }
+        /// <summary>
+        /// The attribute name.
+        /// </summary>
+        public string Name { get; private set; }
+
+        /// <summary>
+        /// The attribute value, decoded into a string. 
+        /// </summary>
+        public List<string> DecodedValue { get; private set; }
+
+        /// <summary>
+        /// The encoded value as returned from the .net interface.
+        /// </summary>
+        public object EncodedValue { get; set; }
     }
 }
