@@ -42,21 +42,21 @@ namespace CalmeMex.IE.SsoBho
                         {
                             try
                             {
-                            _clientSide.Log(LogLevel.Info, "BHO " + BhoId + " received message \"" + message.MessageName + "\".");
-                            var responseData = _clientSide.Invoke<HandleMessageArgument, HandleMessageArgument>(nameof(ServerSide.HandleMessage), new HandleMessageArgument(BhoId, message.MessageName, message.Data, false)).Result;
-                            if (!responseData.RedirectMessageToContentScript)
-                            {
-                                if (responseData.Data != null)
+                                _clientSide.Log(LogLevel.Info, "BHO " + BhoId + " received message \"" + message.MessageName + "\".");
+                                var responseData = _clientSide.Invoke<HandleMessageArgument, HandleMessageArgument>(nameof(ServerSide.HandleMessage), new HandleMessageArgument(BhoId, message.MessageName, message.Data, false)).Result;
+                                if (!responseData.RedirectMessageToContentScript)
                                 {
-                                    message.Data = responseData.Data;
-                                    message.MessageName = responseData.Name;
+                                    if (responseData.Data != null)
+                                    {
+                                        message.Data = responseData.Data;
+                                        message.MessageName = responseData.Name;
+                                    }
+                                    else
+                                    {
+                                        return;
+                                    }
                                 }
-                                else
-                                {
-                                    return;
-                                }
-                            }
-                            HandleMessage(message);
+                                HandleMessage(message);
                             }
                             catch { }
                         });
