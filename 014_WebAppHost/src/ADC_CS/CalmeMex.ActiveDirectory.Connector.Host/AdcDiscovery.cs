@@ -19,41 +19,41 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             {
                 try
                 {
-                // UDP Service on `broadcastPort`
-                using (System.Net.Sockets.UdpClient udpClient = new System.Net.Sockets.UdpClient(broadcastPort))
-                {
-                    udpClient.EnableBroadcast = true;
-					_logger.Info($"ADC UDP Discovery Service listening on port {broadcastPort}.");
-
-					while (true)
+                    // UDP Service on `broadcastPort`
+                    using (System.Net.Sockets.UdpClient udpClient = new System.Net.Sockets.UdpClient(broadcastPort))
                     {
-                        var remoteEp = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
-                        byte[] data;
-                        try
-                        {
-                            data = udpClient.Receive(ref remoteEp); // blocks
-                        }
-                        catch (System.Net.Sockets.SocketException ex) when (ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionReset)
-                        {
-                            continue; // the last answer's receiver had gone
-                        }
+                        udpClient.EnableBroadcast = true;
+						_logger.Info($"ADC UDP Discovery Service listening on port {broadcastPort}.");
 
-                        var request = System.Text.Encoding.ASCII.GetString(data);
-                        // get the host name and port from here
-                        if (request == "QueryADC")
+						while (true)
                         {
-							// protocol becomes a variable.
-                            var returnMessage = $"{adcProtocol}:{adcPort}";
-                            var data2 = System.Text.Encoding.ASCII.GetBytes(returnMessage);
-                            udpClient.Send(data2, data2.Length, remoteEp);
-							_logger.Trace($"Received {request} from {remoteEp.Address} sending {returnMessage}.");
-                        }
-	                    else
-	                    {
-		                    _logger.Trace($"Received {request} from {remoteEp.Address}.  Request string not supported.");
-	                    }
+                            var remoteEp = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                            byte[] data;
+                            try
+                            {
+                                data = udpClient.Receive(ref remoteEp); // blocks
+                            }
+                            catch (System.Net.Sockets.SocketException ex) when (ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionReset)
+                            {
+                                continue; // the last answer's receiver had gone
+                            }
+
+                            var request = System.Text.Encoding.ASCII.GetString(data);
+                            // get the host name and port from here
+                            if (request == "QueryADC")
+                            {
+								// protocol becomes a variable.
+                                var returnMessage = $"{adcProtocol}:{adcPort}";
+                                var data2 = System.Text.Encoding.ASCII.GetBytes(returnMessage);
+                                udpClient.Send(data2, data2.Length, remoteEp);
+								_logger.Trace($"Received {request} from {remoteEp.Address} sending {returnMessage}.");
+                            }
+		                    else
+		                    {
+			                    _logger.Trace($"Received {request} from {remoteEp.Address}.  Request string not supported.");
+		                    }
+						}
 					}
-				}
                 }
                 catch (System.Exception ex)
                 {
