@@ -495,14 +495,14 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
             if (String.IsNullOrEmpty(FilterBaseDn)) val += "Base DN, ";
             if (String.IsNullOrEmpty(FilterQuery)) val += "Query";
 
-            bool isValid = (val != string.Empty);
+            bool hasMissingValues = (val != string.Empty);
 
-            if (isValid)
+            if (hasMissingValues)
             {
                 ErrorMessage = "Missing Configuration Values: " + val.TrimEnd(new[] { ',', ' ' });
             }
 
-            return isValid;
+            return hasMissingValues;
         }
 
         #endregion Validation

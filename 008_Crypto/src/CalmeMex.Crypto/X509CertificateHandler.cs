@@ -256,12 +256,12 @@ namespace CalmeMex.Crypto
             var plainTextString = plainText ?? string.Empty;
 
 
-            using (var rsaPrivateKey = (RSACryptoServiceProvider)Certificate.PublicKey.Key)
+            using (var rsaPublicKey = (RSACryptoServiceProvider)Certificate.PublicKey.Key)
             {
                 // rsa does not encrypt with private key, throws exception
                 // so we need to get the parameters and
                 // create a new rsa with only public key params and encrypt that way.
-                RSAParameters rsaKeyInfo = rsaPrivateKey.ExportParameters(false);
+                RSAParameters rsaKeyInfo = rsaPublicKey.ExportParameters(false);
 
                 // Create a new RSA key and import the key information.
                 using (RSACryptoServiceProvider rsa2 = new RSACryptoServiceProvider())

@@ -187,12 +187,12 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
             if (string.IsNullOrEmpty(ClientSecret)) missingValues += "ClientSecret, ";
             if (string.IsNullOrEmpty(QueryFilter)) missingValues += "QueryFilter, ";
 
-            var isValid = missingValues != string.Empty;
+            var hasMissingValues = missingValues != string.Empty;
 
-            if (isValid)
+            if (hasMissingValues)
                 ErrorMessage = "Missing Configuration Values: " + missingValues.TrimEnd(',', ' ');
             
-            return isValid;
+            return hasMissingValues;
         }
         
         private static string TrimParentheses(string s)

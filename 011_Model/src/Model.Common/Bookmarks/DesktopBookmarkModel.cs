@@ -53,11 +53,11 @@ namespace CalmeMex.Model.Common.Bookmarks
             {
                 if (this.Template != null)
                 {
-                    var templateInstanceCredentialRequired = this.Template.TemplateElementInstances.FirstOrDefault(o => o.DataElementId == (int)TemplateElementType.AllowOsLaunch);
-                    if (templateInstanceCredentialRequired != null)
+                    var templateInstanceAllowOsLaunch = this.Template.TemplateElementInstances.FirstOrDefault(o => o.DataElementId == (int)TemplateElementType.AllowOsLaunch);
+                    if (templateInstanceAllowOsLaunch != null)
                     {
                         bool value;
-                        if (bool.TryParse(templateInstanceCredentialRequired.Value, out value))
+                        if (bool.TryParse(templateInstanceAllowOsLaunch.Value, out value))
                         {
                             return value;
                         }
@@ -82,10 +82,10 @@ namespace CalmeMex.Model.Common.Bookmarks
             {
                 if (this.Template != null)
                 {
-                    var templateInstanceCredentialRequired = this.Template.TemplateElementInstances.FirstOrDefault(o => o.DataElementId == (int)TemplateElementType.CommandLineArguments);
-                    if (templateInstanceCredentialRequired != null)
+                    var templateInstanceCommandLineArguments = this.Template.TemplateElementInstances.FirstOrDefault(o => o.DataElementId == (int)TemplateElementType.CommandLineArguments);
+                    if (templateInstanceCommandLineArguments != null)
                     {
-                        return templateInstanceCredentialRequired.Value;
+                        return templateInstanceCommandLineArguments.Value;
 
                     }
                 }

@@ -21,10 +21,10 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             _principalRootContainer = queryRoot;
 
 	        RsaPemProvider orgKeyProvider = _organisationPrivateKeyPemProvider;
-            var keyAndIvAsBytes = System.Convert.FromBase64String(encryptedOrganisationPrivateKey);
-            var keyAndIvAsBytes2 = System.Convert.FromBase64String(securityToken);
-            var pemKeyAsBase64Bytes = AesHelper.Decrypt(keyAndIvAsBytes, keyAndIvAsBytes2);
-            var pemKeyBytes = System.Convert.FromBase64String(pemKeyAsBase64Bytes);
+            var encryptedPrivateKeyBytes = System.Convert.FromBase64String(encryptedOrganisationPrivateKey);
+            var securityTokenBytes = System.Convert.FromBase64String(securityToken);
+            var pemKeyBase64 = AesHelper.Decrypt(encryptedPrivateKeyBytes, securityTokenBytes);
+            var pemKeyBytes = System.Convert.FromBase64String(pemKeyBase64);
             orgKeyProvider.PrivateKeyPEM = System.Text.Encoding.UTF8.GetString(pemKeyBytes);
         }
 

@@ -170,10 +170,9 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
             {
                 var encryptedToken = result.Payload;
                 var key = Convert.FromBase64String(ServiceContext.Current.EdsSettings.SecurityToken);
-                var iv = ServiceContext.Current.EdsSettings.ApiKey;
-                var apiKey = AesHelper.Decrypt(Convert.FromBase64String(encryptedToken), key);
-                var bookmarkPageToken = apiKey == iv;
-                return bookmarkPageToken;
+                var myApiKey = ServiceContext.Current.EdsSettings.ApiKey;
+                var decryptedToken = AesHelper.Decrypt(Convert.FromBase64String(encryptedToken), key);
+                return decryptedToken == myApiKey;
             }
             return false;
         }
