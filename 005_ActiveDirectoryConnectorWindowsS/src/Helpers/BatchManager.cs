@@ -40,10 +40,10 @@ public class BatchManager : IDisposable
         if (!_currentBatch.BatchedObjects.Contains(adObjectDto))
             _currentBatch.BatchedObjects.Add(adObjectDto);
 
-        var aucBatchSize = Settings.Default.ScanBatchSize;
+        var scanBatchSize = Settings.Default.ScanBatchSize;
 
         // Is the batch full?
-        if (_currentBatch.Count >= aucBatchSize)
+        if (_currentBatch.Count >= scanBatchSize)
         {
             FlushCurrentBatch();
         }

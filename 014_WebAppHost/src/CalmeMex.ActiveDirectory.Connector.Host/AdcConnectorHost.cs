@@ -47,10 +47,10 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             
             try
             {
-                var correct = Convert.FromBase64String(_securityToken);
+                var securityTokenKey = Convert.FromBase64String(_securityToken);
                 var base64 = AesHelper.Decrypt(
                     encryptedText: Convert.FromBase64String(encryptedOrganisationPrivateKey),
-                    aesKey: correct);
+                    aesKey: securityTokenKey);
                 var pem = Encoding.UTF8.GetString(Convert.FromBase64String(base64));
                 _organisationPrivateKeyPemProvider = new RsaPemProvider(){ PrivateKeyPEM = pem };
             }
@@ -132,8 +132,8 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             {
                 var decryptedDsiKey = HandleAwaitingRsaKey(rsaEncryptedDsiKey);
 
-                var correct = Convert.FromBase64String(_securityToken);
-                var result = AesHelper.EncryptToBase64(decryptedDsiKey, correct);
+                var securityTokenKey = Convert.FromBase64String(_securityToken);
+                var result = AesHelper.EncryptToBase64(decryptedDsiKey, securityTokenKey);
                 return Task.FromResult(result);
             }
             catch (Exception ex)
@@ -230,10 +230,10 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
         {
             try
             {
-                var correct = Convert.FromBase64String(_securityToken);
+                var securityTokenKey = Convert.FromBase64String(_securityToken);
                 var decryptedKey = AesHelper.Decrypt(
                     encryptedText: Convert.FromBase64String(encryptedPersonKeyKey),
-                    aesKey: correct);
+                    aesKey: securityTokenKey);
                 return decryptedKey;
             }
             catch (Exception ex)

@@ -41,16 +41,16 @@ namespace CalmeMex.IE.SsoBho.Background
 
 		public static bool CompareStringHostOrDomain(string hostOrDomain, string url)
 		{
-			return Uri.TryCreate(url, UriKind.Absolute, out Uri wesUrlUri) && (wesUrlUri.Host == hostOrDomain || wesUrlUri.Host.EndsWith("." + hostOrDomain) || hostOrDomain == wesUrlUri.Authority);
+			return Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && (uri.Host == hostOrDomain || uri.Host.EndsWith("." + hostOrDomain) || hostOrDomain == uri.Authority);
 		}
 
 		public static string GetAuthority(string url)
 		{
-			Uri.TryCreate(url, UriKind.Absolute, out Uri wesUrlUri);
+			Uri.TryCreate(url, UriKind.Absolute, out Uri uri);
 
-			if (wesUrlUri != null)
+			if (uri != null)
 			{
-				return wesUrlUri.Authority;
+				return uri.Authority;
 			}
 
 			return "";
@@ -58,9 +58,9 @@ namespace CalmeMex.IE.SsoBho.Background
 
 		public static bool CompareAuthority(Uri wanted, string compare)
 		{
-			Uri.TryCreate(compare, UriKind.Absolute, out Uri wesUrlUri);
+			Uri.TryCreate(compare, UriKind.Absolute, out Uri uri);
 
-			return wesUrlUri != null && (wesUrlUri.Authority == wanted.Authority);
+			return uri != null && (uri.Authority == wanted.Authority);
 		}
 	}
 }

@@ -188,14 +188,14 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Helpers
             };
 
             var apiClient = new ApiClient2(new Uri(Settings.Default.ApiServer), false);
-            var oRespo = await apiClient.FetchAsync<RequestMessageBaseParametersV3T<string>, ApiBaseResponse<string>>("/api/v3/SecureCache/ConsumeSecureCache", requestObject);
-            if (oRespo.Successful)
+            var response = await apiClient.FetchAsync<RequestMessageBaseParametersV3T<string>, ApiBaseResponse<string>>("/api/v3/SecureCache/ConsumeSecureCache", requestObject);
+            if (response.Successful)
             {
                 // check that the required settings are present
                 if (ValidateCalmeMexSettings())
                 {
                     // decrypt the token with our security token and compare it to our api key (case-sensitive)
-                    var encryptedToken = oRespo.Payload;
+                    var encryptedToken = response.Payload;
                     var key = Convert.FromBase64String(ServiceContext.Current.AdcSettings.SecurityToken);
                     var myApiKey = ServiceContext.Current.AdcSettings.ApiKey;
                     return AesHelper.Decrypt(Convert.FromBase64String(encryptedToken), key) == myApiKey;

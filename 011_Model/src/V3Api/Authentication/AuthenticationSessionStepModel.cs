@@ -15,8 +15,8 @@ namespace CalmeMex.Model.Common.V3Api.Authentication
         {
             protected override BaseAuthenticationSessionStepModel Create(Type objectType, JObject jObject)
             {
-                var foo = jObject["UserAuthenticationTypeId"];
-                switch ((int)foo)
+                var userAuthenticationTypeId = jObject["UserAuthenticationTypeId"];
+                switch ((int)userAuthenticationTypeId)
                 {
                     case 100:
                         return new PassphraseAuthenticationSessionStepModel();

@@ -60,21 +60,21 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
         private void InitialiseGroupCredentials()
         {
             _groupCredentials = new BindingList<GroupCredential>();
-            var wint = new GroupCredential
+            var groupCredential = new GroupCredential
             {
                 AccountTemplateGroupCredentialId = -1,
                 Name = "System A",
                 Description = "Group cred for system A",
             };
-            _groupCredentials.Add(wint);
+            _groupCredentials.Add(groupCredential);
 
-            wint = new GroupCredential
+            groupCredential = new GroupCredential
             {
                 AccountTemplateGroupCredentialId = -2,
                 Name = "System B",
                 Description = "Group cred for system B",
             };
-            _groupCredentials.Add(wint);
+            _groupCredentials.Add(groupCredential);
         }
 
         /// <summary>

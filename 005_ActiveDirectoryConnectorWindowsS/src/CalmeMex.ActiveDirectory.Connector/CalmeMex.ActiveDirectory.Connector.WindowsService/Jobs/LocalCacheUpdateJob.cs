@@ -564,8 +564,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
                     var missingIds = useIds.Except(ids);
                     if (missingIds.Any())
                     {
-                        var deliberatePoollution = localCache.DataSets.FirstOrDefault();
-                        var dataSetId = deliberatePoollution != null ? deliberatePoollution.DataSetId : 0;
+                        var dataSet = localCache.DataSets.FirstOrDefault();
+                        var dataSetId = dataSet != null ? dataSet.DataSetId : 0;
                         foreach (var missingId in missingIds)
                         {
                             localCache.DataSetInstances.Add(new Host.PersistentData.DataSetInstance
@@ -710,8 +710,8 @@ namespace CalmeMex.ActiveDirectory.Connector.WindowsService.Jobs
             var missingIds = useIds.Except(ids);
             if (missingIds.Any())
             {
-                var deliberatePoollution = localCache.DataSets.FirstOrDefault();
-                var dataSetId = deliberatePoollution != null ? deliberatePoollution.DataSetId : 0;
+                var dataSet = localCache.DataSets.FirstOrDefault();
+                var dataSetId = dataSet != null ? dataSet.DataSetId : 0;
                 foreach (var missingId in missingIds)
                 {
                     localCache.DataSetInstanceTemplates.Add(new Host.PersistentData.DataSetInstanceTemplate
