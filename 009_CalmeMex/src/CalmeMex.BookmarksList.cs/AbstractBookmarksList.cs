@@ -42,7 +42,7 @@ namespace CalmeMex.BookmarksList
         {
             try
             {
-                if (PersonKey == null && !_groupedDataSetInstances.ContainsKey(96))
+                if (PersonKey == null && !_groupedDataSetInstances.ContainsKey(DataSetId.PersonKey))
                 {
                     Logger.Debug("A person key is being created.");
                     Task<bool> createPersonKeyDataSetInstance;
@@ -143,7 +143,7 @@ namespace CalmeMex.BookmarksList
                     {
                         Logger.Debug("Retrieving a person key using encryption version 3.");
 
-                        if (_groupedDataSetInstances.TryGetValue(96, out List<DataSetInstance3Model> personKeyDataSetInstances))
+                        if (_groupedDataSetInstances.TryGetValue(DataSetId.PersonKey, out List<DataSetInstance3Model> personKeyDataSetInstances))
                         {
                             DataSetInstance3Model personKeyDataSetInstance = personKeyDataSetInstances.Find(o => o.EncryptingPartyId == _partyIdentity.SystemUserIdentity.PartyId && o.DataSetInstanceRole.UserSecureAuthenticationId == _partyIdentity.MainUserSecureAuthentication.UserSecureAuthenticationId);
 
@@ -251,7 +251,7 @@ namespace CalmeMex.BookmarksList
                     return false;
                 }
 
-                foreach (int dataSet in new List<int>(DataSetIds) { 97, 98 })
+                foreach (int dataSet in new List<int>(DataSetIds) { DataSetId.WorkgroupKey, DataSetId.OrganisationUnitKey })
                 {
                     if (_groupedDataSetInstances.TryGetValue(dataSet, out List<DataSetInstance3Model> dataSetInstances))
                     {

@@ -19,7 +19,7 @@ namespace CalmeMex.BookmarksList
 
         protected override List<int> DataSetIds
         {
-            get { return new List<int>() { 95, 99, 100 }; }
+            get { return new List<int>() { DataSetId.UserSamlApp, DataSetId.WebBookmark, DataSetId.DesktopBookmark }; }
         }
 
         public Task<bool> Add(IBookmarkModel item)
@@ -44,12 +44,12 @@ namespace CalmeMex.BookmarksList
 
 		public IEnumerable<DesktopBookmark> DesktopBookmarks()
 		{
-			return Items.Where(o => o.DataSetId == 100).Cast<DesktopBookmark>();
+			return Items.Where(o => o.DataSetId == DataSetId.DesktopBookmark).Cast<DesktopBookmark>();
 		}
 
 		public IEnumerable<WebBookmark> WebBookmarks()
 		{
-			return Items.Where(o => o.DataSetId == 95 || o.DataSetId == 99).Cast<WebBookmark>();
+			return Items.Where(o => o.DataSetId == DataSetId.UserSamlApp || o.DataSetId == DataSetId.WebBookmark).Cast<WebBookmark>();
 		}
 	}
 }

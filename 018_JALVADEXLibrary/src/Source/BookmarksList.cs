@@ -107,11 +107,11 @@ namespace CalmeMex.BookmarksList
                             dataSetInstances.Add(unknownDataSetInstance);
                         }
 
-                        if (unknownDataSetInstance.DataSetId == 96)
+                        if (unknownDataSetInstance.DataSetId == DataSetId.PersonKey)
                         {
                             await DecryptData();
                         }
-                        else if (unknownDataSetInstance.DataSetId == 97)
+                        else if (unknownDataSetInstance.DataSetId == DataSetId.WorkgroupKey)
                         {
                             GroupModel group = _partyGroups.FirstOrDefault(o => o.PartyId == unknownDataSetInstance.OwningPartyId);
                             if (group != null)
@@ -160,7 +160,7 @@ namespace CalmeMex.BookmarksList
             List<DataSetInstance3Model> unlockedDataSetInstances = new List<DataSetInstance3Model>();
             foreach (GroupModel group in _partyGroups)
             {
-                if ((group.PartyKey == null) && _groupedDataSetInstances.TryGetValue(97, out List<DataSetInstance3Model> workgroupDataSetInstances))
+                if ((group.PartyKey == null) && _groupedDataSetInstances.TryGetValue(DataSetId.WorkgroupKey, out List<DataSetInstance3Model> workgroupDataSetInstances))
                 {
                     group.PartyKey = workgroupDataSetInstances.FirstOrDefault(o => o.OwningPartyId == group.PartyId);
                 }

@@ -18,7 +18,7 @@ namespace CalmeMex.BookmarksList
             DomainMatchingRuleIndexedBookmarks = new Dictionary<string, List<T>>();
         }
 
-        protected override List<int> DataSetIds => new List<int> { 95, 99 };
+        protected override List<int> DataSetIds => new List<int> { DataSetId.UserSamlApp, DataSetId.WebBookmark };
 
         public T this[int index] => Items[index] as T;
 

@@ -8,6 +8,7 @@ using CalmeMex.DesktopAgent.WindowsService.Controls;
 using CalmeMex.DomainSpecificLanguages;
 using CalmeMex.DomainSpecificLanguages.UserRunTime;
 using CalmeMex.Logging;
+using CalmeMex.Model.Common.Enumerations;
 using CalmeMex.Windows.Native.Win32;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.DesktopClient;
@@ -213,7 +214,7 @@ namespace CalmeMex.DesktopAgent.WindowsService.DesktopDsl
 
                 var auditEntry = new AuditEntryModel
                 {
-                    AuditEntryTypeId = 104,
+                    AuditEntryTypeId = (int)AuditAction.Executed,
                     OutcomeLabel = "Started",
                     OutcomeSuccess = true,
                     TargetLabel = ExecutingDslScript.BookmarkModel.Title,

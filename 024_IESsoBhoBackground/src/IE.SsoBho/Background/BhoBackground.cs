@@ -16,6 +16,7 @@ using CalmeMex.IE.SsoBho.Background.WebAppInteraction.DataSetInstanceTemplate;
 using CalmeMex.IE.SsoBho.Background.WebAppInteraction.PasswordPolicy;
 using CalmeMex.IE.SsoBho.Common;
 using CalmeMex.Logging;
+using CalmeMex.Model.Common.Enumerations;
 using CalmeMex.Model.Common;
 using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Model.Common.DesktopClient;
@@ -840,7 +841,7 @@ namespace CalmeMex.IE.SsoBho.Background
             {
                 Payload = new AuditEntryModel
                 {
-                    AuditEntryTypeId = 104,
+                    AuditEntryTypeId = (int)AuditAction.Executed,
                     TargetLabel = $"Web Application {bookmarkData.Title}",
                     TargetRootTable = "DataSetInstance",
                     TargetRootId = bookmarkData.DataSetInstanceId,

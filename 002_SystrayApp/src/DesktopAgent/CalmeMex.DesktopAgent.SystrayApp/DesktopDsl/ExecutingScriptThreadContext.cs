@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using CalmeMex.DesktopAgent.SystrayApp.Helpers;
+using CalmeMex.Model.Common.Enumerations;
 using CalmeMex.Model.Common.Models.Auditing;
 using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Windows.Native;
@@ -116,7 +117,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.DesktopDsl
                     Properties.Settings.Default.CalmeMexApiUrl,
                     new AuditEntryModel()
                     {
-                        AuditEntryTypeId = 104,
+                        AuditEntryTypeId = (int)AuditAction.Executed,
                         OutcomeLabel = "Started",
                         OutcomeSuccess = true,
                         TargetLabel = ExecutingDslScript.BookmarkModel.Title,

@@ -37,7 +37,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
             {
                 using (var localCache = new LocalCache())
                 {
-                    var organisationParty = localCache.Parties.FirstOrDefault(o => o.PartyTypeId == 101);
+                    var organisationParty = localCache.Parties.FirstOrDefault(o => o.PartyTypeId == PersistentData.PartyType.Organisation);
                     if (organisationParty == null)
                     {
                         _logger.Warn("GetOrganisationParty is unable to find the organisation party.");
