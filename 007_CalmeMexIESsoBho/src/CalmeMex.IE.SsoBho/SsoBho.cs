@@ -480,8 +480,7 @@ namespace CalmeMex.IE.SsoBho
             }
             try
             {
-                var body1 = body;
-                document.body.innerHTML = body1;
+                document.body.innerHTML = body;
 
                 _messagePoint.SetUp(document.parentWindow, _clientSide);
                 script = "(function() { try{ if (typeof CalmeMexApi === 'undefined' && document != null && document.body != null) { " + script + " } } catch(e) { console.log(e); window.bhoMessagePoint.sendMessageToBho(\"LogJavascriptException\", e.message+e.name, null); };})()";

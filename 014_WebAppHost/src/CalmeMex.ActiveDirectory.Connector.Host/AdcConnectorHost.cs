@@ -231,10 +231,9 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             try
             {
                 var securityTokenKey = Convert.FromBase64String(_securityToken);
-                var decryptedKey = AesHelper.Decrypt(
+                return AesHelper.Decrypt(
                     encryptedText: Convert.FromBase64String(encryptedPersonKeyKey),
                     aesKey: securityTokenKey);
-                return decryptedKey;
             }
             catch (Exception ex)
             {

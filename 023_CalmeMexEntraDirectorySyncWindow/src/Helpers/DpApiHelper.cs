@@ -37,8 +37,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
             var encryptedData = ProtectedData.Protect(plainBytes, entroptBytes, scope);
 
             // convert to a base-64 string for easy storage.
-            var encryptedBase64 = Convert.ToBase64String(encryptedData);
-            return encryptedBase64;
+            return Convert.ToBase64String(encryptedData);
         }
 
         private static string Decrypt(string encryptedData, string optionalEntropyBase64, bool forCurrentUser)
@@ -51,8 +50,7 @@ namespace CalmeMex.EntraDirectory.Sync.WindowsService.Helpers
                 var scope = forCurrentUser ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine;
 
                 var plainBytes = ProtectedData.Unprotect(encryptedBytes, entropBytes, scope);
-                var decrypted = Encoding.Unicode.GetString(plainBytes);
-                return decrypted;
+                return Encoding.Unicode.GetString(plainBytes);
             }
             catch
             {

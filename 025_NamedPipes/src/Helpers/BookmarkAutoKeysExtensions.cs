@@ -28,12 +28,10 @@ namespace CalmeMex.Desktop.Service.Helpers
 			var passWord=SendKeysHelper.PrepareStringForSendKeys(password);
 			var newPassWord=SendKeysHelper.PrepareStringForSendKeys(bookmark.Password);
 
-			string formatted = autoTypeScript
+			return autoTypeScript
 				.Replace("{Username}",userName)
 				.Replace("{Password}",passWord)
 				.Replace("{NewPassword}",newPassWord);
-
-			return formatted;
 		}
 	}
 }

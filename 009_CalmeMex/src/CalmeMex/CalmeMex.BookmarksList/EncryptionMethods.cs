@@ -26,8 +26,7 @@ namespace CalmeMex.BookmarksList
             {
                 rsaCryptoProvider.LoadPrivateKeyPEM(privateKeyPem);
 
-                byte[] enc = rsaCryptoProvider.Decrypt(encryptedText, false);
-                return enc;
+                return rsaCryptoProvider.Decrypt(encryptedText, false);
             }
         }
 
@@ -42,8 +41,7 @@ namespace CalmeMex.BookmarksList
             {
                 rsaCryptoProvider.LoadPublicKeyPEM(publicKeyPem);
 
-                byte[] enc = rsaCryptoProvider.Encrypt(plainText, false);
-                return enc;
+                return rsaCryptoProvider.Encrypt(plainText, false);
             }
         }
 

@@ -20,12 +20,11 @@ namespace CalmeMex.ActiveDirectory.Connector.Host
             _domain = domain;
             _principalRootContainer = queryRoot;
 
-	        RsaPemProvider orgKeyProvider = _organisationPrivateKeyPemProvider;
             var encryptedPrivateKeyBytes = System.Convert.FromBase64String(encryptedOrganisationPrivateKey);
             var securityTokenBytes = System.Convert.FromBase64String(securityToken);
             var pemKeyBase64 = AesHelper.Decrypt(encryptedPrivateKeyBytes, securityTokenBytes);
             var pemKeyBytes = System.Convert.FromBase64String(pemKeyBase64);
-            orgKeyProvider.PrivateKeyPEM = System.Text.Encoding.UTF8.GetString(pemKeyBytes);
+            _organisationPrivateKeyPemProvider.PrivateKeyPEM = System.Text.Encoding.UTF8.GetString(pemKeyBytes);
         }
 
         private readonly RsaPemProvider _organisationPrivateKeyPemProvider = new RsaPemProvider();

@@ -39,7 +39,7 @@ namespace CalmeMex.ActiveDirectory.Connector.Host.Controllers
 					var adminRole = !isMember ? null : local.DataSetInstanceRoles.FirstOrDefault(o => o.DataSetInstanceId == parameters.Payload.DataSetInstanceId && o.DataSetInstanceRoleTypeId == DataSetInstanceRoleType.PersonKeyAdministrator);
 					if (adminRole != null && local.CanDecrypt) dataSetInstanceRole = new DataSetInstanceRoleModel
 					{
-						DataSetId = (int)DataSet.Directory,
+						DataSetId = DataSet.Directory,
 						DataSetInstanceId = adminRole.DataSetInstanceId,
 						DataSetInstanceRoleId = adminRole.DataSetInstanceRoleId,
 						DataSetInstanceRoleTypeId = adminRole.DataSetInstanceRoleTypeId,

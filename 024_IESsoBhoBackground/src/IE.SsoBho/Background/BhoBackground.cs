@@ -244,11 +244,11 @@ namespace CalmeMex.IE.SsoBho.Background
                     storedBookmark.ExtraEncrypted1 = bookmarkData.ExtraEncrypted1;
                     storedBookmark.ExtraEncrypted2 = bookmarkData.ExtraEncrypted2;
                     storedBookmark.Username = bookmarkData.Username;
-                    int index = AllBookmarks.IndexOf((BookmarkDataModel)storedBookmark);
+                    int index = AllBookmarks.IndexOf(storedBookmark);
 
                     Logger.Trace($"BHO {bhoId} ValidateCapturedCredentials Replacing Bookmark Id: {storedBookmark.DataSetInstanceId} in AllBookmarks");
 
-                    AllBookmarks.Replace(index, (BookmarkDataModel)storedBookmark).ConfigureAwait(false);
+                    AllBookmarks.Replace(index, storedBookmark).ConfigureAwait(false);
 
                     storedBookmark.IsDecrypted &= storedBookmark.LockedBy == BookmarkLockMethod.None;
 

@@ -241,9 +241,7 @@ namespace CalmeMex.Desktop.Service.ServiceProvider
             var client = new ApiClient2<ApiBaseResponse<PartyKeyCreationResultPayload>>(new Uri(_logonService.UserContext.ServiceUri));
             log.Debug(string.Format("Calling {0}{1}", _logonService.UserContext.ServiceUri, path));
 
-            var result = await client.PostAsync(path, requestParams).ConfigureAwait(true);
-
-            return result;
+            return await client.PostAsync(path, requestParams).ConfigureAwait(true);
         }
 
 

@@ -28,9 +28,7 @@ namespace CalmeMex.DomainSpecificLanguages.PluginScript
         {
             Regex regex = new Regex(@"^""(.*)""$");
             Match match = regex.Match(context.GetText());
-            string result = match.Groups[1].Value;
-
-            return result;
+            return match.Groups[1].Value;
         }
 
         public override object VisitRedirectProcedure(PluginScriptParser.RedirectProcedureContext context)
