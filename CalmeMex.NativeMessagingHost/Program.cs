@@ -46,15 +46,7 @@ namespace CalmeMex.NativeMessagingHost
                     return BitConverter.ToInt32(port, 0);
                 }
             }
-            catch (TimeoutException)
-            {
-                return 0;
-            }
-            catch (IOException)
-            {
-                return 0;
-            }
-            catch (UnauthorizedAccessException)
+            catch (Exception e) when (e is TimeoutException || e is IOException || e is UnauthorizedAccessException)
             {
                 return 0;
             }

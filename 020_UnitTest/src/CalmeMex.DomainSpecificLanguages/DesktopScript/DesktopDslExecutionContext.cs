@@ -242,11 +242,8 @@ namespace CalmeMex.DomainSpecificLanguages.DesktopScript
                 if (_scriptProcess != null)
                     _scriptProcess.Exited -= ScriptProcess_Exited;
                 _scriptProcess = value;
-                if (null != _scriptProcess)
-                {
-                    _scriptProcess.EnableRaisingEvents = true; // Event will not fire without this!
-                    _scriptProcess.Exited += ScriptProcess_Exited;
-                }
+                _scriptProcess.EnableRaisingEvents = true; // Event will not fire without this!
+                _scriptProcess.Exited += ScriptProcess_Exited;
             }
         }
 
