@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using CalmeMex.Logging;
+using CalmeMex.Model.Common.Bookmarks;
 using CalmeMex.Model.Common.V2Api.IPFiltering;
 using NUnit.Framework;
 
@@ -20,6 +22,19 @@ namespace CalmeMex.Model.Common.Tests
             Assert.IsFalse(range.IsInRange(IPAddress.Parse("10.1.4.0")));
             Assert.IsFalse(range.IsInRange(IPAddress.Parse("10.1.1.255")));
             Assert.IsFalse(range.IsInRange(IPAddress.Parse("::1")));
+        }
+
+        [Test]
+        public void ADomainMatchingRuleMatchesItsHostsAndNotTheirNamesElsewhereInTheUrl()
+        {
+            var rules = DomainMatchingRuleHandler.TransformCalmeMexDomainMatchingRuleToRegexCollection("*.example.com; login.example.org");
+            Func<string, bool> matches = url => rules.Any(rule => DomainMatchingRuleHandler.UrlMatchesDomainMatchingRule(url, rule));
+
+            Assert.IsTrue(matches("https://app.example.com/sign-in"));
+            Assert.IsTrue(matches("https://login.example.org:8443/"));
+            Assert.IsTrue(matches("https://eu.login.example.org"));
+            Assert.IsFalse(matches("https://shop.test/?next=https://login.example.org/"));
+            Assert.IsFalse(matches("https://login.example.org.shop.test/"));
         }
 
         [Test]

@@ -16,11 +16,10 @@ namespace CalmeMex.Model.Common.Bookmarks
         {
             try
             {
-                Regex dotReplaceRegex = new Regex(@"\.");
-                Regex wildCardReplaceRegex = new Regex(@"\*");
+                Regex wildCardReplaceRegex = new Regex(@"\\\*");
 
-                calmeMexDomainMatchingRule = dotReplaceRegex.Replace(calmeMexDomainMatchingRule, @"\.");
-                calmeMexDomainMatchingRule = wildCardReplaceRegex.Replace(calmeMexDomainMatchingRule, ".*");
+                calmeMexDomainMatchingRule = Regex.Escape(Regex.Replace(calmeMexDomainMatchingRule, @"\s+", ""));
+                calmeMexDomainMatchingRule = wildCardReplaceRegex.Replace(calmeMexDomainMatchingRule, "[^/?#@]*");
 
                 return calmeMexDomainMatchingRule;
             }
@@ -71,7 +70,8 @@ namespace CalmeMex.Model.Common.Bookmarks
             string url,
             string domainMatchingRule)
         {
-            Regex domainMatchRegex = new Regex(domainMatchingRule);
+            // The rule stands for the URL's host or a subdomain of it (and what follows), not for text anywhere in the URL
+            Regex domainMatchRegex = new Regex(@"^([^:/?#]+://)?([^/?#@]*@)?([^/?#@]*\.)?(" + domainMatchingRule + @")(:\d+)?([/?#]|$)");
             return domainMatchRegex.IsMatch(url);
         }
     }
