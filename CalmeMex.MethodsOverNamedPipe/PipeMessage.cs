@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace CalmeMex.MethodsOverNamedPipe
@@ -15,7 +17,7 @@ namespace CalmeMex.MethodsOverNamedPipe
     }
 
     /// <summary>
-    /// One message over the pipe: binary-serialized, sent length-prefixed (byte-mode pipes)
+    /// One message over the pipe: binary-serialized, sent length-prefixed (byte-mode pipes); read back only into the types that <see cref="PipeTypesBinder"/> lets through
     /// </summary>
     [Serializable]
     public class PipeMessage
@@ -63,7 +65,24 @@ namespace CalmeMex.MethodsOverNamedPipe
 
             using (var buffer = new MemoryStream(body))
             {
-                return (PipeMessage)new BinaryFormatter().Deserialize(buffer);
+                return (PipeMessage)new BinaryFormatter { Binder = new PipeTypesBinder() }.Deserialize(buffer);
+            }
+        }
+
+        /// <summary>
+        /// Builds only the types that calls, notices and their errors carry: the project's own, plain values, URIs, lists and exceptions
+        /// </summary>
+        private sealed class PipeTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, true);
+                var element = type.IsArray ? type.GetElementType() : type;
+                if (element.Assembly.GetName().Name.StartsWith("CalmeMex.") || element.IsPrimitive || element.IsEnum || element == typeof(string) || element == typeof(Uri)
+                    || typeof(Exception).IsAssignableFrom(element) || (element.IsGenericType && element.GetGenericTypeDefinition() == typeof(List<>)))
+                    return type;
+
+                throw new SerializationException("A message over the pipe may not hold a " + type + ".");
             }
         }
 

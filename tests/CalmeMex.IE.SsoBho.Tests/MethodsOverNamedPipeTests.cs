@@ -103,6 +103,29 @@ namespace CalmeMex.IE.SsoBho.Tests
         }
 
         [Test]
+        public void TheServerBuildsNoTypeThatTheCallsDoNotCarry()
+        {
+            var pipeName = UniquePipeName();
+            using (var server = new PipeServer(pipeName))
+            {
+                server.Register<object, string>("Describe", o => o.ToString());
+                server.Start();
+
+                var client = new ClientSide(pipeName, 1000);
+                try
+                {
+                    Assert.That(client.WaitUntilReady(Wait), Is.True);
+                    var refused = Assert.Throws<AggregateException>(() => client.Invoke<object, string>("Describe", new Version(1, 2)).Wait(Wait));
+                    Assert.That(refused.InnerException, Is.InstanceOf<System.IO.IOException>());
+                }
+                finally
+                {
+                    client.Stop();
+                }
+            }
+        }
+
+        [Test]
         public void AClientWithoutServerIsNotReady()
         {
             var client = new ClientSide(UniquePipeName(), 200);
