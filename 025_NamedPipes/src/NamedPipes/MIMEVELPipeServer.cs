@@ -109,12 +109,12 @@ namespace CalmeMex.Desktop.Service.NamedPipes
 
 		private MessageEnvelope SendToClientsWithResponse(MessageEnvelope envelope, int timeout, int pollInterval)
 		{
+			_receivedEnvelope = null;
+
 			// Send to message to clients
 			SendToClients(envelope);
 
 			// Wait for response
-			_receivedEnvelope = null;
-
 			if (false == Task.Run(() =>
 			{
 				Stopwatch timeoutTimer = new Stopwatch();
