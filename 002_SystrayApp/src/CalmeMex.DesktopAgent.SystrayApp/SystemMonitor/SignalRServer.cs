@@ -161,7 +161,7 @@ namespace CalmeMex.DesktopAgent.SystrayApp.SystemMonitor
             }
         }
 
-        private static bool IsExtensionOrigin(string origin)
+        internal static bool IsExtensionOrigin(string origin)
         {
             return Uri.TryCreate(origin, UriKind.Absolute, out Uri uri)
                    && (uri.Scheme == "chrome-extension" || uri.Scheme == "moz-extension"

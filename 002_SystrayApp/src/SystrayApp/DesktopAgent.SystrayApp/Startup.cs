@@ -1,3 +1,6 @@
+using System.Net;
+using System.Threading.Tasks;
+using CalmeMex.DesktopAgent.SystrayApp.SystemMonitor;
 using Microsoft.AspNet.SignalR;
 using Microsoft.Owin.Cors;
 using Owin;
@@ -10,8 +13,16 @@ namespace CalmeMex.DesktopAgent.SystrayApp
         {
             app.Map("/signalr", map =>
             {
+                map.Use((context, next) =>
+                {
+                    string origin = context.Request.Headers["Origin"];
+                    if (string.IsNullOrEmpty(origin) || SignalRServer.IsExtensionOrigin(origin))
+                        return next();
+                    context.Response.StatusCode = (int)HttpStatusCode.Forbidden;
+                    return Task.FromResult(0);
+                });
                 map.UseCors(CorsOptions.AllowAll);
-                var hubConfiguration = new HubConfiguration { EnableJSONP = true };
+                var hubConfiguration = new HubConfiguration { EnableJSONP = false };
                 map.RunSignalR(hubConfiguration);
             });
         }
