@@ -52,7 +52,7 @@ namespace CalmeMex.Model.Common.Bookmarks
                 var transformedRule = TransformCalmeMexDomainMatchingRuleToRegex(splitRule);
                 if (!string.IsNullOrWhiteSpace(transformedRule))
                 {
-                    regexCollection.Add(Regex.Replace(transformedRule, @"\s+", ""));
+                    regexCollection.Add(transformedRule);
                 }
             }
 
